@@ -23,7 +23,6 @@ using Kraken.Core.GameLogic.Physics;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.GameLogic.States.BuiltIn;
 using Kraken.Core.Graphics;
-using Kraken.Core.GUI;
 using Kraken.Core.Language;
 using Kraken.Core.Layout;
 using Kraken.Core.Platform;
@@ -365,7 +364,7 @@ namespace CS.Core
                 MainSceneInstance.IncreasePoints(GameModel.GetTotalWins());
                 MainSceneInstance.UpdateTextBoxScore(false);
 
-                GameStateService.StartState(new Fader(null, GsPlacingReel, ZalmeLio.FromSeconds(0.3f), null, new[]
+                GameStateService.StartState(new Fader(null, GsPlacingReel, TimeSpan.FromSeconds(0.3f), null, new[]
                 {
                     MainSceneInstance
                 }));
@@ -384,7 +383,7 @@ namespace CS.Core
                 // placement banks nothing here.
                 GameModel.BankWinnings();
 
-                GameStateService.StartState(new Fader(null, GsRoundEnd, ZalmeLio.FromSeconds(0.3f), null, new[]
+                GameStateService.StartState(new Fader(null, GsRoundEnd, TimeSpan.FromSeconds(0.3f), null, new[]
                 {
                     MainSceneInstance
                 }));
@@ -670,7 +669,7 @@ namespace CS.Core
             }
             else
             {
-                GameStateService.StartState(new Fader(null, GsIdle, ZalmeLio.FromSeconds(0.3f), null, new[]
+                GameStateService.StartState(new Fader(null, GsIdle, TimeSpan.FromSeconds(0.3f), null, new[]
                 {
                     MainSceneInstance
                 }));

@@ -22,7 +22,7 @@ using Kraken.Android.Input.SensorHandlers;
 using Kraken.Core.Debugging;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using static Kraken.Core.Events.Defined;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using Kraken.Core.Input;

@@ -7,13 +7,14 @@ using System.IO;
 using Kraken.Core;
 using Kraken.Core.ErrorManagement.Exceptions;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using static Kraken.Core.Events.Defined;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Sys;
 using Kraken.GameModel.PickTable;
 using Kraken.GameModel.WinHandler;
 using Kraken.GameModel.Wins;
 using Stream = System.IO.Stream;
+using GameCore = Kraken.Core.Events.Defined.GameCore;
 
 namespace Kraken.GameModel
 {

@@ -2,7 +2,7 @@ using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Assets.TextureManager;
 using Kraken.Core.ErrorManagement;
-using Kraken.Core.UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Android.Assets
 {

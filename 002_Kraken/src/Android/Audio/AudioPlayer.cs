@@ -1,6 +1,5 @@
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
-using Kraken.Core.Audio.Interfaces;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic;

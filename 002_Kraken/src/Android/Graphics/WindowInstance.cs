@@ -11,8 +11,7 @@ using Kraken.Core.ErrorManagement;
 using Kraken.Core.Game2D;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
-using Kraken.Core.Graphics.Interfaces;
-using Kraken.Core.UsefulThings;
+using static Kraken.Core.UsefulThings;
 using Debug = System.Diagnostics.Debug;
 
 namespace Kraken.Android.Graphics

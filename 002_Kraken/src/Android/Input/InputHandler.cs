@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using static Kraken.Core.Events.Defined;
 using Kraken.Core.Input;
 using Kraken.Core.Input.Keyboard;
-using Kraken.Core.UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Android.Input
 {

@@ -249,7 +249,7 @@ namespace Kraken.Core.Assets
 #if WindowsCE
                         Thread.Sleep(0);
 #else
-						Thread.Sleep(ZalmeLio.Zero);
+						Thread.Sleep(TimeSpan.Zero);
 #endif
                     else break;
             }
@@ -275,7 +275,7 @@ namespace Kraken.Core.Assets
 #if WindowsCE
                         Thread.Sleep(0);
 #else
-						Thread.Sleep(ZalmeLio.Zero);
+						Thread.Sleep(TimeSpan.Zero);
 #endif
                     else break;
             }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using Kraken.Core.Assets;
 using Kraken.Core.Events;
+using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;

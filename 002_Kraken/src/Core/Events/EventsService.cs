@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Drawing;
 
 #endregion
 
@@ -182,6 +181,14 @@ namespace Kraken.Core.Events
                 }
             }
             return true;
+        }
+
+        /// <summary>
+        /// Triggers with several values, handed to the hooks as one object array.
+        /// </summary>
+        public static void TriggerEvent(EventHandle theEvent, params object[] data)
+        {
+            TriggerEvent(theEvent, (object)data);
         }
 
         public static void TriggerEvent(EventHandle theEvent, object data = null)

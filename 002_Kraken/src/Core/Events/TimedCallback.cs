@@ -1,6 +1,4 @@
 using System;
-using Kraken.Core.Core;
-using Kraken.Core.Core.Tweening.Tween;
 using Kraken.Core.ErrorManagement.Exceptions;
 
 namespace Kraken.Core.Events

@@ -11,7 +11,7 @@ using Kraken.Core.Debugging;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.ErrorManagement.Exceptions;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using static Kraken.Core.Events.Defined;
 using Kraken.Core.GameLogic.Misc;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Graphics;
@@ -22,10 +22,9 @@ using Kraken.Core.Language;
 using Kraken.Core.Layout;
 using Kraken.Core.Platform;
 using Kraken.Core.Platform.Analytics;
-using Kraken.Core.Platform.Currency;
+using static Kraken.Core.Platform.Currency;
 using Kraken.Core.Platform.IAP;
 using Kraken.Core.Social;
-using Kraken.Core.Stateless.Fonts;
 using Kraken.Core.Sys;
 using GameCoreDefinedEvents = Kraken.Core.Events.Defined.GameCore;
 
@@ -57,7 +56,19 @@ namespace Kraken.Core.GameLogic
             /// <summary>
             /// IOS Kraken based project
             /// </summary>
-            IOS
+            IOS,
+            /// <summary>
+            /// Videobet matrix Kraken based project
+            /// </summary>
+            VIDEOBET_MATRIX,
+            /// <summary>
+            /// Slotmaker Kraken based project
+            /// </summary>
+            SLOTMAKER,
+            /// <summary>
+            /// Elnolix Kraken based project
+            /// </summary>
+            ELNOLIX
         }
 
         private static readonly Dictionary<string, GameObject> _RegisteredGameObjects = new Dictionary<string, GameObject>();

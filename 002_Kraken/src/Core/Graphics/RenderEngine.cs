@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Kraken.Core.Assets;
-using Kraken.Core.Diagnostics;
 using Kraken.Core.Graphics.Sprites;
 using OpenTK;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Graphics
 {

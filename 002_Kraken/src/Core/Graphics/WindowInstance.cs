@@ -2,9 +2,8 @@ using System.Diagnostics;
 using OpenTK;
 using Kraken.Core.Events;
 using Kraken.Core.Graphics;
-using Kraken.Core.Graphics.OpenTKRenderer;
 using Kraken.Core.ErrorManagement;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Graphics
 {

@@ -57,6 +57,9 @@ namespace Kraken.Core.Input
 #if DESKTOP
                     new Desktop.DesktopInputHandler();
 #endif
+#if !__ANDROID__ && !__IOS__ && !DESKTOP
+                    (InputHandler)Activator.CreateInstance(SystemTypes.InputInputHandler);
+#endif
             EventsService.DefineEvent(Events.Defined.Input.MousePressed, EventsService.EventType.ENGINE);
             EventsService.DefineEvent(Events.Defined.Input.MouseReleased, EventsService.EventType.ENGINE);
             EventsService.DefineEvent(Events.Defined.Input.MouseMoved, EventsService.EventType.ENGINE);

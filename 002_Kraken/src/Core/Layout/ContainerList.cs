@@ -9,7 +9,7 @@ using OpenTK;
 using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using static Kraken.Core.Events.Defined;
 using Kraken.Core.GameLogic;
 
 namespace Kraken.Core.Layout
@@ -67,9 +67,9 @@ namespace Kraken.Core.Layout
 			Enabled = true;
 
 			CreateContainers(containerPrefix);
-			EventsService.HookEvent(Input.MousePressed, OnMousePressed);
-			EventsService.HookEvent(Input.MouseMoved, OnMouseMoved);
-			EventsService.HookEvent(Input.MouseReleased, OnMouseReleased);
+			EventsService.HookEvent(Events.Defined.Input.MousePressed, OnMousePressed);
+			EventsService.HookEvent(Events.Defined.Input.MouseMoved, OnMouseMoved);
+			EventsService.HookEvent(Events.Defined.Input.MouseReleased, OnMouseReleased);
 		}
 
 		public ContainerList(ParsedPackage package) : base (package, true, false)
@@ -130,9 +130,9 @@ namespace Kraken.Core.Layout
 			// This overrides any "Enabled" value read from the package above.
 			Enabled = true;
 
-			EventsService.HookEvent(Input.MousePressed, OnMousePressed);
-			EventsService.HookEvent(Input.MouseMoved, OnMouseMoved);
-			EventsService.HookEvent(Input.MouseReleased, OnMouseReleased);
+			EventsService.HookEvent(Events.Defined.Input.MousePressed, OnMousePressed);
+			EventsService.HookEvent(Events.Defined.Input.MouseMoved, OnMouseMoved);
+			EventsService.HookEvent(Events.Defined.Input.MouseReleased, OnMouseReleased);
 		}
 
 		/// <summary>
@@ -419,9 +419,9 @@ namespace Kraken.Core.Layout
 			_Containers = null;
 
 			// Unhooking is required, or the event service would keep calling into a disposed list.
-			EventsService.UnHookEvent(Input.MousePressed, OnMousePressed);
-			EventsService.UnHookEvent(Input.MouseMoved, OnMouseMoved);
-			EventsService.UnHookEvent(Input.MouseReleased, OnMouseReleased);
+			EventsService.UnHookEvent(Events.Defined.Input.MousePressed, OnMousePressed);
+			EventsService.UnHookEvent(Events.Defined.Input.MouseMoved, OnMouseMoved);
+			EventsService.UnHookEvent(Events.Defined.Input.MouseReleased, OnMouseReleased);
 		}
 	}
 }

@@ -40,7 +40,7 @@ namespace Kraken.Core.Platform
             return c._Value;
         }
 
-        public static explicit operator Currency(long val)
+        public static implicit operator Currency(long val)
         {
             return new Currency
             {

@@ -3,7 +3,6 @@ namespace CS.Core.GameClasses.Controller
     using System;
     using System.Threading.Tasks;
 
-    using CS.Core.GameClasses.Areas;
 
     using Google.Apis.Services;
 

@@ -2,7 +2,7 @@ using System;
 using CS.Core.Global;
 using Kraken.Core;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using static Kraken.Core.Events.Defined;
 using OpenTK;
 using CS.Core;
 

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
-using CS.Core.GameClasses.Network.Requests;
 using CS.Core.GameClasses.Objects;
 using CS.Core.GameClasses.Objects.Map;
 using CS.Core.GameClasses.Objects.Scroll;
 using CS.Core.GameClasses.ProgressionWheel;
-using CS.Core.GameClasses.ProgressionWheel.WheelTypes;
+using static CS.Core.GameClasses.ProgressionWheel.WheelTypes;
 using CS.Core.Stats;
-using CS.Core.Windows;
 using Kraken.Core;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
@@ -19,8 +16,6 @@ using Kraken.Core.Audio;
 using Kraken.Core.Events;
 using Kraken.Core.Graphics.Animation;
 using Kraken.Core.Graphics.Animation.Actions;
-using Kraken.Core.Graphics.Sprites.Particles.Emitters;
-using Kraken.Core.Graphics.Sprites.Particles.Modifiers;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Input;
 using Kraken.Core.Language;
@@ -256,7 +251,7 @@ namespace CS.Core.GameClasses.Controller {
 						_MessagePrinter = new TextPrinter(LayoutOrders.GetZValue("WheelTextOverlay"),"Graphics/Fonts/JovialFont", null) {
 							TextAlign = TextPrinter.TextAlignment.CENTER,
 							HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
-							VerticalAlign = Sprite.VerticalAlignment.CENTRE,
+							VerticalAlign = Sprite.VerticalAlignment.CENTER,
 							X = 960,
 							Y = 710,
 							ShadowActive = true,

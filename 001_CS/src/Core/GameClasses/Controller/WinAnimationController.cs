@@ -20,7 +20,7 @@ namespace CS.Core.GameClasses.Controller
     /// Plays queued win-line animations one at a time, then the nine-alike sequence, then goes idle
     /// until Enable is called again.
     /// </summary>
-    public class WinAnimationController : IUpdateable, IDisposable
+    public class WinAnimationController : IUpdateable, System.IDisposable
     {
         private readonly List<WinAnimation> _PendingWinAnimations = new List<WinAnimation>();
 

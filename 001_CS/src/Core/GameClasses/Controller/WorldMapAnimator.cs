@@ -5,7 +5,7 @@ using CS.Core.GameClasses.Scenes;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined.Input;
+using static Kraken.Core.Events.Defined.Input;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Animation;
@@ -79,9 +79,9 @@ namespace CS.Core.GameClasses.Controller
                 _ShouldEmitFireworks = false;
                 _MessagePrinter = new TextPrinter(LayoutOrders.GetZValue("WorldMapText"), "Graphics/Fonts/JovialFont", null)
                 {
-                    TextAlign = TextPrinter.TextAlignment.Center,
-                    HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-                    VerticalAlign = Sprite.VerticalAlignment.Middle,
+                    TextAlign = TextPrinter.TextAlignment.CENTER,
+                    HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                    VerticalAlign = Sprite.VerticalAlignment.CENTER,
                     X = 960,
                     Y = 710,
                     Text = LanguageManager.GetString("UnlockedWorldNew"),

@@ -60,8 +60,8 @@ namespace CS.Core.GameClasses.Objects
             _Background.Visible = true;
             _AchievementTitle = new TextPrinter(ZHEIGHT + 1, "Graphics/Fonts/OutlinedFont")
             {
-                HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-                VerticalAlign = Sprite.VerticalAlignment.Top,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.TOP,
                 Scale = 0.55f,
                 Visible = true,
                 Width = 100f,
@@ -78,10 +78,10 @@ namespace CS.Core.GameClasses.Objects
                 300);
             _AchievementText = new TextPrinter(ZHEIGHT + 1, "Graphics/Fonts/OutlinedFont")
             {
-                HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-                VerticalAlign = Sprite.VerticalAlignment.Top,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.TOP,
                 ShouldWrap = true,
-                TextAlign = TextPrinter.TextAlignment.Centre,
+                TextAlign = TextPrinter.TextAlignment.CENTER,
                 TextContainer = _AchievementContainer,
                 Scale = 0.6f,
                 Text = achievement.TargetValues.Length > 1 ? string.Format(achievement.Name, value) : string.Format("{0}", achievement.Name),

@@ -73,8 +73,8 @@ namespace CS.Core.GameClasses.Objects
             _BigWinLogo = new AnimSprite(BIG_WIN_ROOT + "LogoAnim", 17)
             {
                 Position = finalPos,
-                HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-                VerticalAlign = Sprite.VerticalAlignment.Centre,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 Z = LayoutOrders.GetZValue("BigWinLogo"),
                 Visible = true,
                 Scale = 0f
@@ -83,8 +83,8 @@ namespace CS.Core.GameClasses.Objects
             {
                 ParentAnchor = Container.GetContainerByName("BigWinTextOffset").TopLeftAnchor,
                 Scale = 0.8f,
-                VerticalAlign = Sprite.VerticalAlignment.Centre,
-                HorizontalAlign = Sprite.HorizontalAlignment.Centre
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER
             };
 
             Game.MainSceneInstance.StopMapMusic();

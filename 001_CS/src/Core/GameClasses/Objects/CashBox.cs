@@ -9,8 +9,6 @@ using Kraken.Core.Input;
 using Kraken.Core.Layout;
 using Kraken.Core.Platform;
 using Kraken.Core.Platform.Analytics;
-using Kraken.Core.Tween;
-using Kraken.Core.Util;
 using OpenTK;
 
 namespace CS.Core.GameClasses.Objects

@@ -72,8 +72,8 @@ namespace CS.Core.GameClasses.Objects
 			_NextCreditText	= new TextPrinter(LayoutOrders.GetZValue("FreeCreditScroll"), "Graphics/Fonts/OutlinedFont")
 			{
 				TextContainer		= Container.GetContainerByName("CreditTextContainer"),
-				HorizontalAlign		= Sprite.HorizontalAlignment.Centre,
-				VerticalAlign		= Sprite.VerticalAlignment.Centre,
+				HorizontalAlign		= Sprite.HorizontalAlignment.CENTER,
+				VerticalAlign		= Sprite.VerticalAlignment.CENTER,
 				Alpha				= 0,
 				Visible				= true,
 			};

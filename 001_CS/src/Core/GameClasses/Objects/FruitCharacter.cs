@@ -3,7 +3,6 @@ using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
 using OpenTK;
-using Kraken.Core.Graphics.SpriteSheet;
 using Kraken.Core.Language;
 using System;
 using Kraken.Core.Interfaces;

@@ -58,8 +58,8 @@ namespace CS.Core.GameClasses.Objects
 				break;
 			}
 			_Sprite.Position			= position;
-			_Sprite.HorizontalAlign		= Sprite.HorizontalAlignment.Centre;
-			_Sprite.VerticalAlign		= Sprite.VerticalAlignment.Centre;
+			_Sprite.HorizontalAlign		= Sprite.HorizontalAlignment.CENTER;
+			_Sprite.VerticalAlign		= Sprite.VerticalAlignment.CENTER;
 			_Sprite.ClipperState		= true;
 			_Sprite.ClipperBounds		= new Vector4((int)_Bounds.X, (int)_Bounds.Y, (int)_Bounds.Width, (int)_Bounds.Height);
 			_Sprite.Visible				= true;

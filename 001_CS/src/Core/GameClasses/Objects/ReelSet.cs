@@ -1,27 +1,13 @@
 using System;
 using System.Linq;
-using CS.Core.Loader;
-using CS.Core.Loader.Elements.AssetElement;
-using CS.Core.Loader.Elements.ConfigurationElement.Blocks;
-using CS.Core.Loader.Elements.ConfigurationElement.Configs;
 using Kraken.Core;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Animation;
 using Kraken.Core.Graphics.Animation.Actions;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
-using Kraken.Core.Io;
 using Kraken.Core.Layout;
-using CS.Core.GameClasses.Controller.Display;
-using CS.Core.GameClasses.Data;
-using CS.Core.GameClasses.Display.UI;
-using CS.Core.GameClasses.Effects;
-using CS.Core.GameClasses.Features;
-using CS.Core.GameClasses.Game;
-using CS.Core.GameClasses.Helper;
 using CS.Core.GameClasses.Objects.Map;
-using CS.Core.GameClasses.Presentation;
-using CS.Core.GameClasses.Stats;
 using Kraken.Core.GameLogic;
 using OpenTK;
 
@@ -70,8 +56,8 @@ namespace CS.Core.GameClasses.Objects
                 X = GetClipper().X + GetClipper().Width/2,
                 Y = GetClipper().Y + GetClipper().Height/2,
                 Text = "0",
-                HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                VerticalAlign = Sprite.VerticalAlignment.Middle,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 Colour = new Colour(1, 1, 0, 0),
                 Visible = true
             };

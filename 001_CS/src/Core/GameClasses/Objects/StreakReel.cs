@@ -1,4 +1,3 @@
-using CS.Core.GameClasses.Presentation;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.Reels;
 using Kraken.Core.Layout;

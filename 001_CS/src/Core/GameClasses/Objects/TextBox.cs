@@ -1,16 +1,8 @@
-using CS.Core.Loader;
-using CS.Core.Loader.Elements.AssetElement;
-using CS.Core.Loader.Elements.ConfigurationElement.Blocks;
-using CS.Core.Loader.Elements.ConfigurationElement.Configs;
 using Kraken.Core;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Io;
 using Kraken.Core.Layout;
 using CS.Core.GameClasses.Controller;
-using CS.Core.GameClasses.Data;
-using CS.Core.GameClasses.Helper;
-using CS.Core.GameClasses.Stats;
 using Kraken.Core.GameLogic;
 using System;
 using System.Collections.Generic;
@@ -46,8 +38,8 @@ namespace CS.Core.GameClasses.Objects
                 Height = _Container.Height,
                 Alpha = 0,
                 Scale = 0.7f,
-                HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                VerticalAlign = Sprite.VerticalAlignment.Middle,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 Visible = true
             };
             _CurrentDisplayState = DisplayStates.STATIC;

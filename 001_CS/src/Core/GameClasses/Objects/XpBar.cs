@@ -92,8 +92,8 @@ namespace CS.Core.GameClasses.Objects
             _LevelNumber = new TextPrinter(LayoutOrders.GetZValue("XpBarText"), 
                 "Graphics/Fonts/OutlinedFont")
             {
-                HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                VerticalAlign = Sprite.VerticalAlignment.Middle,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 ParentAnchor = Anchor.GetAnchorByName("XpBarOverlayC"),
                 Scale = 0.55f,
                 Text = "0",
@@ -419,8 +419,8 @@ namespace CS.Core.GameClasses.Objects
             Value = value;
             _Sprite.SetPosition(957, 172);
             _Sprite.Z = LayoutOrders.GetZValue("XpFruit");
-            _Sprite.HorizontalAlign = Sprite.HorizontalAlignment.Center;
-            _Sprite.VerticalAlign = Sprite.VerticalAlignment.Middle;
+            _Sprite.HorizontalAlign = Sprite.HorizontalAlignment.CENTER;
+            _Sprite.VerticalAlign = Sprite.VerticalAlignment.CENTER;
             _Sprite.Visible = true;
             AddSprite(_Sprite);
             _Direction = Game.MainSceneInstance.XpBar.GetCenterPosition() -

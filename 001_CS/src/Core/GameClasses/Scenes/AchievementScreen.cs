@@ -1,4 +1,3 @@
-using CS.Core.GameClasses.Interface;
 using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
@@ -9,7 +8,6 @@ using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Language;
 using Kraken.Core.Layout;
-using Kraken.Core.Maths.Maths.Easings;
 using Kraken.Core.Social;
 using System;
 using System.Collections.Generic;
@@ -75,8 +73,8 @@ namespace CS.Core.GameClasses.Scenes
             _UserCredit = new TextPrinter(LayoutOrders.GetZValue("AchievementCredit"),
                                                             "Graphics/Fonts/OutlinedFont")
             {
-                HorizontalAlign = Sprite.HorizontalAlignment.Left,
-                VerticalAlign = Sprite.VerticalAlignment.Middle,
+                HorizontalAlign = Sprite.HorizontalAlignment.LEFT,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 TextContainer = Container.GetContainerByName("AchievementCreditContainer"),
                 HorizontalSpacing = -4
             };
@@ -132,7 +130,7 @@ namespace CS.Core.GameClasses.Scenes
                        Scale = 0.8f,
                    };
                    lvlNameTxt.Visible = true;
-                   lvlNameTxt.VerticalAlign = Sprite.VerticalAlignment.Middle;
+                   lvlNameTxt.VerticalAlign = Sprite.VerticalAlignment.CENTER;
                    lvlNameTxt.ClipperState = true;
                    lvlNameTxt.ClipperBounds = new Vector4((int)_AchievementList.ParentAnchor.X, (int)_AchievementList.ParentAnchor.Y, 1744, 816);
                    // Multi-level names are format strings that take the current target value.
@@ -169,8 +167,8 @@ namespace CS.Core.GameClasses.Scenes
                                                             "Graphics/Fonts/OutlinedFont")
             {
                 ParentAnchor = Anchor.GetAnchorByName("AchievementCompleteContainerC"),
-                HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                VerticalAlign = Sprite.VerticalAlignment.Middle,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 Text = amountAchieved.ToString() + "/" + LEVELS_PER_THEME.ToString(),
             };
             userScore.Visible = true;

@@ -43,8 +43,8 @@ namespace CS.Core.GameClasses.Scenes
 
 			TextPrinter _credits = new TextPrinter(LayoutOrders.GetZValue("HelpBtn"), "Graphics/Fonts/OutlinedFont")
 				{
-					HorizontalAlign = Sprite.HorizontalAlignment.Left,
-					VerticalAlign = Sprite.VerticalAlignment.Center,
+					HorizontalAlign = Sprite.HorizontalAlignment.LEFT,
+					VerticalAlign = Sprite.VerticalAlignment.CENTER,
 					TextContainer = Container.GetContainerByName("HelpCreditContainer"),
 					HorizontalSpacing = -4.0f,
 					Visible = true

@@ -52,8 +52,8 @@ namespace CS.Core.GameClasses.Scenes
 
 				TextPrinter _credits = new TextPrinter(LayoutOrders.GetZValue("LeaderboardElementText"), "Graphics/Fonts/OutlinedFont")
 					{
-						HorizontalAlign = Sprite.HorizontalAlignment.Left,
-						VerticalAlign = Sprite.VerticalAlignment.Center,
+						HorizontalAlign = Sprite.HorizontalAlignment.LEFT,
+						VerticalAlign = Sprite.VerticalAlignment.CENTER,
 						TextContainer = Container.GetContainerByName("LeaderboardCreditContainer"),
 						HorizontalSpacing = -4.0f,
 						Visible = true
@@ -65,8 +65,8 @@ namespace CS.Core.GameClasses.Scenes
 
 				_LeaderboardStatus = new TextPrinter(LayoutOrders.GetZValue("LeaderboardStatusTxt"), "Graphics/Fonts/OutlinedFont")
 					{
-						HorizontalAlign = Sprite.HorizontalAlignment.Center,
-						VerticalAlign = Sprite.VerticalAlignment.Center,
+						HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+						VerticalAlign = Sprite.VerticalAlignment.CENTER,
 						ParentAnchor = Anchor.GetAnchorByName("LeaderboardScreenContainerC"),
 						Scale = 1.0f,
 						Visible = false
@@ -220,7 +220,7 @@ namespace CS.Core.GameClasses.Scenes
 							(int)_LeaderboardList.ParentAnchor.Y,
 							1744.0f,
 							816.0f),
-						HorizontalAlign = Sprite.HorizontalAlignment.Right,
+						HorizontalAlign = Sprite.HorizontalAlignment.RIGHT,
 						Scale = 0.6f,
 						XOffset = -40.0f,
 						YOffset = 15.0f,

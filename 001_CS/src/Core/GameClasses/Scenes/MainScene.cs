@@ -13,14 +13,13 @@ using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined.Input;
+using static Kraken.Core.Events.Defined.Input;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Language;
 using Kraken.Core.Layout;
 using Kraken.Core.Platform;
-using Kraken.Core.Universal_Targeted_Update_Interface;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.GameLogic.States.BuiltIn;
@@ -505,8 +504,8 @@ namespace CS.Core.GameClasses.Scenes
             StakeTextPrinter = new TextPrinter(LayoutOrders.GetZValue("StakeText"),
                                                "Graphics/Fonts/OutlinedFont")
                                    {
-                                       HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                                       VerticalAlign = Sprite.VerticalAlignment.Center,
+                                       HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                                       VerticalAlign = Sprite.VerticalAlignment.CENTER,
                                        ParentAnchor = Anchor.GetAnchorByName("StakeTextContainerC"),
                                        Visible = true,
                                        Text = currentStakeString,
@@ -613,8 +612,8 @@ namespace CS.Core.GameClasses.Scenes
             UsersCredit = new TextPrinter(LayoutOrders.GetZValue("CreditText"),
                                     "Graphics/Fonts/OutlinedFont")
                 {
-                    HorizontalAlign = Sprite.HorizontalAlignment.Left,
-                    VerticalAlign = Sprite.VerticalAlignment.Center,
+                    HorizontalAlign = Sprite.HorizontalAlignment.LEFT,
+                    VerticalAlign = Sprite.VerticalAlignment.CENTER,
                     Visible = true,
                     Text = string.Format("{0:n0}", (int)PalGateway.ActivePal.GetCreditBank(true)),
                     HorizontalSpacing = -4,
@@ -625,8 +624,8 @@ namespace CS.Core.GameClasses.Scenes
             PointsPrinter = new TextPrinter(LayoutOrders.GetZValue("CreditText"),
                                             "Graphics/Fonts/OutlinedFont")
             {
-                HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                VerticalAlign = Sprite.VerticalAlignment.Center,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 Text = "0",
                 Scale = 0.7f,
                 Colour = new Colour(1, 1, 0, 1),
@@ -641,7 +640,7 @@ namespace CS.Core.GameClasses.Scenes
             _CurrentRtpPrinter = new TextPrinter(99, TextureManager.GetDebugFontAddress())
                                 {
                                     Text = "Current RTP: " + Game.GameModel.GetRtp(),
-                                    HorizontalAlign = Sprite.HorizontalAlignment.Right,
+                                    HorizontalAlign = Sprite.HorizontalAlignment.RIGHT,
                                     Position = new Vector2(1920, 0),
                                     Visible = false
                                 };
@@ -650,7 +649,7 @@ namespace CS.Core.GameClasses.Scenes
             _CompensatorLevelPrinter = new TextPrinter(99, TextureManager.GetDebugFontAddress())
                                        {
                                            Text = "Current Compensator Level: " + Game.GameModel.GetCompensatorLevel(),
-                                           HorizontalAlign = Sprite.HorizontalAlignment.Right,
+                                           HorizontalAlign = Sprite.HorizontalAlignment.RIGHT,
                                            Position = new Vector2(1920, 20),
                                            Visible = false
                                        };
@@ -674,8 +673,8 @@ namespace CS.Core.GameClasses.Scenes
             "Graphics/GameWide/BottomBar/STAKE_LOCK.png")
             {
                 ParentAnchor = Anchor.GetAnchorByName("StakeTextContainerC"),
-                HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                VerticalAlign = Sprite.VerticalAlignment.Center,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
             };
             AddObjectToScene(_StakeLock);
 
@@ -683,8 +682,8 @@ namespace CS.Core.GameClasses.Scenes
                                                 "Graphics/Fonts/OutlinedFont")
             {
                 ParentAnchor = Anchor.GetAnchorByName("StakeTextContainerC"),
-                HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                VerticalAlign = Sprite.VerticalAlignment.Center,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 Text = Game.GameModel.NextLevelUnlockStake + "",
                 Scale = 0.675f,
                 YOffset = 20f,

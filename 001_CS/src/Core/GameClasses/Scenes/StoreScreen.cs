@@ -92,8 +92,8 @@ namespace CS.Core.GameClasses.Scenes
 			// User credit
 			_UserCredit = new TextPrinter(LayoutOrders.GetZValue("StoreElementText"), "Graphics/Fonts/OutlinedFont")
 			{
-				HorizontalAlign = Sprite.HorizontalAlignment.Left,
-				VerticalAlign = Sprite.VerticalAlignment.Middle,
+				HorizontalAlign = Sprite.HorizontalAlignment.LEFT,
+				VerticalAlign = Sprite.VerticalAlignment.CENTER,
 				TextContainer = Container.GetContainerByName("StoreCreditContainer"),
 				HorizontalSpacing = -4
 			};
@@ -103,8 +103,8 @@ namespace CS.Core.GameClasses.Scenes
 			// Status text
 			_StoreStatus = new TextPrinter(LayoutOrders.GetZValue("StoreStatusTxt"), "Graphics/Fonts/OutlinedFont")
 			{
-				HorizontalAlign = Sprite.HorizontalAlignment.Center,
-				VerticalAlign = Sprite.VerticalAlignment.Middle,
+				HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+				VerticalAlign = Sprite.VerticalAlignment.CENTER,
 				ParentAnchor = Anchor.GetAnchorByName("StoreScreenContainerC"),
 				Scale = 1.0f,
 				Visible = true,

@@ -7,7 +7,7 @@ using CS.Core.GameClasses.Objects.WorldMap;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using static Kraken.Core.Events.Defined;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;

@@ -2,18 +2,16 @@ using System.Collections.Generic;
 using System.Timers;
 using CS.Core.GameClasses.Objects;
 using CS.Core.GameClasses.Objects.HelpPages;
-using CS.Core.GameClasses.Objects.Reels;
 using CS.Core.GameClasses.Scenes;
 using Kraken;
 using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined.Input;
+using static Kraken.Core.Events.Defined.Input;
 using Kraken.Core.Graphics.Animation;
 using Kraken.Core.Graphics.Animation.Actions;
 using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Graphics.Text;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.GameLogic.States.BuiltIn;
@@ -95,9 +93,9 @@ namespace CS.Core.GameClasses.States
                         page.AddNewLine(new Vector2(715, 297), new Vector2(716, 379));
                         page.AddTextPrinter(LanguageManager.GetString("HelpPage1Reelset"), new Vector2(228, 337), BODY_SCALE);
                         page.AddNewLine(new Vector2(369, 423), new Vector2(780, 659));
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage1Level"), new Vector2(30, 531), BODY_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage1Level"), new Vector2(30, 531), BODY_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.AddNewLine(new Vector2(396, 556), new Vector2(904, 766));
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage1Stake"), new Vector2(115, 606), BODY_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage1Stake"), new Vector2(115, 606), BODY_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.AddNewLine(new Vector2(364, 631), new Vector2(709, 769));
                         page.AddTextPrinter(LanguageManager.GetString("HelpPage1Options"), new Vector2(170, 734), BODY_SCALE);
                         page.AddNewLine(new Vector2(243, 756), new Vector2(472, 786));
@@ -118,9 +116,9 @@ namespace CS.Core.GameClasses.States
                         HelpPage page = new HelpPage(LanguageManager.GetString("HelpPage2Title"), _CenterPosition, _ClipperWidth, _ClipperHeight);
                         page.AddImage("Graphics/HelpScreen/HelpPage2.png", new Vector2(38, 164));
                         page.AddTextPrinter(LanguageManager.GetString("HelpPage2Desc"), new Vector2(_ClipperWidth / 2, 88), BODY_SCALE);
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage2Nine"), new Vector2(645, 258), BONUS_SCALE, Sprite.HorizontalAlignment.Left);
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage2Three"), new Vector2(872, 487), BONUS_SCALE, Sprite.HorizontalAlignment.Left);
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage2Four"), new Vector2(1005, 707), BONUS_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage2Nine"), new Vector2(645, 258), BONUS_SCALE, Sprite.HorizontalAlignment.LEFT);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage2Three"), new Vector2(872, 487), BONUS_SCALE, Sprite.HorizontalAlignment.LEFT);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage2Four"), new Vector2(1005, 707), BONUS_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.Position = position;
                         return page;
                     }
@@ -129,15 +127,15 @@ namespace CS.Core.GameClasses.States
                         HelpPage page = new HelpPage(LanguageManager.GetString("HelpPage3Title"), _CenterPosition, _ClipperWidth, _ClipperHeight);
                         page.AddImage("Graphics/HelpScreen/HelpPage3.png", new Vector2(467, 316));
                         page.AddTextPrinter(LanguageManager.GetString("HelpPage3Desc"), new Vector2(_ClipperWidth / 2, 88), BODY_SCALE);
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3Pos"), new Vector2(38, 392), BODY_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3Pos"), new Vector2(38, 392), BODY_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.AddNewLine(new Vector2(329, 421), new Vector2(573, 536));
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3Game"), new Vector2(73, 645), BODY_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3Game"), new Vector2(73, 645), BODY_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.AddNewLine(new Vector2(326, 668), new Vector2(526, 668));
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3Prizes"), new Vector2(1490, 652), BODY_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3Prizes"), new Vector2(1490, 652), BODY_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.AddNewLine(new Vector2(1488, 672), new Vector2(1242, 621));
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3Fruit"), new Vector2(1463, 459), BODY_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3Fruit"), new Vector2(1463, 459), BODY_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.AddNewLine(new Vector2(1459, 478), new Vector2(1290, 462));
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3World"), new Vector2(1440, 328), BODY_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage3World"), new Vector2(1440, 328), BODY_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.AddNewLine(new Vector2(1440, 352), new Vector2(1287, 389));
                         return page;
                     }
@@ -147,13 +145,13 @@ namespace CS.Core.GameClasses.States
                         page.AddImage("Graphics/HelpScreen/HelpPage4.png", new Vector2(481, 333));
 
                         page.AddTextPrinter(LanguageManager.GetString("HelpPage4Desc"), new Vector2(_ClipperWidth / 2, 88), BODY_SCALE);
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage4Win"), new Vector2(139, 389), BODY_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage4Win"), new Vector2(139, 389), BODY_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.AddNewLine(new Vector2(338, 416), new Vector2(496, 455));
                         page.AddTextPrinter(LanguageManager.GetString("HelpPage4Tomato"), new Vector2(246, 698), BODY_SCALE);
                         page.AddNewLine(new Vector2(451, 748), new Vector2(827, 736));
                         page.AddTextPrinter(LanguageManager.GetString("HelpPage4Crank"), new Vector2(1536, 606), BODY_SCALE);
                         page.AddNewLine(new Vector2(1446, 600), new Vector2(1271, 481));
-                        page.AddTextPrinter(LanguageManager.GetString("HelpPage4Score"), new Vector2(1451, 391), BODY_SCALE, Sprite.HorizontalAlignment.Left);
+                        page.AddTextPrinter(LanguageManager.GetString("HelpPage4Score"), new Vector2(1451, 391), BODY_SCALE, Sprite.HorizontalAlignment.LEFT);
                         page.AddNewLine(new Vector2(1444, 416), new Vector2(978, 427));
                         return page;
                     }
@@ -276,7 +274,7 @@ namespace CS.Core.GameClasses.States
             _CurrentHelpScreen.EnableButtons(false);
             // The fade lasts 500 ms. Buttons are disabled first so no page change can start while
             // the screen is closing.
-            GameStateService.StartState(new Fader(this, null, ZalmeLio.FromMilliseconds(500)));
+            GameStateService.StartState(new Fader(this, null, TimeSpan.FromMilliseconds(500)));
 
             AudioManager.PlayAudio("Button-Other");
         }

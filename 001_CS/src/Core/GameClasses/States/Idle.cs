@@ -15,21 +15,16 @@ namespace CS.Core.GameClasses.States
     using Kraken.Core;
     using Kraken.Core.Assets;
     using Kraken.Core.Audio;
-    using Kraken.Core.Environment;
     using Kraken.Core.Events;
     using Kraken.Core.GameLogic.States;
     using Kraken.Core.Graphics;
     using Kraken.Core.Graphics.Animation;
     using Kraken.Core.Graphics.Animation.Actions;
-    using Kraken.Core.Graphics.Particle;
     using Kraken.Core.Graphics.Sprites;
-    using Kraken.Core.Graphics.Text;
     using Kraken.Core.Input;
 	using Kraken.Core.Language;
-    using Kraken.Core.Maths.Curves;
     using Kraken.Core.Platform;
 	using Kraken.Core.Platform.Analytics;
-    using Kraken.Core.Time;
 
 	using OpenTK;
     #endregion

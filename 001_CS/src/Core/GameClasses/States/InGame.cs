@@ -12,11 +12,7 @@ namespace CS.Core.GameClasses.States
 
 	using Kraken.Core.GameLogic.States;
     using Kraken.Core.Graphics;
-    using Kraken.Core.Graphics.Text;    
     using Kraken.Core.Language;
-    using Kraken.Core.Model;
-    using Kraken.Core.Time;
-    using Kraken.Core.Utils;
 	using Kraken.Core;
 
 	using GameClasses.Objects;

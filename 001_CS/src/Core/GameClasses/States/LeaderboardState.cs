@@ -16,7 +16,6 @@ namespace CS.Core.GameClasses.States
     using Kraken.Core.Graphics.Sprites;
     using Kraken.Core.Input;
     using Kraken.Core.Platform.Analytics;
-    using Kraken.Core.Time;
 
     using OpenTK;
     #endregion

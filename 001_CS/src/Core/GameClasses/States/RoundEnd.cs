@@ -5,7 +5,7 @@ using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined.Input;
+using static Kraken.Core.Events.Defined.Input;
 using Kraken.Core.Language;
 using Kraken.Core.Platform;
 using Kraken.Core.Platform.Analytics;

@@ -1,16 +1,12 @@
-using CS.Core.GameClasses.Interface;
-using CS.Core.GameClasses.Interface.MapNodes;
 using CS.Core.GameClasses.Scenes;
 using Kraken.Core;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.GameLogic.States.BuiltIn;
 using Kraken.Core.Graphics.Animation.Actions;
-using Kraken.Core.Graphics.Animation.Actions.Movement;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Layout;
-using Kraken.Core.Maths.Maths.Easings;
 using Kraken.Core.Platform.Analytics;
 using System;
 using System.Collections.Generic;
@@ -18,7 +14,7 @@ using OpenTK;
 using Kraken.Core.Audio;
 using Kraken.Core.Assets;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined.Input;
+using static Kraken.Core.Events.Defined.Input;
 
 namespace CS.Core.GameClasses.States
 {

@@ -3,8 +3,8 @@ using Android.Hardware;
 using Android.Runtime;
 using Kraken.Android.Input;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
-using Kraken.Core.UsefulThings;
+using static Kraken.Core.Events.Defined;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Android.Input.SensorHandlers
 {

@@ -2,9 +2,7 @@ using System;
 using Kraken.Core.Events;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Graphics;
-using Kraken.Core.Graphics.Animations;
 using Kraken.Core.Input;
-using Kraken.Core.Math;
 using Kraken.Core.Platform;
 using ButtonState = Kraken.Core.Input.Button.ButtonState;
 

@@ -1,5 +1,5 @@
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using static Kraken.Core.Events.Defined;
 using Kraken.Core.Platform;
 
 namespace Kraken.Core.GameLogic.Misc

@@ -119,9 +119,9 @@ namespace Kraken.Core.GameLogic.Reels
             lock (this)
             {
                 // With four pips step is 1/3, so pips sit at 0, 1/3, 2/3 and all of (height -
-                // pipHeight) below Y. With one pip step is infinite and 0 * infinity gives NaN;
-                // with none the loop does nothing.
-                float step = 1f / (_Pips.Count - 1);
+                // pipHeight) below Y. One pip gets a step of 0 and sits at the top; with none the
+                // loop does nothing.
+                float step = _Pips.Count > 1 ? 1f / (_Pips.Count - 1) : 0f;
                 // Order follows the dictionary's enumeration order, not the ids.
                 Pip[] pips = _Pips.Values.ToArray();
                 for (int i = 0; i < _Pips.Count; i++)

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
-using Kraken.Core.Animations;
 using Kraken.Core.Assets;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.ErrorManagement.Exceptions;
-using Kraken.Core.Initialisation;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
 using Logger = Kraken.Core.ErrorManagement.Logger;
@@ -296,9 +294,9 @@ namespace Kraken.Core.GameLogic.Reels
                 return;
             }
 
-            // The spin ends only once every reel reports NOTSPINNING; a single reel still moving
+            // The spin ends only once every reel reports STOPPED; a single reel still moving
             // keeps the whole set spinning.
-            if (_Reels == null || _Reels.Any(r => r.GetCurrentSpinState() != SpinState.NOTSPINNING))
+            if (_Reels == null || _Reels.Any(r => r.GetCurrentSpinState() != Reel.SpinState.STOPPED))
             {
                 return;
             }

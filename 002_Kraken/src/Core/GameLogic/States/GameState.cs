@@ -2,8 +2,6 @@ using System;
 using Kraken.Core.Events;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Language;
-using Kraken.Core.Resources;
-using Kraken.Core.Resources.Text;
 
 namespace Kraken.Core.GameLogic.States
 {

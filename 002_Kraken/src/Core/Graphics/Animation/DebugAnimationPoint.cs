@@ -1,7 +1,6 @@
 namespace Kraken.Core.Graphics.Animation
 {
     using Kraken.Core.Assets;
-    using Kraken.Core.Assets.Atlases;
     using Kraken.Core.GameLogic;
     using Kraken.Core.Graphics.Sprites;
     using Kraken.Core.Graphics.Sprites.Primitives;

@@ -6,8 +6,7 @@ using System.Linq;
 using Kraken.Core.Assets;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Interfaces;
-using Kraken.Core.Primitives.Bases;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Graphics.Shaders
 {

@@ -5,12 +5,10 @@ using System.Linq;
 using System.Xml.Linq;
 using Kraken.Core.Assets;
 using Kraken.Core.ErrorManagement.Exceptions;
-using Kraken.Core.ErrorManagement.Warning;
 using Kraken.Core.GameLogic;
-using Kraken.Core.Graphics.Particles;
 using Kraken.Core.Graphics.Sprites;
 using OpenTK;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Graphics.Sprites
 {

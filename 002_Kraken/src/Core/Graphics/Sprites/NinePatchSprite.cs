@@ -476,7 +476,7 @@ namespace Kraken.Core.Graphics.Sprites
 				{
 					// Polys are built relative to the container's top-left and then moved to its
 					// absolute anchor position.
-					p.UpdatePosition(new Vector3(_SpriteContainer.TopLeftAnchor.GetAbsolutePosition(), 0));
+					p.UpdatePosition(new Vector3(_SpriteContainer.TopLeftAnchor.GetAbsolutePosition()));
 					_DrawnPolys.Add(p);
 				}
 				// _DrawnTl is cached for the bounds checks. It assumes that part 0 is the top-left
@@ -654,7 +654,7 @@ namespace Kraken.Core.Graphics.Sprites
 			get { return _ScaleOrigin.Xy; }
 			set
 			{
-				_ScaleOrigin = new Vector3(value, 0);
+				_ScaleOrigin = new Vector3(value);
 				_BufferedScaleMatrixInvalid = true;
 			}
 		}
@@ -785,7 +785,7 @@ namespace Kraken.Core.Graphics.Sprites
 			{
 				// The scale origin is made relative to this part's offset, so all nine parts scale
 				// about one shared point.
-				Poly temp = Poly.FromComplex(new Vector3(_Offset, 0), _Size.X, _Size.Y, 0, Vector3.Zero, _Scale, new Vector3(scaleOrigin - _Offset, 0));
+				Poly temp = Poly.FromComplex(new Vector3(_Offset), _Size.X, _Size.Y, 0, Vector3.Zero, _Scale, new Vector3(scaleOrigin - _Offset));
 				temp.UvTl = new Vector2h(_Uvs.TopLeft().X, _Uvs.TopLeft().Y);
 				temp.UvTr = new Vector2h(_Uvs.TopRight().X, _Uvs.TopRight().Y);
 				temp.UvBl = new Vector2h(_Uvs.BottomLeft().X, _Uvs.BottomLeft().Y);

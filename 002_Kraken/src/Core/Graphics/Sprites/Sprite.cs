@@ -11,16 +11,16 @@ using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Input;
-using Kraken.Core.Layers;
 using Kraken.Core.Layout;
 using OpenTK;
+using GraphicsException = Kraken.Core.ErrorManagement.Exceptions.GraphicsException;
 
 namespace Kraken.Core.Graphics.Sprites
 {
 	/// <summary>
 	/// A sprite is some textured quad with a position in the world, and size on the screen.
 	/// </summary>
-	public class Sprite : GameObject, IComparable<Sprite>, IAlphable, IDisposable, IRotatable, IScalable, IColourable, IInputListener, INameable
+	public class Sprite : GameObject, IComparable<Sprite>, IAlphable, Interfaces.IDisposable, IRotatable, IScalable, IColourable, IInputListener, INameable
 	{
 
 		public enum HorizontalAlignment
@@ -95,6 +95,10 @@ namespace Kraken.Core.Graphics.Sprites
 		/// to the type that method stored, so a key holding any other boxed type throws
 		/// InvalidCastException.
 		/// </summary>
+		public Sprite(XElement node) : this(XMLToParsedPackage(node))
+		{
+		}
+
 		public Sprite(ParsedPackage package, bool registerUpdatable = false) : base(package, registerUpdatable, true)
 		{
 			// Colour parts gather here and are applied once after the loop, because each Colour
@@ -991,10 +995,10 @@ namespace Kraken.Core.Graphics.Sprites
 			_BakedPositionTr = new Vector3(_BakedPositionBr.X, _BakedPositionTl.Y, 0);
 			_BakedPositionBl = new Vector3(_BakedPositionTl.X, _BakedPositionBr.Y, 0);
 
-			_BakedPositionTl = Vector3.Transform(_BakedPositionTl, _BufferedOverallMatrix);
-			_BakedPositionTr = Vector3.Transform(_BakedPositionTr, _BufferedOverallMatrix);
-			_BakedPositionBl = Vector3.Transform(_BakedPositionBl, _BufferedOverallMatrix);
-			_BakedPositionBr = Vector3.Transform(_BakedPositionBr, _BufferedOverallMatrix);
+			_BakedPositionTl = Vector3.TransformPosition(_BakedPositionTl, _BufferedOverallMatrix);
+			_BakedPositionTr = Vector3.TransformPosition(_BakedPositionTr, _BufferedOverallMatrix);
+			_BakedPositionBl = Vector3.TransformPosition(_BakedPositionBl, _BufferedOverallMatrix);
+			_BakedPositionBr = Vector3.TransformPosition(_BakedPositionBr, _BufferedOverallMatrix);
 		}
 
 
@@ -1813,10 +1817,10 @@ namespace Kraken.Core.Graphics.Sprites
 					_Mtx *= Matrix4.CreateTranslation(-scaleOrigin)*Matrix4.CreateScale(scaleX, scaleY, 1)*Matrix4.CreateTranslation(scaleOrigin);
 				}
 				_Mtx *= Matrix4.CreateTranslation(translation);
-				Tl = Vector3.Transform(Tl, _Mtx);
-				Br = Vector3.Transform(Br, _Mtx);
-				Tr = Vector3.Transform(Tr, _Mtx);
-				Bl = Vector3.Transform(Bl, _Mtx);
+				Tl = Vector3.TransformPosition(Tl, _Mtx);
+				Br = Vector3.TransformPosition(Br, _Mtx);
+				Tr = Vector3.TransformPosition(Tr, _Mtx);
+				Bl = Vector3.TransformPosition(Bl, _Mtx);
 			}
 
 			public void UpdatePosition(Vector3 translation, Matrix4 rotationMatrix, Matrix4 scaleMatrix)
@@ -1825,20 +1829,20 @@ namespace Kraken.Core.Graphics.Sprites
 				_Mtx *= rotationMatrix;
 				_Mtx *= scaleMatrix;
 				_Mtx *= Matrix4.CreateTranslation(translation);
-				Tl = Vector3.Transform(Tl, _Mtx);
-				Br = Vector3.Transform(Br, _Mtx);
-				Tr = Vector3.Transform(Tr, _Mtx);
-				Bl = Vector3.Transform(Bl, _Mtx);
+				Tl = Vector3.TransformPosition(Tl, _Mtx);
+				Br = Vector3.TransformPosition(Br, _Mtx);
+				Tr = Vector3.TransformPosition(Tr, _Mtx);
+				Bl = Vector3.TransformPosition(Bl, _Mtx);
 			}
 
 			public void UpdatePosition(Vector3 translation, Matrix4 customIdentityMatrix)
 			{
 				_Mtx = customIdentityMatrix;
 				_Mtx *= Matrix4.CreateTranslation(translation);
-				Tl = Vector3.Transform(Tl, _Mtx);
-				Br = Vector3.Transform(Br, _Mtx);
-				Tr = Vector3.Transform(Tr, _Mtx);
-				Bl = Vector3.Transform(Bl, _Mtx);
+				Tl = Vector3.TransformPosition(Tl, _Mtx);
+				Br = Vector3.TransformPosition(Br, _Mtx);
+				Tr = Vector3.TransformPosition(Tr, _Mtx);
+				Bl = Vector3.TransformPosition(Bl, _Mtx);
 			}
 
 			public Poly DeepCopy()

@@ -1200,13 +1200,13 @@ namespace Kraken.Core.Graphics.Sprites {
 				for ( int j = 0; j < t.PolyStore.Count; j++ ) {
 					Poly p = t.PolyStore[j];
 					Vector3 scaleOrigin = new Vector3( this._PrinterWidth * this._ScaleOriginXPercent, this._PrinterHeight * this._ScaleOriginYPercent, 0.0f ) +
-											new Vector3( scaleVec, 0f );
+											new Vector3(scaleVec);
 					// The rotation origin is shifted back by the line's alignment offset, so every
 					// line turns about the same point of the whole block and not about its own
 					// left edge.
 					Vector3 rotationOrigin = new Vector3( this._PrinterWidth * this._RotationOriginXPercent - lengthAddition, this._PrinterHeight * this._RotationOriginYPercent, 0f );
 					p.UpdatePosition(
-										new Vector3( tempX, baseYPos, 1f ) + new Vector3( rotationVec, 0f ), //Position
+										new Vector3( tempX, baseYPos, 1f ) + new Vector3(rotationVec), //Position
 						this.Rotation, //Rotation
 						rotationOrigin, //RotationOrigin
 						scale.X, //Scale X

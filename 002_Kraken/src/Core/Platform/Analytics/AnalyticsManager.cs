@@ -2,7 +2,7 @@ using Kraken.Core.ErrorManagement;
 using Kraken.Core.Platform.IAP;
 using System;
 using System.Collections.Generic;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Platform.Analytics
 {
@@ -70,7 +70,7 @@ namespace Kraken.Core.Platform.Analytics
             return _AnalyticsHandler != null && _SessionStarted;
         }
 
-        public static void LogEvent(string eventName, IEnumerable<Tuple<string, string>> parameters)
+        public static void LogEvent(string eventName, IEnumerable<Tuple<string, string>> parameters = null)
         {
             if (_AnalyticsHandler == null)
             {

@@ -3,7 +3,7 @@ using Kraken.Core.GameLogic;
 using Kraken.Core.Platform.Analytics;
 using System;
 using System.Collections.Generic;
-using UsefulThings;
+using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Core.Platform.IAP
 {

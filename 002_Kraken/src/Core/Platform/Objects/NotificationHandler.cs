@@ -1,4 +1,5 @@
 using System;
+using AbstractDispose = Kraken.Core.Object;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,6 +1,7 @@
 using Kraken.Core.Platform.IAP;
 using Sbatman.Serialize;
 using System;
+using AbstractDispose = Kraken.Core.Object;
 using System.Collections.Generic;
 using System.Threading;
 using Kraken.Core.GameLogic;

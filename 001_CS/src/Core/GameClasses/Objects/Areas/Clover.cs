@@ -140,8 +140,8 @@ namespace CS.Core.GameClasses.Objects.Areas
                               ClipperState = true,
                               ClipperBounds = new Vector4(parentAnchor.X - (bounds.Width / 2), parentAnchor.Y - bounds.Height, bounds.Width, bounds.Height),
                               ParentAnchor = parentAnchor,
-                              HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                              VerticalAlign = Sprite.VerticalAlignment.Centre
+                              HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                              VerticalAlign = Sprite.VerticalAlignment.CENTER
                           };
             AddSprite(_Sprite);
 
@@ -222,8 +222,8 @@ namespace CS.Core.GameClasses.Objects.Areas
 
             _Sprite.Visible = true;
             _Sprite.ClipperState = true;
-            _Sprite.HorizontalAlign = Sprite.HorizontalAlignment.Center;
-            _Sprite.VerticalAlign = Sprite.VerticalAlignment.Centre;
+            _Sprite.HorizontalAlign = Sprite.HorizontalAlignment.CENTER;
+            _Sprite.VerticalAlign = Sprite.VerticalAlignment.CENTER;
             _Sprite.Position = Position;
             _Sprite.SetClipperBounds((int)_ScreenOffset.X, (int)_ScreenOffset.Y, (int)window.GetWidth(), (int)window.GetHeight());
             AddSprite(_Sprite);

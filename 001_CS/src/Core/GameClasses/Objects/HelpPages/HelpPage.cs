@@ -102,7 +102,7 @@ namespace CS.Core.GameClasses.Objects.HelpPages
         public void AddTextPrinter(string text,
                                    Vector2 offset,
                                    float scale,
-                                   Sprite.HorizontalAlignment horizonAlign = Sprite.HorizontalAlignment.Centre)
+                                   Sprite.HorizontalAlignment horizonAlign = Sprite.HorizontalAlignment.CENTER)
         {
             //Create TextPrinter and store it
             var textPrinter = new TextPrinter(LayoutOrders.GetZValue("HelpPageText"),
@@ -113,7 +113,7 @@ namespace CS.Core.GameClasses.Objects.HelpPages
                                   Offset = offset,
                                   Scale = scale,
                                   HorizontalAlign = horizonAlign,
-                                  TextAlign = TextPrinter.TextAlignment.Centre
+                                  TextAlign = TextPrinter.TextAlignment.CENTER
                               };
             textPrinter.Visible = true;
             textPrinter.ClipperState = true;

@@ -1,26 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CS.Core.GameClasses.BaseClasses;
-using CS.Core.GameClasses.GlobalDefines;
-using CS.Core.GameClasses.Managers;
 using CS.Core.GameClasses.Objects.Areas;
-using CS.Core.GameClasses.Objects.Map.ImageSplits;
-using CS.Core.GameClasses.Objects.Particles;
 using CS.Core.GameClasses.Objects.Scroll;
-using CS.Core.GameClasses.Objects.Scroll.Content;
-using CS.Core.GameClasses.Objects.Slot;
 using CS.Core.Shaders;
 using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
-using Kraken.Core.Camera;
 using Kraken.Core.Graphics.Animation;
 using Kraken.Core.Graphics.Animation.Actions;
-using Kraken.Core.Graphics.Particles;
 using Kraken.Core.Graphics.Shaders;
 using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Graphics.Text;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
@@ -842,8 +832,8 @@ namespace CS.Core.GameClasses.Objects.Map
 				TextureManager.GetTexture(_FruitPrefix + GetFruitAssetName(_FruitType) + ".png", true), 0, 0, true)
 			{
 				ParentAnchor = _MapArea.TopLeftAnchor,
-				HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-				VerticalAlign = Sprite.VerticalAlignment.Bottom,
+				HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+				VerticalAlign = Sprite.VerticalAlignment.BOTTOM,
 				Offset = _InitialPosition
 			};
 
@@ -858,8 +848,8 @@ namespace CS.Core.GameClasses.Objects.Map
 				TextureManager.GetTexture(@"Graphics/GameWide/Symbols/SymbolShadow.png", true), 0, 0, true)
 			{
 				ParentAnchor = _MapArea.TopLeftAnchor,
-				HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-				VerticalAlign = Sprite.VerticalAlignment.Centre,
+				HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+				VerticalAlign = Sprite.VerticalAlignment.CENTER,
 				Offset = _InitialPosition - new Vector2(0, -5),
 				Visible = Type != MapType.SPACE
 			};
@@ -1142,8 +1132,8 @@ namespace CS.Core.GameClasses.Objects.Map
 				TextureManager.GetTexture(_FruitPrefix + GetFruitAssetName(_FruitType) + ".png", true), 0, 0, true)
 			{
 				ParentAnchor = _MapArea.TopLeftAnchor,
-				HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-				VerticalAlign = Sprite.VerticalAlignment.Bottom,
+				HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+				VerticalAlign = Sprite.VerticalAlignment.BOTTOM,
 				Offset = newOffset
 			};
 			PlayerFruit.Visible = true;

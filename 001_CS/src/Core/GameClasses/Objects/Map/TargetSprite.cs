@@ -62,8 +62,8 @@ namespace CS.Core.GameClasses.Objects.Map
             Target = new Sprite(z, TextureManager.GetTexture(textureName))
                      {
                          ParentAnchor = parentAnchor,
-                         HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-                         VerticalAlign = Sprite.VerticalAlignment.Centre,
+                         HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                         VerticalAlign = Sprite.VerticalAlignment.CENTER,
                          Offset = targetOffset
                      };
             Target.Visible = true;
@@ -73,8 +73,8 @@ namespace CS.Core.GameClasses.Objects.Map
             _MultiplierTextPrinter = new TextPrinter(z, "Graphics/Fonts/OutlinedFont", null)
                                      {
                                          ParentAnchor = parentAnchor,
-                                         HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-                                         VerticalAlign = Sprite.VerticalAlignment.Centre,
+                                         HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                                         VerticalAlign = Sprite.VerticalAlignment.CENTER,
                                          Offset = targetOffset + new Vector2(0, multOffset),
                                          Text = string.Format("{0}", Game.GameModel.GetCurrentStake()*multiplier),
                                          Scale = _ScoreScale,
@@ -91,8 +91,8 @@ namespace CS.Core.GameClasses.Objects.Map
             _ScoreTextPrinter = new TextPrinter(z, "Graphics/Fonts/OutlinedFont", null)
                                 {
                                     ParentAnchor = parentAnchor,
-                                    HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-                                    VerticalAlign = Sprite.VerticalAlignment.Centre,
+                                    HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                                    VerticalAlign = Sprite.VerticalAlignment.CENTER,
                                     Offset = targetOffset + new Vector2(0, SCORE_Y_OFFSET),
                                     Text = score.ToString(),
                                     Scale = TEXT_SCALE,

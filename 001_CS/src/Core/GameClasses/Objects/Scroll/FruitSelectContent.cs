@@ -1,9 +1,8 @@
 namespace CS.Core.GameClasses.Objects.Scroll
 {
     using CS.Core.GameClasses.Controller;
-    using CS.Core.GameClasses.Game;
     using CS.Core.GameClasses.Objects.Map;
-    using CS.Core.GameClasses.Scenes.MainScene;
+    using static CS.Core.GameClasses.Scenes.MainScene;
     using Kraken.Core.Assets;
     using Kraken.Core.Audio;
     using Kraken.Core.Events;
@@ -15,7 +14,6 @@ namespace CS.Core.GameClasses.Objects.Scroll
     using Kraken.Core.Layout;
     using Kraken.Core.Platform;
     using Kraken.Core.Platform.Analytics;
-    using Kraken.Core.Scene;
     using OpenTK;
     using System;
     using System.Collections.Generic;
@@ -651,7 +649,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
                 // BUTTON_FADE_DURATION, the back button fades in and only then takes input. Total
                 // wait before the back button is usable is 0.5 + lock animation + 0.5 + 0.4 + 0.5
                 // seconds.
-                new TimedCallback(ZalmeLio.FromSeconds(FADE_DURATION), delegate
+                new TimedCallback(TimeSpan.FromSeconds(FADE_DURATION), delegate
                 {
                     backup1Fruit.LockSprite.Visible = true;
                     backup1Fruit.LockSprite.Alpha = 1.0F;
@@ -672,7 +670,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
                             AnimationController.AddAlphaAction(backup1Fruit.FruitSprite, 1.0F, 0.35F, FADE_DURATION,
                                 TAction.AnimType.None, delegate
                                 {
-                                    new TimedCallback(ZalmeLio.FromSeconds(BUTTON_FADE_DURATION), delegate
+                                    new TimedCallback(TimeSpan.FromSeconds(BUTTON_FADE_DURATION), delegate
                                     {
                                         AnimationController.AddAlphaAction(_BackBtn, 0.0F, 1.0F, FADE_DURATION, TAction.AnimType.None, delegate
                                             {

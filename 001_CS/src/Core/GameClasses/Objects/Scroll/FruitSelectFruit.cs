@@ -49,7 +49,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
             {
                 Z = LayoutOrders.GetZValue("ScrollFruitLock"),
                 HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
-                VerticalAlign = Sprite.VerticalAlignment.MIDDLE,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 ParentAnchor = Anchor.GetAnchorByName(lockAnchorName),
                 Offset = _LockAnimOffset,
                 Alpha = LOCK_ALPHA,

@@ -6,7 +6,7 @@ using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined.GameLogic;
+using static Kraken.Core.Events.Defined.GameLogic;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.GameLogic.States.BuiltIn;

@@ -1,6 +1,6 @@
 using Kraken.Core;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined.GameLogic;
+using static Kraken.Core.Events.Defined.GameLogic;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.Misc;
 using Kraken.Core.GameLogic.States;
@@ -175,7 +175,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 			TwitterCreditText = new Sprite(zVal, OPTIONS_ROOT + "Sharing_Credit_Text.png")
 			{
 				ParentAnchor = Anchor.GetAnchorByName("TwitterBtnContainerC"),
-				HorizontalAlign = Sprite.HorizontalAlignment.Center,
+				HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
 				YOffset = 112f,
 				ClipperState = true,
 				Visible = true,
@@ -184,7 +184,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 			FacebookCreditText = new Sprite(zVal, OPTIONS_ROOT + "Sharing_Credit_Text.png")
 			{
 				ParentAnchor = Anchor.GetAnchorByName("FacebookBtnContainerC"),
-				HorizontalAlign = Sprite.HorizontalAlignment.Center,
+				HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
 				YOffset = 112f,
 				ClipperState = true,
 				Visible = true,

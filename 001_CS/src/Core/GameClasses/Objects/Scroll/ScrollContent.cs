@@ -53,7 +53,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
                 ParentAnchor = Anchor.GetAnchorByName("ScrollTitleC"),
                 Scale = 0.9f,
                 HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
-                VerticalAlign = Sprite.VerticalAlignment.MIDDLE,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 ClipperState = true
                 ,
                 Text = defaultText
@@ -70,7 +70,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
                 ParentAnchor = Anchor.GetAnchorByName("ScrollLogoC"),
                 ClipperState = true,
                 HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
-                VerticalAlign = Sprite.VerticalAlignment.MIDDLE,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 Scale = 0,
                 Visible = false
             };

@@ -6,7 +6,6 @@ using Kraken.Core.Assets;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics.Animation;
 using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Graphics.Sprites.Text.Rendering;
 using Kraken.Core.Layout;
 using OpenTK;
 using Math = System.Math;

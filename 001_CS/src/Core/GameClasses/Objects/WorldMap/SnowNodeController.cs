@@ -8,7 +8,6 @@ using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Animation;
 using Kraken.Core.Graphics.Animation.Actions;
 using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Graphics.Sprites.Text.Rendering;
 using Kraken.Core.Input;
 using Kraken.Core.Layout;
 using OpenTK;

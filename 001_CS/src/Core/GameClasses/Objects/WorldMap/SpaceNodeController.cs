@@ -9,7 +9,6 @@ using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Animation;
 using Kraken.Core.Graphics.Animation.Actions;
 using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Graphics.Sprites.Text.Rendering;
 using Kraken.Core.Layout;
 using OpenTK;
 using Math = System.Math;
@@ -56,7 +55,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
                 {
                     ParentAnchor = parentAnchor,
                     Visible = true,
-                    VerticalAlign = Sprite.VerticalAlignment.Middle,
+                    VerticalAlign = Sprite.VerticalAlignment.CENTER,
                     XOffset = defaultPosition.X,
                     YOffset = defaultPosition.Y,
                     Rotation = (float)Math.Acos(dot),
@@ -131,8 +130,8 @@ namespace CS.Core.GameClasses.Objects.WorldMap
                 {
                     Visible = true,
                     ParentAnchor = parentAnchor,
-                    HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                    VerticalAlign = Sprite.VerticalAlignment.Middle,
+                    HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                    VerticalAlign = Sprite.VerticalAlignment.CENTER,
                     Offset = Offset,
                     Z = LayoutOrders.GetZValue ("WorldMapAmbient")
                 };

@@ -9,7 +9,6 @@ using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Animation;
 using Kraken.Core.Graphics.Animation.Actions;
 using Kraken.Core.Graphics.Sprites;
-using Kraken.Core.Graphics.Sprites.Text.Rendering;
 using Kraken.Core.Input;
 using OpenTK;
 

@@ -99,7 +99,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
             {
                 ParentAnchor = worldMap.ParentAnchor,
                 YOffset = _Lock.YOffset + 130,
-                HorizontalAlign = Sprite.HorizontalAlignment.Centre,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
                 XOffset = _Lock.XOffset + (_Lock.Width / 2f),
                 Scale = 1.3f,
                 Text = level.ToString(),

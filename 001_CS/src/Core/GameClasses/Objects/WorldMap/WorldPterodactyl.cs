@@ -105,8 +105,8 @@ namespace CS.Core.GameClasses.Objects.WorldMap
             {
                 Visible = true,
                 ParentAnchor = parentAnchor,
-                HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-                VerticalAlign = Sprite.VerticalAlignment.Centre,
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                VerticalAlign = Sprite.VerticalAlignment.CENTER,
                 Offset = _TopLeft,
                 ScaleX = -0.7f,
                 ScaleY = 0.7f

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Google.Apis.Services;
-using Kraken.Core.UsefulThings;
+using static Kraken.Core.UsefulThings;
 using Newtonsoft.Json;
 
 namespace IxdeLia.Apis.Crazyslots.v1

@@ -7,7 +7,6 @@ using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
 using Kraken.Core.Platform.IAP;
-using Kraken.Core.Tasks;
 
 namespace Shared.GameClasses.Objects.Store
 {
@@ -25,7 +24,7 @@ namespace Shared.GameClasses.Objects.Store
 			ParentAnchor = anchor;
 			Credit = credit;
 
-			_PriceContainer = new Container(product.ID + "-Container-" + anchor.Name, anchor, 278, 81, 80, 260, Container.HAlignment.Left, Container.VAlignment.Top);
+			_PriceContainer = new Container(product.ID + "-Container-" + anchor.Name, anchor, 278, 81, 80, 260, Container.HAlignment.LEFT, Container.VAlignment.TOP);
 
 			var fileName = product.ID == "uk.co.fenveren.kraken.crazyslots.cp3" ? "Graphics/StoreScreen/plus.png" : "Graphics/StoreScreen/Regular.png";
 
@@ -38,7 +37,7 @@ namespace Shared.GameClasses.Objects.Store
 			AddSprite(new TextPrinter(LayoutOrders.GetZValue("StoreElementText" + zSuffix), "Graphics/Fonts/OutlinedFont")
 				{
 					ParentAnchor = anchor,
-					HorizontalAlign = Sprite.HorizontalAlignment.Centre,
+					HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
 					Offset = new OpenTK.Vector2(215, 63),
 					Text = string.Format("{0:n0}", Credit),
 					Scale = 0.77f,
@@ -48,7 +47,7 @@ namespace Shared.GameClasses.Objects.Store
 			AddSprite(new Sprite(LayoutOrders.GetZValue("StoreElementBanner" + zSuffix), "Graphics/StoreScreen/banner.png")
 				{
 					ParentAnchor = anchor,
-					HorizontalAlign = Sprite.HorizontalAlignment.Centre,
+					HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
 					Offset = new OpenTK.Vector2(215, 271),
 					Width = 411f,
 					Visible = true
@@ -57,7 +56,7 @@ namespace Shared.GameClasses.Objects.Store
 			AddSprite(new Sprite(LayoutOrders.GetZValue("StoreElementImage" + zSuffix), itemAsset)
 				{
 					ParentAnchor = anchor,
-					HorizontalAlign = Sprite.HorizontalAlignment.Centre,
+					HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
 					Offset = new OpenTK.Vector2(215, 139),
 					Width = 175f,
 					Height = 175f,
@@ -68,7 +67,7 @@ namespace Shared.GameClasses.Objects.Store
 					new TextPrinter(LayoutOrders.GetZValue("StoreElementBannerText" + zSuffix), "Graphics/Fonts/OutlinedFont")
 					{
 						TextContainer = _PriceContainer,
-						HorizontalAlign = Sprite.HorizontalAlignment.Centre,
+						HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
 						Text = string.Format("{0} {1}", (long)product.Price / 100d, product.CurrencyCode),
 						Colour = Colour.White,
 						Visible = true

@@ -6,7 +6,7 @@ using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
 using Kraken.Core.Events;
-using Kraken.Core.Events.Defined;
+using static Kraken.Core.Events.Defined;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Animation;
@@ -63,8 +63,8 @@ namespace Shared.GameClasses.Objects.Store
 					TextContainer = Container.GetContainerByName("StorePopupPurchasingContainer"),
 					Text = "",
 					Visible = false,
-					HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-					VerticalAlign = Sprite.VerticalAlignment.Middle,
+					HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+					VerticalAlign = Sprite.VerticalAlignment.CENTER,
 				};
 
 			AddSprite(_PurchasingText);
@@ -74,8 +74,8 @@ namespace Shared.GameClasses.Objects.Store
 				{
 					ParentAnchor = ParentAnchor,
 					Visible = false,
-					HorizontalAlign = Sprite.HorizontalAlignment.Centre,
-					VerticalAlign = Sprite.VerticalAlignment.Bottom,
+					HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+					VerticalAlign = Sprite.VerticalAlignment.BOTTOM,
 					Offset = new Vector2(357f, FRUIT_Y)
 				};
 

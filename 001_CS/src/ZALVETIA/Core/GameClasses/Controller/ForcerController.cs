@@ -5,19 +5,19 @@ using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
 using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
-using ZALVETIA.Core.Global;
+using CS.Core.Global;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Assets;
-using ZALVETIA.Core.GameClasses.Objects.Map;
+using CS.Core.GameClasses.Objects.Map;
 
 #nullable disable
 
-namespace ZALVETIA.Core.GameClasses.Controller
+namespace CS.Core.GameClasses.Controller
 {
     /// <summary>
     /// Forcer Menu for cheats and testing.
     /// </summary>
-    public class ForcerController : IUpdateable, IDisposable
+    public class ForcerController : IUpdateable, System.IDisposable
     {
         #region - - Constants - -
 
@@ -461,8 +461,8 @@ namespace ZALVETIA.Core.GameClasses.Controller
                     null)
                 {
                     // The placeholder text is replaced by UpdateTextPrinters before first display.
-                    HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                    VerticalAlign = Sprite.VerticalAlignment.Middle,
+                    HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                    VerticalAlign = Sprite.VerticalAlignment.CENTER,
                     X = SYMBOL_TEXT_PRINTER_X_POS,
                     Y = SYMBOL_TEXT_PRINTER_Y_POS,
                     Text = "TEST MESSAGE",
@@ -473,8 +473,8 @@ namespace ZALVETIA.Core.GameClasses.Controller
                     TextureManager.GetDebugFontAddress(),
                     null)
                 {
-                    HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                    VerticalAlign = Sprite.VerticalAlignment.Middle,
+                    HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                    VerticalAlign = Sprite.VerticalAlignment.CENTER,
                     X = SYMBOL_TEXT_PRINTER_X_POS,
                     Y = SYMBOL_TEXT_PRINTER_Y_POS + SYMBOL_TEXT_PRINTER_Y_OFFSET,
                     Text = "TEST MESSAGE",
@@ -485,8 +485,8 @@ namespace ZALVETIA.Core.GameClasses.Controller
                     TextureManager.GetDebugFontAddress(),
                     null)
                 {
-                    HorizontalAlign = Sprite.HorizontalAlignment.Center,
-                    VerticalAlign = Sprite.VerticalAlignment.Middle,
+                    HorizontalAlign = Sprite.HorizontalAlignment.CENTER,
+                    VerticalAlign = Sprite.VerticalAlignment.CENTER,
                     X = SYMBOL_TEXT_PRINTER_X_POS,
                     Y = SYMBOL_TEXT_PRINTER_Y_POS + SYMBOL_TEXT_PRINTER_Y_OFFSET * 2,
                     Text = "TEST MESSAGE",

@@ -10,7 +10,7 @@ using Kraken.Core.GameLogic;
 using Farseer = FarseerPhysics;
 using OpenTK;
 
-namespace ZALVETIA.Core.GameClasses.Objects
+namespace CS.Core.GameClasses.Objects
 {
     /// <summary>
     /// A dynamic physics coin that rolls with device tilt and is banked through CashBox when it
@@ -106,8 +106,8 @@ namespace ZALVETIA.Core.GameClasses.Objects
             // Shifts the start point by the scaled radius on both axes, so a value-1 coin (radius
             // 30) asked for at (200, 100) starts at (170, 70).
             _Sprite.Position = initialPosition - new OpenTK.Vector2(_Radius, _Radius);
-            _Sprite.HorizontalAlign = Sprite.HorizontalAlignment.Centre;
-            _Sprite.VerticalAlign = Sprite.VerticalAlignment.Centre;
+            _Sprite.HorizontalAlign = Sprite.HorizontalAlignment.CENTER;
+            _Sprite.VerticalAlign = Sprite.VerticalAlignment.CENTER;
 
             _Sprite.Visible = true;
            

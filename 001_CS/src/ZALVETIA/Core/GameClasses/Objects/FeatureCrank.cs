@@ -14,7 +14,7 @@ using Kraken.Core.Interfaces;
 
 using OpenTK;
 
-namespace ZALVETIA.Core.GameClasses.Objects
+namespace CS.Core.GameClasses.Objects
 {
     /// <summary>
     /// A pull-down crank handle. Dragging it to the bottom fires OnCrank once, then it holds for
@@ -110,30 +110,30 @@ namespace ZALVETIA.Core.GameClasses.Objects
             _HandleBounds = new Rect(_CrankHandle.X, _CrankHandle.Y, _CrankHandle.Width * HANDLE_HITBOX_SCALE, _CrankHandle.Height * HANDLE_HITBOX_SCALE);
             switch (_CrankHandle.HorizontalAlign)
             {
-                case Sprite.HorizontalAlignment.Centre:
+                case Sprite.HorizontalAlignment.CENTER:
                     _HandleBounds.X -= _HandleBounds.Width  / 2;
                     break;
 
-                case Sprite.HorizontalAlignment.Right:
+                case Sprite.HorizontalAlignment.RIGHT:
                     _HandleBounds.X -= _HandleBounds.Width;
                     break;
 
-                case Sprite.HorizontalAlignment.Left:
+                case Sprite.HorizontalAlignment.LEFT:
                 default:
                     break;
             }
 
             switch(_CrankHandle.VerticalAlign)
             {
-                case Sprite.VerticalAlignment.Centre:
+                case Sprite.VerticalAlignment.CENTER:
                     _HandleBounds.Y -= _HandleBounds.Height / 2;
                     break;
 
-                case Sprite.VerticalAlignment.Bottom:
+                case Sprite.VerticalAlignment.BOTTOM:
                     _HandleBounds.Y -= _HandleBounds.Height;
                     break;
 
-                case Sprite.VerticalAlignment.Top:
+                case Sprite.VerticalAlignment.TOP:
                 default:
                     break;
             }
@@ -154,8 +154,8 @@ namespace ZALVETIA.Core.GameClasses.Objects
                 "Graphics/StreakFeature/Crank_Arrow.png", 0, 0, true) 
                 { 
                     ParentAnchor = _CrankHandle.ParentAnchor, 
-                    HorizontalAlign = Sprite.HorizontalAlignment.Centre, 
-                    VerticalAlign = Sprite.VerticalAlignment.Centre, 
+                    HorizontalAlign = Sprite.HorizontalAlignment.CENTER, 
+                    VerticalAlign = Sprite.VerticalAlignment.CENTER, 
                     Offset = _TopOffset,
                     Alpha = 0
                 };
@@ -252,30 +252,30 @@ namespace ZALVETIA.Core.GameClasses.Objects
 
             switch (_CrankHandle.HorizontalAlign)
             {
-                case Sprite.HorizontalAlignment.Centre:
+                case Sprite.HorizontalAlignment.CENTER:
                     _HandleBounds.X -= _HandleBounds.Width / 2;
                     break;
 
-                case Sprite.HorizontalAlignment.Right:
+                case Sprite.HorizontalAlignment.RIGHT:
                     _HandleBounds.X -= _HandleBounds.Width;
                     break;
 
-                case Sprite.HorizontalAlignment.Left:
+                case Sprite.HorizontalAlignment.LEFT:
                 default:
                     break;
             }
 
             switch (_CrankHandle.VerticalAlign)
             {
-                case Sprite.VerticalAlignment.Centre:
+                case Sprite.VerticalAlignment.CENTER:
                     _HandleBounds.Y -= _HandleBounds.Height / 2;
                     break;
 
-                case Sprite.VerticalAlignment.Bottom:
+                case Sprite.VerticalAlignment.BOTTOM:
                     _HandleBounds.Y -= _HandleBounds.Height;
                     break;
 
-                case Sprite.VerticalAlignment.Top:
+                case Sprite.VerticalAlignment.TOP:
                 default:
                     break;
             }

@@ -13,7 +13,7 @@ using Kraken.Core.Interfaces;
 
 using OpenTK;
 
-namespace ZALVETIA.Core.GameClasses.Objects
+namespace CS.Core.GameClasses.Objects
 {
     public partial class Firework : GameObject
     {
@@ -58,7 +58,7 @@ namespace ZALVETIA.Core.GameClasses.Objects
             _RocketSprite = new Sprite(z, TextureManager.GetTexture("Graphics/GameWide/Effects/STAR_PARTICLE_SINGLE.png", true))
             {
                 Position = spawnPosition,
-                HorizontalAlign = Sprite.HorizontalAlignment.Centre
+                HorizontalAlign = Sprite.HorizontalAlignment.CENTER
             };
             _RocketSprite.Visible = true;
 

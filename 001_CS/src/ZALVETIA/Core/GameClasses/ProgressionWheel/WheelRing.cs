@@ -1,5 +1,5 @@
 using System;
-using ZALVETIA.Core.GameClasses.Objects.Map;
+using CS.Core.GameClasses.Objects.Map;
 using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
@@ -12,7 +12,7 @@ using Kraken.Core.Layout;
 using OpenTK;
 using Object = Kraken.Core.Object;
 
-namespace ZALVETIA.Core.GameClasses.ProgressionWheel
+namespace CS.Core.GameClasses.ProgressionWheel
 {
     /// <summary>
     /// One ring of the prize wheel. The ring sprite and its segment sprites are turned together
@@ -86,8 +86,8 @@ namespace ZALVETIA.Core.GameClasses.ProgressionWheel
         {
             ParentAnchor = topLeftAnchor;
             _SegDist = segDist;
-            VerticalAlign = VerticalAlignment.Middle;
-            HorizontalAlign = HorizontalAlignment.Middle;
+            VerticalAlign = VerticalAlignment.CENTER;
+            HorizontalAlign = HorizontalAlignment.CENTER;
             _AnimState = SpinState.IDLE;
             _Loc = ringLoc;
             CreateSegments(numSegments);
@@ -351,8 +351,8 @@ namespace ZALVETIA.Core.GameClasses.ProgressionWheel
                         break;
                 }
                 seg.Visible = true;
-                seg.HorizontalAlign = HorizontalAlignment.Middle;
-                seg.VerticalAlign = VerticalAlignment.Middle;
+                seg.HorizontalAlign = HorizontalAlignment.CENTER;
+                seg.VerticalAlign = VerticalAlignment.CENTER;
             }
         }
 
@@ -568,8 +568,8 @@ namespace ZALVETIA.Core.GameClasses.ProgressionWheel
                             throw new ArgumentOutOfRangeException();
                     }
                     _Segs[i].Visible = Visible;
-                    _Segs[i].HorizontalAlign = HorizontalAlignment.Middle;
-                    _Segs[i].VerticalAlign = VerticalAlignment.Middle;
+                    _Segs[i].HorizontalAlign = HorizontalAlignment.CENTER;
+                    _Segs[i].VerticalAlign = VerticalAlignment.CENTER;
                     _Segs[i].Rotation = (float)(((_ActiveRotation * rotationMultiplier) + ((i) / (float)_Segs.Length) * Math.PI * 2) % (Math.PI * 2));
                     _Segs[i].Colour = dummy;
                 }

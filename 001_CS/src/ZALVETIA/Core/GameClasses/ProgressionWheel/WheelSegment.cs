@@ -2,7 +2,7 @@ using Kraken.Core.Assets;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Layout;
 
-namespace ZALVETIA.Core.GameClasses.ProgressionWheel
+namespace CS.Core.GameClasses.ProgressionWheel
 {
     /// <summary>
     /// A ring segment sprite that remembers which prize it stands for. The starting texture is

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using ZALVETIA.Core.GameClasses.Objects.Map;
-using ZALVETIA.Core.GameClasses.Controller;
+using CS.Core.GameClasses.Objects.Map;
+using CS.Core.GameClasses.Controller;
 
-namespace ZALVETIA.Core.GameClasses.ProgressionWheel
+namespace CS.Core.GameClasses.ProgressionWheel
 {
     /// <summary>
     /// The fixed segment layout of each ring.

@@ -122,8 +122,8 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
 
             // Row center: for example, a reel top at Y 100, row 2 and symbol height 50 give 100 +
             // 2*50 + 25 = 225.
-            var yValue = _ParentReelset[0].ReelContainer.Y + _SymbolPositions[0]*_ParentReelset[0].SymbolHeight() +
-                         _ParentReelset[0].SymbolHeight()/2.0f;
+            float yValue = (float)(_ParentReelset[0].ReelContainer.Y + _SymbolPositions[0]*_ParentReelset[0].SymbolHeight() +
+                         _ParentReelset[0].SymbolHeight()/2.0f);
 
             listOfverts.Add(new Vector2(_ParentReelset[0].ReelContainer.X + _ReelXOffset,yValue));
 
@@ -135,8 +135,8 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
             for (var i = 0; i < _SymbolPositions.Length; i++)
             {
                 listOfverts.Clear();
-                yValue = _ParentReelset[i].ReelContainer.Y + _SymbolPositions[i]*_ParentReelset[i].SymbolHeight() +
-                         _ParentReelset[i].SymbolHeight()/2.0f;
+                yValue = (float)(_ParentReelset[i].ReelContainer.Y + _SymbolPositions[i]*_ParentReelset[i].SymbolHeight() +
+                         _ParentReelset[i].SymbolHeight()/2.0f);
 
                 listOfverts.Add(new Vector2(_ParentReelset[i].ReelContainer.X + _ReelXOffset, yValue));
                 listOfverts.Add(new Vector2(_ParentReelset[i].ReelContainer.CenterAnchor.X, yValue));
@@ -158,8 +158,8 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
 
                 listOfverts.Add(new Vector2(_ParentReelset[i].ReelContainer.TopRightAnchor.X - _ReelXOffset, yValue));
 
-                yValue = _ParentReelset[i + 1].ReelContainer.Y + _SymbolPositions[i + 1]*_ParentReelset[i + 1].SymbolHeight() +
-                         _ParentReelset[i + 1].SymbolHeight()/2.0f;
+                yValue = (float)(_ParentReelset[i + 1].ReelContainer.Y + _SymbolPositions[i + 1]*_ParentReelset[i + 1].SymbolHeight() +
+                         _ParentReelset[i + 1].SymbolHeight()/2.0f);
 
                 listOfverts.Add(new Vector2(_ParentReelset[i + 1].ReelContainer.X + _ReelXOffset, yValue));
 

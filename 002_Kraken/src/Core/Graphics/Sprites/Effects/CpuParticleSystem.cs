@@ -7,6 +7,7 @@ using Kraken.Core.Assets;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.ErrorManagement.Exceptions;
 using OpenTK;
+using Half = OpenTK.Half;
 
 namespace Kraken.Core.Graphics.Sprites.Effects
 {
@@ -102,7 +103,7 @@ namespace Kraken.Core.Graphics.Sprites.Effects
             // after them.
             ParsedPackage package = Sprite.XMLToParsedPackage( node );
 
-            List<Tuple<String, Object>> toReturn = new List<Tuple<String, Object>>();
+            List<Tuple<String, object>> toReturn = new List<Tuple<String, object>>();
 
             //Go through each element
             foreach ( XElement element in node.Elements() )
@@ -317,7 +318,7 @@ namespace Kraken.Core.Graphics.Sprites.Effects
             bool spawnRangeExists = false;
 
             //For each bit of data
-            foreach ( Tuple<String, Object> t in package.Values )
+            foreach ( Tuple<String, object> t in package.Values )
             {
                 switch ( t.Item1 )
                 {

@@ -549,10 +549,10 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
                 linePart.StartPosition = _OriginalPositions[i];
                 linePart.EndPosition = _OriginalPositions[i + 1];
 
-                linePart.TopLeft = Vector3.Transform(A, translation);
-                linePart.TopRight = Vector3.Transform(B, translation);
-                linePart.BottomRight = Vector3.Transform(C, translation);
-                linePart.BottomLeft = Vector3.Transform(D, translation);
+                linePart.TopLeft = Vector3.TransformPosition(A, translation);
+                linePart.TopRight = Vector3.TransformPosition(B, translation);
+                linePart.BottomRight = Vector3.TransformPosition(C, translation);
+                linePart.BottomLeft = Vector3.TransformPosition(D, translation);
 
                 _DrawnPositions.Add(linePart);
                 #endregion
@@ -724,10 +724,10 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
                 // This overwrites the corners in place. It is only valid because the loop above
                 // has just rebuilt every part from the original positions; running it twice would
                 // transform twice.
-                linePart.TopLeft = Vector3.Transform(linePart.TopLeft, translation);
-                linePart.TopRight = Vector3.Transform(linePart.TopRight, translation);
-                linePart.BottomRight = Vector3.Transform(linePart.BottomRight, translation);
-                linePart.BottomLeft = Vector3.Transform(linePart.BottomLeft, translation);
+                linePart.TopLeft = Vector3.TransformPosition(linePart.TopLeft, translation);
+                linePart.TopRight = Vector3.TransformPosition(linePart.TopRight, translation);
+                linePart.BottomRight = Vector3.TransformPosition(linePart.BottomRight, translation);
+                linePart.BottomLeft = Vector3.TransformPosition(linePart.BottomLeft, translation);
             }
             #endregion
 

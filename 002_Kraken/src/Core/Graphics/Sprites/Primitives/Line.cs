@@ -203,10 +203,10 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
 
             _DrawnLine = new LinePart
             {
-                TopLeft = Vector3.Transform(topLeft, transformMatrix),
-                TopRight = Vector3.Transform(topRight, transformMatrix),
-                BottomRight = Vector3.Transform(bottomRight, transformMatrix),
-                BottomLeft = Vector3.Transform(bottomLeft, transformMatrix)
+                TopLeft = Vector3.TransformPosition(topLeft, transformMatrix),
+                TopRight = Vector3.TransformPosition(topRight, transformMatrix),
+                BottomRight = Vector3.TransformPosition(bottomRight, transformMatrix),
+                BottomLeft = Vector3.TransformPosition(bottomLeft, transformMatrix)
             };
 
             // These span from the rotated TopLeft to BottomRight and can be negative. The scale
@@ -237,10 +237,10 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
             // not around the screen origin.
             transformMatrix *= Matrix4.CreateTranslation(new Vector3(X, Y, 0));
 
-            _DrawnLine.TopLeft = Vector3.Transform(_DrawnLine.TopLeft, transformMatrix);
-            _DrawnLine.TopRight = Vector3.Transform(_DrawnLine.TopRight, transformMatrix);
-            _DrawnLine.BottomRight = Vector3.Transform(_DrawnLine.BottomRight, transformMatrix);
-            _DrawnLine.BottomLeft = Vector3.Transform(_DrawnLine.BottomLeft, transformMatrix);
+            _DrawnLine.TopLeft = Vector3.TransformPosition(_DrawnLine.TopLeft, transformMatrix);
+            _DrawnLine.TopRight = Vector3.TransformPosition(_DrawnLine.TopRight, transformMatrix);
+            _DrawnLine.BottomRight = Vector3.TransformPosition(_DrawnLine.BottomRight, transformMatrix);
+            _DrawnLine.BottomLeft = Vector3.TransformPosition(_DrawnLine.BottomLeft, transformMatrix);
 
             _BufferedTranslateMatrixInvalid = false;
         }

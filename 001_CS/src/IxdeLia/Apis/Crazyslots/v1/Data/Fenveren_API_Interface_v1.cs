@@ -1,6 +1,6 @@
 using System;
 using Google.Apis.Services;
-using Kraken.Core.UsefulThings;
+using static Kraken.Core.UsefulThings;
 using Newtonsoft.Json;
 using IxdeLia.Apis.Crazyslots.v1.Data;
 using Google.Apis;
