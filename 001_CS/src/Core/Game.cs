@@ -48,8 +48,8 @@ namespace CS.Core
         /// </summary>
         protected Game() : base(_Guid, false, false)
         {
-            EventsService.DefineEvent(OnGameStart, EventsService.EventType.FrameBound);
-            EventsService.DefineEvent(OnGameEnd, EventsService.EventType.FrameBound);
+            EventsService.DefineEvent(OnGameStart, EventsService.EventType.GAME);
+            EventsService.DefineEvent(OnGameEnd, EventsService.EventType.GAME);
         }
 
         #endregion
@@ -519,8 +519,8 @@ namespace CS.Core
             // Stake and fruit change events must be defined before any object created below
             // subscribes to them. The FruitType setter only fires when OnFruitChange is
             // registered.
-            EventsService.DefineEvent(GameEvents.OnStakeChange, EventsService.EventType.FrameBound);
-            EventsService.DefineEvent(GameEvents.OnFruitChange, EventsService.EventType.FrameBound);
+            EventsService.DefineEvent(GameEvents.OnStakeChange, EventsService.EventType.GAME);
+            EventsService.DefineEvent(GameEvents.OnFruitChange, EventsService.EventType.GAME);
 
             CreateGlobals();
 
@@ -530,14 +530,14 @@ namespace CS.Core
             ConvertUnits.SetDisplayUnitToSimUnitRatio(324f);
             // Mobile uses Earth gravity of 9.81. Other modes use the lower 1.62.
             PhysicsWorld.GetWorld().Gravity = (Microsoft.Xna.Framework.Vector2) new Vector2(0f,
-                (CurrentGameMode == GameMode.MOBILE) ? 9.81f : 1.62f);
+                (CurrentGameMode == GameMode.ANDROID) ? 9.81f : 1.62f);
 
             MainSceneInstance = new MainScene {Visible = false};
 
             ScrollInstance = new CS.Core.GameClasses.Objects.Scroll.Scroll();
 
             // Placeholder level until LoadSettings replaces it from saved settings.
-            VolLevel = VolumeLevel.AMPLE;
+            VolLevel = VolumeLevel.FULL;
 
             PopupController = new AchievementPopupController();
 

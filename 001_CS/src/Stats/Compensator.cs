@@ -124,8 +124,8 @@ namespace CS.Stats
             }
             catch (Exception e)
             {
-                Logger.Log(Logger.LogType.LogInternal, "Loading CompensatorData failed");
-                Logger.Log(Logger.LogType.LogInternal, e);
+                Logger.Log(Logger.LogType.DEBUG, "Loading CompensatorData failed");
+                Logger.Log(Logger.LogType.DEBUG, e);
                 return false;
             }
         }

@@ -49,6 +49,11 @@ namespace CS.Stats
             return Reels.Count;
         }
 
+        public bool IsReelPopulated(int reel)
+        {
+            return reel < Reels.Count;
+        }
+
         public Reel GetReel(int reel)
         {
             return Reels[reel];

@@ -1,5 +1,7 @@
 #region
 
+using Activity = global::Android.App.Activity;
+
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -15,7 +17,6 @@ using Android.Support.V4.App;
 using Android.Support.V4.Content;
 using Android.Util;
 using Android.Views;
-using Android.Views.InputMethods;
 using Android.Widget;
 using Kraken.Android.Graphics;
 using Kraken.Android.Input.SensorHandlers;

@@ -25,14 +25,15 @@ namespace Kraken.Android
 			Kraken.Core.SystemTypes.AnalyticsHandler = typeof(AnalyticsHandler);
 			Kraken.Core.SystemTypes.SocialHandler = typeof(SocialHandler);
 			Kraken.Core.SystemTypes.RenderEngine = typeof(RenderEngine);
-			Kraken.Core.SystemTypes.AudioManager = typeof(AudioManager);
+			Kraken.Core.SystemTypes.AudioHandler = typeof(AudioManager);
 			Kraken.Core.SystemTypes.AudioPlayer = typeof(AudioPlayer);
 			// Pal is the only slot filled from the Platform.Pals namespace; the name Android here
 			// refers to that class, not the namespace.
 			Kraken.Core.SystemTypes.Pal = typeof(Platform.Pals.Android);
 			Kraken.Core.SystemTypes.GLFunctions = typeof(GLFunctions);
 			Kraken.Core.SystemTypes.IO = typeof(Io);
-			Kraken.Core.SystemTypes.PurchaseHandler = typeof(AndroidPurchaseHandler);
+			Kraken.Core.SystemTypes.PurchaseHandler = typeof(PurchaseHandler);
+			Kraken.Core.SystemTypes.ShaderHandler = typeof(Kraken.Core.Graphics.Shaders.GLShaderHandler);
 		}
 	}
 

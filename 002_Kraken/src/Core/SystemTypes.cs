@@ -16,6 +16,7 @@ namespace Kraken.Core
         public static Type RenderEngine;
         public static Type ShaderHandler;
         public static Type AudioHandler;
+        public static Type AudioPlayer;
         public static Type Pal;
         public static Type GLFunctions;
         public static Type IO;

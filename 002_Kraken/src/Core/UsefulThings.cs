@@ -124,6 +124,10 @@ namespace Kraken.Core
         {
             public bool AllMembers;
             public bool Conditional;
+
+            public PreserveAttribute() { }
+
+            public PreserveAttribute(bool allMembers) { AllMembers = allMembers; }
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace ZalmeLio
 	/// com/tune/TuneDeeplinkListener
 	/// </java-name>
 	[global::Android.Runtime.Register ("com/tune/TuneDeeplinkListener", "", "ZalmeLio.ITuneDeeplinkListenerInvoker")]
-	public interface ITuneDeeplinkListener : IJavaObject, IDisposable {
+	public partial interface ITuneDeeplinkListener : IJavaObject, IDisposable {
 		/// <summary>
 		///   <para>Called when the deeplink has failed to load.</para>
 		/// </summary>

@@ -4,17 +4,7 @@ using Android.Runtime;
 
 namespace ZalmeLio {
 	// Metadata.xml XPath interface reference: path="/api/package[@name='com.tune']/interface[@name='TuneDeeplinkListener']"
-	[Register ("com/tune/TuneDeeplinkListener", "", "ZalmeLio.ITuneDeeplinkListenerInvoker")]
 	public partial interface ITuneDeeplinkListener : IJavaObject {
-		
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneDeeplinkListener']/method[@name='didFailDeeplink' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-		[Register ("didFailDeeplink", "(Ljava/lang/String;)V", "GetDidFailDeeplink_Ljava_lang_String_Handler:ZalmeLio.ITuneDeeplinkListenerInvoker, ZalmeLio")]
-		void DidFailDeeplink (string p0);
-
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneDeeplinkListener']/method[@name='didReceiveDeeplink' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-		[Register ("didReceiveDeeplink", "(Ljava/lang/String;)V", "GetDidReceiveDeeplink_Ljava_lang_String_Handler:ZalmeLio.ITuneDeeplinkListenerInvoker, ZalmeLio")]
-		void DidReceiveDeeplink (string p0);
-
 	}
 
 	// Metadata.xml XPath interface reference: path="/api/package[@name='com.tune']/interface[@name='TuneDeeplinkListener']"

@@ -15,7 +15,7 @@ namespace ZalmeLio
 	/// com/tune/TuneListener
 	/// </java-name>
 	[global::Android.Runtime.Register ("com/tune/TuneListener", "", "ZalmeLio.ITuneListenerInvoker")]
-	public interface ITuneListener : IJavaObject, IDisposable {
+	public partial interface ITuneListener : IJavaObject, IDisposable {
 		/// <java-name>
 		/// didFailWithError
 		/// </java-name>

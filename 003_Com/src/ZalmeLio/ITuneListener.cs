@@ -4,21 +4,7 @@ using Android.Runtime;
 
 namespace ZalmeLio {
 	// Metadata.xml XPath interface reference: path="/api/package[@name='com.tune']/interface[@name='TuneListener']"
-	[Register ("com/tune/TuneListener", "", "ZalmeLio.ITuneListenerInvoker")]
 	public partial interface ITuneListener : IJavaObject {
-		
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneListener']/method[@name='didFailWithError' and count(parameter)=1 and parameter[1][@type='org.json.JSONObject']]"
-		[Register ("didFailWithError", "(Lorg/json/JSONObject;)V", "GetDidFailWithError_Lorg_json_JSONObject_Handler:ZalmeLio.ITuneListenerInvoker, ZalmeLio")]
-		void DidFailWithError (global::Org.Json.JSONObject p0);
-
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneListener']/method[@name='didSucceedWithData' and count(parameter)=1 and parameter[1][@type='org.json.JSONObject']]"
-		[Register ("didSucceedWithData", "(Lorg/json/JSONObject;)V", "GetDidSucceedWithData_Lorg_json_JSONObject_Handler:ZalmeLio.ITuneListenerInvoker, ZalmeLio")]
-		void DidSucceedWithData (global::Org.Json.JSONObject p0);
-
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneListener']/method[@name='enqueuedActionWithRefId' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-		[Register ("enqueuedActionWithRefId", "(Ljava/lang/String;)V", "GetEnqueuedActionWithRefId_Ljava_lang_String_Handler:ZalmeLio.ITuneListenerInvoker, ZalmeLio")]
-		void EnqueuedActionWithRefId (string p0);
-
 	}
 
 	// Metadata.xml XPath interface reference: path="/api/package[@name='com.tune']/interface[@name='TuneListener']"

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 
 using Android.Runtime;
-using Android.Locations;
 using Java.Interop;
 using Java.Lang;
 using Java.Util;
@@ -12,14 +11,12 @@ using Com.Tune.MA.Model;
 
 namespace ZalmeLio
 {
-    [global::Android.Runtime.RegisterAttribute ("com/tune/Tune", DoNotGenerateAcw=true)]
     public partial class Tune : global::Java.Lang.Object {
         /// <summary>
         /// This wrapper binds the Java class com/tune/Tune. DoNotGenerateAcw means no Java callable
         /// wrapper is emitted for this type itself. Each cb_ field caches the delegate that Java
         /// uses to reach a managed override, and it is built on first request.
         /// </summary>
-        static Delegate cb_setUserName_Ljava_lang_String_;
 #pragma warning disable 0169
         /// <summary>
         /// Java finds this method by name through the connector string of a Register attribute.
@@ -72,9 +69,25 @@ namespace ZalmeLio
                 } finally {
                 }
             }
+            [Register ("setUserName", "(Ljava/lang/String;)V", "GetSetUserName_Ljava_lang_String_Handler")]
+            set {
+                if (id_setUserName_Ljava_lang_String_ == IntPtr.Zero)
+                    id_setUserName_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setUserName", "(Ljava/lang/String;)V");
+                IntPtr native_value = JNIEnv.NewString (value);
+                try {
+                    JValue* __args = stackalloc JValue [1];
+                    __args [0] = new JValue (native_value);
+
+                    if (((global::Java.Lang.Object) this).GetType () == ThresholdType)
+                        JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_setUserName_Ljava_lang_String_, __args);
+                    else
+                        JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setUserName", "(Ljava/lang/String;)V"), __args);
+                } finally {
+                    JNIEnv.DeleteLocalRef (native_value);
+                }
+            }
         }
 
-        static Delegate cb_addEventToQueue_Ljava_lang_String_Ljava_lang_String_Lorg_json_JSONObject_Z;
 #pragma warning disable 0169
         static Delegate GetAddEventToQueue_Ljava_lang_String_Ljava_lang_String_Lorg_json_JSONObject_ZHandler ()
         {
@@ -100,7 +113,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_checkForDeferredDeeplink_Lcom_tune_TuneDeeplinkListener_;
 #pragma warning disable 0169
         static Delegate GetCheckForDeferredDeeplink_Lcom_tune_TuneDeeplinkListener_Handler ()
         {
@@ -135,7 +147,6 @@ namespace ZalmeLio
             }
         }
 
-        static Delegate cb_clearAllCustomProfileVariables;
 #pragma warning disable 0169
         static Delegate GetClearAllCustomProfileVariablesHandler ()
         {
@@ -173,7 +184,6 @@ namespace ZalmeLio
             }
         }
 
-        static Delegate cb_clearCustomProfileVariable_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetClearCustomProfileVariable_Ljava_lang_String_Handler ()
         {
@@ -190,7 +200,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_didUserManuallyDisablePush;
 #pragma warning disable 0169
         static Delegate GetDidUserManuallyDisablePushHandler ()
         {
@@ -226,7 +235,6 @@ namespace ZalmeLio
             }
         }
 
-        static Delegate cb_dumpQueue;
 #pragma warning disable 0169
         static Delegate GetDumpQueueHandler ()
         {
@@ -260,7 +268,6 @@ namespace ZalmeLio
             }
         }
 
-        static Delegate cb_getCustomProfileDate_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetGetCustomProfileDate_Ljava_lang_String_Handler ()
         {
@@ -280,7 +287,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_getCustomProfileGeolocation_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetGetCustomProfileGeolocation_Ljava_lang_String_Handler ()
         {
@@ -298,7 +304,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_getCustomProfileNumber_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetGetCustomProfileNumber_Ljava_lang_String_Handler ()
         {
@@ -316,7 +321,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_getCustomProfileString_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetGetCustomProfileString_Ljava_lang_String_Handler ()
         {
@@ -336,7 +340,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_getValueForHookById_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetGetValueForHookById_Ljava_lang_String_Handler ()
         {
@@ -356,7 +359,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_initAll_Ljava_lang_String_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetInitAll_Ljava_lang_String_Ljava_lang_String_Handler ()
         {
@@ -374,7 +376,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_makeRequest_Ljava_lang_String_Ljava_lang_String_Lorg_json_JSONObject_;
 #pragma warning disable 0169
         static Delegate GetMakeRequest_Ljava_lang_String_Ljava_lang_String_Lorg_json_JSONObject_Handler ()
         {
@@ -398,7 +399,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_measureEvent_Lcom_tune_TuneEvent_;
 #pragma warning disable 0169
         static Delegate GetMeasureEvent_Lcom_tune_TuneEvent_Handler ()
         {
@@ -417,7 +417,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_measureEvent_I;
 #pragma warning disable 0169
         static Delegate GetMeasureEvent_IHandler ()
         {
@@ -435,7 +434,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_measureEvent_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetMeasureEvent_Ljava_lang_String_Handler ()
         {
@@ -452,7 +450,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_measureSession;
 #pragma warning disable 0169
         static Delegate GetMeasureSessionHandler ()
         {
@@ -487,7 +484,6 @@ namespace ZalmeLio
             }
         }
 
-        static Delegate cb_onFirstPlaylistDownloaded_Lcom_tune_ma_model_TuneCallback_;
 #pragma warning disable 0169
         static Delegate GetOnFirstPlaylistDownloaded_Lcom_tune_ma_model_TuneCallback_Handler ()
         {
@@ -510,7 +506,6 @@ namespace ZalmeLio
         /// The J suffix marks the extra long parameter. It keeps this overload apart from the
         /// one-argument callback version above, each with its own cached delegate.
         /// </summary>
-        static Delegate cb_onFirstPlaylistDownloaded_Lcom_tune_ma_model_TuneCallback_J;
 #pragma warning disable 0169
         static Delegate GetOnFirstPlaylistDownloaded_Lcom_tune_ma_model_TuneCallback_JHandler ()
         {
@@ -530,7 +525,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_onPowerHooksChanged_Lcom_tune_ma_model_TuneCallback_;
 #pragma warning disable 0169
         static Delegate GetOnPowerHooksChanged_Lcom_tune_ma_model_TuneCallback_Handler ()
         {
@@ -549,7 +543,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_registerCustomProfileDate_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetRegisterCustomProfileDate_Ljava_lang_String_Handler ()
         {
@@ -566,7 +559,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_registerCustomProfileDate_Ljava_lang_String_Ljava_util_Date_;
 #pragma warning disable 0169
         static Delegate GetRegisterCustomProfileDate_Ljava_lang_String_Ljava_util_Date_Handler ()
         {
@@ -590,7 +582,6 @@ namespace ZalmeLio
         }
 #pragma warning restore 0169
 
-        static Delegate cb_registerCustomProfileGeolocation_Ljava_lang_String_;
 #pragma warning disable 0169
         static Delegate GetRegisterCustomProfileGeolocation_Ljava_lang_String_Handler ()
         {
@@ -611,7 +602,6 @@ namespace ZalmeLio
         /// As with the other caches, the handler's name must match the connector string in the
         /// corresponding Register attribute, or Java cannot reach managed overrides.
         /// </summary>
-        static Delegate cb_registerCustomProfileGeolocation_Ljava_lang_String_Lcom_tune_TuneLocation_;
 #pragma warning disable 0169
         static Delegate GetRegisterCustomProfileGeolocation_Ljava_lang_String_Lcom_tune_TuneLocation_Handler ()
         {

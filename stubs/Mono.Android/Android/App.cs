@@ -48,8 +48,6 @@ namespace Android.App
 
 		public IWindowManager WindowManager { get; } = new WindowManagerImpl();
 
-		public Java.Lang.Class Class => new Java.Lang.Class(GetType());
-
 		public bool IsFinishing { get; private set; }
 
 		public int ContentViewId { get; private set; }
@@ -122,6 +120,7 @@ namespace Android.App
 		protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 
 		public virtual bool OnTouchEvent(MotionEvent e) { return false; }
+		public virtual bool DispatchTouchEvent(MotionEvent e) { return OnTouchEvent(e); }
 		public virtual void OnBackPressed() { Finish(); }
 		public virtual void OnConfigurationChanged(Content.Res.Configuration newConfig) { }
 		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Content.PM.Permission[] grantResults) { }

@@ -4,6 +4,7 @@ using Android.Runtime;
 
 namespace Java.Lang
 {
+	// Its JNI members (GetObject, SetHandle, Class) are in ../Jni/Object.Jni.cs.
 	public partial class Object : IJavaObject, IDisposable
 	{
 		static long _NextHandle;

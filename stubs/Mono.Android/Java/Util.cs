@@ -1,21 +1,8 @@
-// Stand-in for Java.Util.Date, Java.Util.Currency and Java.Math.BigDecimal of Xamarin's Mono.Android.
+// Stand-in for Java.Util.Currency and Java.Math.BigDecimal of Xamarin's Mono.Android.
 using System;
-using Android.Runtime;
 
 namespace Java.Util
 {
-	public class Date : Java.Lang.Object
-	{
-		public Date() { Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
-
-		public Date(long milliseconds) { Time = milliseconds; }
-
-		protected Date(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-		/// <summary>Milliseconds since 1970-01-01 UTC.</summary>
-		public long Time { get; set; }
-	}
-
 	public sealed class Currency : Java.Lang.Object
 	{
 		Currency(string code) { CurrencyCode = code; }

@@ -1,4 +1,4 @@
-// Stand-in for the JNI runtime of Xamarin's Mono.Android (JNIEnv, JValue, JNINativeWrapper, TypeManager, JavaList, JavaDictionary): handles and ids, no JVM behind them.
+// Stand-in for the JNI runtime of Xamarin's Mono.Android (JNIEnv, JValue, JNINativeWrapper, TypeManager, JavaDictionary): handles and ids, no JVM behind them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,23 +10,13 @@ namespace Android.Runtime
 	public struct JValue
 	{
 		[System.Runtime.InteropServices.FieldOffset(0)] bool z;
-		[System.Runtime.InteropServices.FieldOffset(0)] sbyte b;
-		[System.Runtime.InteropServices.FieldOffset(0)] char c;
-		[System.Runtime.InteropServices.FieldOffset(0)] short s;
 		[System.Runtime.InteropServices.FieldOffset(0)] int i;
 		[System.Runtime.InteropServices.FieldOffset(0)] long j;
-		[System.Runtime.InteropServices.FieldOffset(0)] float f;
-		[System.Runtime.InteropServices.FieldOffset(0)] double d;
 		[System.Runtime.InteropServices.FieldOffset(0)] IntPtr l;
 
 		public JValue(bool value) : this() { z = value; }
-		public JValue(sbyte value) : this() { b = value; }
-		public JValue(char value) : this() { c = value; }
-		public JValue(short value) : this() { s = value; }
 		public JValue(int value) : this() { i = value; }
 		public JValue(long value) : this() { j = value; }
-		public JValue(float value) : this() { f = value; }
-		public JValue(double value) : this() { d = value; }
 		public JValue(IntPtr value) : this() { l = value; }
 		public JValue(IJavaObject value) : this() { l = value == null ? IntPtr.Zero : value.Handle; }
 	}
@@ -273,39 +263,24 @@ namespace Android.Runtime
 
 		// Calls
 
-		public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod) { }
+		public static void CallVoidMethod(IntPtr jobject, IntPtr jmethod) { }
 		public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) { }
 		public static void CallVoidMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { }
-		public static unsafe void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) { }
+		public static void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) { }
 		public static unsafe void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) { }
-		public static void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { }
-		public static unsafe void CallStaticVoidMethod(IntPtr jclass, IntPtr jmethod) { }
-		public static unsafe void CallStaticVoidMethod(IntPtr jclass, IntPtr jmethod, JValue* parms) { }
-		public static void CallStaticVoidMethod(IntPtr jclass, IntPtr jmethod, params JValue[] parms) { }
+		public static void CallStaticVoidMethod(IntPtr jclass, IntPtr jmethod) { }
 
-		public static unsafe bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod) { return false; }
+		public static bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod) { return false; }
 		public static unsafe bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) { return false; }
-		public static bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return false; }
-		public static unsafe bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) { return false; }
+		public static bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) { return false; }
 		public static unsafe bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) { return false; }
-		public static bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return false; }
 
-		public static unsafe int CallIntMethod(IntPtr jobject, IntPtr jmethod) { return 0; }
-		public static unsafe int CallIntMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) { return 0; }
-		public static int CallIntMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return 0; }
-		public static unsafe int CallNonvirtualIntMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) { return 0; }
-		public static unsafe int CallNonvirtualIntMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) { return 0; }
-		public static int CallNonvirtualIntMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
-
-		public static unsafe IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod) { return ReturnObject(jmethod); }
+		public static IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod) { return ReturnObject(jmethod); }
 		public static unsafe IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) { return ReturnObject(jmethod); }
-		public static IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return ReturnObject(jmethod); }
-		public static unsafe IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) { return ReturnObject(jmethod); }
+		public static IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) { return ReturnObject(jmethod); }
 		public static unsafe IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) { return ReturnObject(jmethod); }
-		public static IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return ReturnObject(jmethod); }
-		public static unsafe IntPtr CallStaticObjectMethod(IntPtr jclass, IntPtr jmethod) { return ReturnObject(jmethod); }
+		public static IntPtr CallStaticObjectMethod(IntPtr jclass, IntPtr jmethod) { return ReturnObject(jmethod); }
 		public static unsafe IntPtr CallStaticObjectMethod(IntPtr jclass, IntPtr jmethod, JValue* parms) { return ReturnObject(jmethod); }
-		public static IntPtr CallStaticObjectMethod(IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return ReturnObject(jmethod); }
 
 		// Instances
 
@@ -325,17 +300,11 @@ namespace Android.Runtime
 			return NewObject(entry != null ? entry.Value as string : "java/lang/Object");
 		}
 
-		public static unsafe IntPtr StartCreateInstance(IntPtr jclass, IntPtr constructorId, JValue* constructorParameters)
-		{
-			return StartCreateInstance(jclass, constructorId);
-		}
-
 		/// <summary>
 		/// The second step runs the Java constructor; with no JVM there is none to run.
 		/// </summary>
 		public static void FinishCreateInstance(IntPtr instance, string signature, params JValue[] constructorParameters) { }
 		public static void FinishCreateInstance(IntPtr instance, IntPtr jclass, IntPtr constructorId, params JValue[] constructorParameters) { }
-		public static unsafe void FinishCreateInstance(IntPtr instance, IntPtr jclass, IntPtr constructorId, JValue* constructorParameters) { }
 	}
 
 	public static class JNINativeWrapper
@@ -371,28 +340,6 @@ namespace Android.Runtime
 			string prefix = javaType + ":";
 			string mapping = mappings.FirstOrDefault(m => m.StartsWith(prefix, StringComparison.Ordinal));
 			return mapping == null ? null : mapping.Substring(prefix.Length).Replace('/', '+');
-		}
-	}
-
-	/// <summary>
-	/// A java.util.List as the binding hands it across: a handle whose value is a copy of the
-	/// managed list.
-	/// </summary>
-	public static class JavaList<T>
-	{
-		public static IList<T> FromJniHandle(IntPtr handle, JniHandleOwnership transfer)
-		{
-			if (handle == IntPtr.Zero)
-				return null;
-			JNIEnv.Entry entry = JNIEnv.EntryOf(handle);
-			if (transfer != JniHandleOwnership.DoNotTransfer)
-				JNIEnv.DeleteLocalRef(handle);
-			return entry != null && entry.Value is IList<T> list ? list : new List<T>();
-		}
-
-		public static IntPtr ToLocalJniHandle(IList<T> items)
-		{
-			return items == null ? IntPtr.Zero : JNIEnv.NewObject("java/util/ArrayList", new List<T>(items));
 		}
 	}
 

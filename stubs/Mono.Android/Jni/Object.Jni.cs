@@ -1,4 +1,4 @@
-// Stand-in for the JNI side of Java.Lang.Object (peer lookup, SetHandle) and the Java.Lang types the code names (Class, Enum, ICloneable, Number), no JVM behind them.
+// Stand-in for the JNI side of Java.Lang.Object (peer lookup, SetHandle) and the Java.Lang types the code names (Class, Enum, Number), no JVM behind them.
 using System;
 using System.Reflection;
 using Android.Runtime;
@@ -63,8 +63,6 @@ namespace Java.Lang
 		}
 
 		public Type Type { get; }
-
-		public string Name => JNIEnv.JniNameOf(Type).Replace('/', '.');
 	}
 
 	[Register("java/lang/Enum", DoNotGenerateAcw = true)]
@@ -89,10 +87,5 @@ namespace Java.Lang
 		public NumberInvoker(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
-	}
-
-	[Register("java/lang/Cloneable")]
-	public interface ICloneable : IJavaObject
-	{
 	}
 }

@@ -1,6 +1,6 @@
 using Kraken.Core;
 using Kraken.Core.Assets;
-using Kraken.Core.Assets.TextureManager;
+using static Kraken.Core.Assets.TextureManager;
 using Kraken.Core.ErrorManagement;
 using static Kraken.Core.UsefulThings;
 

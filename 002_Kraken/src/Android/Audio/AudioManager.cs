@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Text;
 using Android;
 using Android.Content.Res;
-using Android.Media;
 using Android.Util;
 using Kraken.Core;
 using Kraken.Core.Audio;
@@ -19,7 +18,7 @@ using Logger = Kraken.Core.ErrorManagement.Logger;
 
 namespace Kraken.Android.Audio
 {
-    public class AudioManager : Kraken.Core.Object, IAudioManagerInternal, IAudioManager
+    public partial class AudioManager : AudioSubSystem, IAudioManagerInternal, IAudioManager
     {
 	    private static AudioContext	                   _AudioContext;
 		private readonly Dictionary<Channels, IAudioPlayer> _AudioChannels;
@@ -27,8 +26,9 @@ namespace Kraken.Android.Audio
         private readonly List<AudioData>               _LoadedAudioData = new List<AudioData>();
         
         private readonly List<Channels>                _ReservedChannels = new List<Channels>();
-        internal AudioManager()
+        public AudioManager()
         {
+            AudioService.Instance = this;
 	        
 	        // Construction shares the AudioService lock because the audio context is static.
 	        lock (AudioService.LockingObject)
@@ -71,7 +71,7 @@ namespace Kraken.Android.Audio
             get; set;
         }
 
-        public void Init() {}
+        internal override void Init() {}
 
         /// <summary>
         /// Duplicate paths are ignored with a warning, and the first loaded copy is kept.
@@ -128,7 +128,7 @@ namespace Kraken.Android.Audio
             }
         }
 
-        public void SetMasterVolume(float vol)
+        public override void SetMasterVolume(float vol)
         {
 
             // The volume must be in 0..1, and this throws before any state changes. Players are
@@ -206,7 +206,7 @@ namespace Kraken.Android.Audio
             }
         }
 
-        public void Update(TimeSpan timeSinceUpdate)
+        internal override void Update(TimeSpan timeSinceUpdate)
         {
             lock (_AudioChannels)
             {
@@ -401,13 +401,13 @@ namespace Kraken.Android.Audio
         public IAudioPlayer CreateAudioPlayer(AudioData data, bool playOnStart = false, Channels audioChannel = Channels.ChannelMax, Action onComplete = null,
                                                         float timeInSec = 10, bool disposeOnComplete = true, float volume = 1) {
 
-            return Activator.CreateInstance(SystemTypes.AudioPlayer, 
+            return Activator.CreateInstance(Core.SystemTypes.AudioPlayer, 
                 BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { data, playOnStart, audioChannel, onComplete, timeInSec, disposeOnComplete},null) as IAudioPlayer;
         }
         public IAudioPlayer CreateAudioPlayer(string filepath, bool playOnStart = false, Channels audioChannel = Channels.ChannelMax, Action onComplete = null,
             float timeInSec = 10, bool disposeOnComplete = true, float volume = 1) {
 
-            return Activator.CreateInstance(SystemTypes.AudioPlayer,
+            return Activator.CreateInstance(Core.SystemTypes.AudioPlayer,
                 BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null,
                     new object[] { filepath, playOnStart, audioChannel, onComplete, timeInSec, disposeOnComplete},null) as IAudioPlayer;
         }

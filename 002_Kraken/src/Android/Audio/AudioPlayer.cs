@@ -12,7 +12,7 @@ namespace Kraken.Android.Audio
     /// Plays one AudioData on whichever mixer channel the audio service assigns; all OpenAL calls
     /// go through the source id looked up for that channel, and -1 means no source is available.
     /// </summary>
-    internal class AudioPlayer : Core.Object, IAudioPlayerInternal
+    internal partial class AudioPlayer : Core.Object, IAudioPlayerInternal
     {
         #region Properties
         public AudioData Data { get; set; }

@@ -19,7 +19,7 @@ namespace Kraken.Android.Graphics
         /// <summary>
         /// The current window instance for this window
         /// </summary>
-        private Core.Graphics.Interfaces.IWindowInstance _CurrentInstance;
+        private Core.Graphics.WindowInstance _CurrentInstance;
 
         private float _TargetResolutionX;
         private float _MaximumTargetResolutionY;
@@ -37,7 +37,7 @@ namespace Kraken.Android.Graphics
             Holder.SetFormat(Format.Rgba8888);
         }
 
-        public void SetWindowInstance(Core.Graphics.Interfaces.IWindowInstance currentInstance)
+        public void SetWindowInstance(Core.Graphics.WindowInstance currentInstance)
         {
             _CurrentInstance = currentInstance;
         }
@@ -212,7 +212,7 @@ namespace Kraken.Android.Graphics
                 {
                     object o = Activator.CreateInstance(Core.SystemTypes.RenderEngine, System.Reflection.BindingFlags.NonPublic |
                                                         System.Reflection.BindingFlags.Instance, null, new object[] { _CurrentInstance, GraphicsContext }, null);
-                    (_CurrentInstance as WindowInstance).SetRenderEngine((Core.Graphics.Interfaces.IRenderEngine)o);
+                    (_CurrentInstance as WindowInstance).SetRenderEngine((RenderEngine)o);
                 }
 
                 _CurrentInstance.GetRenderEngine().SetOffset(_CurrentInstance.GetInitialWindowRequest().CameraOffsetX, _CurrentInstance.GetInitialWindowRequest().CameraOffsetY);

@@ -3,7 +3,7 @@ namespace Kraken.Android.Graphics
     using OpenTK;
     using OpenTK.Graphics;
     using OpenTK.Graphics.ES20;
-    using Core.Graphics.Interfaces;
+    using Core.Interfaces;
 
     /// <summary>
     /// Passes the engine's GL calls to OpenTK's ES 2.0 bindings unchanged. Enum arguments are cast

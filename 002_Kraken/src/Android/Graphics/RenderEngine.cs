@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text;
-using Android.Opengl;
 using Kraken.Core.Assets;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
@@ -25,7 +24,7 @@ using GameLogic = Kraken.Core.GameLogic;
 namespace Kraken.Android.Graphics
 {
     [Preserve(true)]
-    public class RenderEngine : Object, IRenderEngine
+    public class RenderEngine : Kraken.Core.Graphics.RenderEngine
     {
         protected const int VERTPARTSPERQUAD = 8;
         protected const int INDEXPARTPERQUAD = 6;
@@ -51,7 +50,6 @@ namespace Kraken.Android.Graphics
 
         protected readonly List<RenderInterval> _RenderIntervals = new List<RenderInterval>();
 
-        protected Colour _ClearColour = Colour.Black;
         protected int _LastBoundTexture;
         protected Vector4 _LastClipperState;
         protected Shader _LastShaderState;
@@ -63,9 +61,6 @@ namespace Kraken.Android.Graphics
         /// </summary>
         protected static readonly Dictionary<int, int> _LoadedTextures = new Dictionary<int, int>();
         protected Matrix4 _ModelViewMatrix;
-        protected IWindowInstance _ParentWindow;
-        protected bool _PendingCameraOffsetSet = true;
-        protected Vector2 _PendingCameraOffset;
 
         protected Matrix4 _ProjectionMatrix;
         protected bool _ScissorActive;
@@ -78,19 +73,16 @@ namespace Kraken.Android.Graphics
         /// </summary>
         protected static int _TexturePruneAfterDraws = 60;
         protected static bool _TexturePruningActive = true;
-        protected bool _TargetVsync;
         protected float[] _TextureCoordinateList;
         protected int _VboColorPointer;
         protected int _VboIndiciesPointer;
         protected int _VboTextureCoordinatesPointer;
         protected int _VboVertexPointer;
         protected float[] _VertexList;
-        protected bool _ViewportDirty;
-        protected bool _VsyncEnabled;
         internal IGraphicsContext OpenGlContext;
 
         [Preserve(true)]
-        internal RenderEngine(IWindowInstance parentWindow, IGraphicsContext context = null)
+        internal RenderEngine(Core.Graphics.WindowInstance parentWindow, IGraphicsContext context = null)
         {
             _ParentWindow = parentWindow;
 
@@ -186,20 +178,18 @@ namespace Kraken.Android.Graphics
         }
 
         [Preserve(true)]
-        public bool MakeCurrent()
+        internal override void MakeCurrent()
         {
             if (OpenGlContext.IsCurrent)
             {
-                return true;
+                return;
             }
 
             AndroidGameView.Singleton.MakeCurrent();
-
-            return OpenGlContext.IsCurrent;
         }
 
         [Preserve(true)]
-        public void MakeNotCurrent()
+        internal override void MakeNotCurrent()
         {
             _IsCurrent = false;
 
@@ -207,7 +197,7 @@ namespace Kraken.Android.Graphics
         }
 
         [Preserve(true)]
-        public void Render(LinkedList<Kraken.Core.Graphics.Sprites.Sprite> spritesToBeRendered)
+        internal override void Render(LinkedList<Kraken.Core.Graphics.Sprites.Sprite> spritesToBeRendered)
         {
             MakeCurrent();
 
@@ -310,7 +300,7 @@ namespace Kraken.Android.Graphics
         }
 
         [Preserve(true)]
-        public void PrepareTexture(int id, int textureUnit = 0)
+        internal override void PrepareTexture(int id, int textureUnit = 0)
         {
             // Binding to a unit other than 0 switches the active unit only for the bind, and then
             // goes back to unit 0, which the draw loop relies on.
@@ -375,7 +365,7 @@ namespace Kraken.Android.Graphics
         }
 
         [Preserve(true)]
-        public void UnloadSourceTexture(int id)
+        internal override void UnloadSourceTexture(int id)
         {
             if (_LoadedTextures.ContainsKey(id))
             {
@@ -519,7 +509,7 @@ namespace Kraken.Android.Graphics
         #region Kraken
 
         [Preserve(true)]
-        public void SetGraphicsContext(IWindowInstance parentWindow, object context)
+        public void SetGraphicsContext(Core.Graphics.WindowInstance parentWindow, object context)
         {
             _ParentWindow = parentWindow;
             OpenGlContext = (IGraphicsContext) context;

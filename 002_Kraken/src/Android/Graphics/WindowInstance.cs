@@ -3,12 +3,10 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using Android.Opengl;
 using Android.Views;
 using Kraken.Core;
 using Kraken.Core.Debugging;
 using Kraken.Core.ErrorManagement;
-using Kraken.Core.Game2D;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Graphics;
 using static Kraken.Core.UsefulThings;
@@ -78,7 +76,7 @@ namespace Kraken.Android.Graphics
 			return _InternalWindow;
 		}
 
-		internal void SetRenderEngine(IRenderEngine re)
+		internal void SetRenderEngine(RenderEngine re)
 		{
 			this._RenderEngine = re;
 		}
@@ -116,7 +114,7 @@ namespace Kraken.Android.Graphics
             
         }
 
-		public override bool PerformRender()
+		public override bool ThreadedRender()
 		{
             try
             {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Kraken.Core.Events;
 using static Kraken.Core.Events.Defined;
 using Kraken.Core.Input;
-using Kraken.Core.Input.Keyboard;
+using static Kraken.Core.Input.Keyboard;
 using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Android.Input

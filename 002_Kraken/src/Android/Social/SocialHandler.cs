@@ -10,7 +10,6 @@ using Android.Gms.Games.LeaderBoard;
 using Android.Runtime;
 using Kraken.Core.Events;
 using Kraken.Core.Social;
-using Kraken.Core.Social.Achievements;
 using Xamarin.Facebook;
 using Xamarin.Facebook.Login;
 using Object = Java.Lang.Object;

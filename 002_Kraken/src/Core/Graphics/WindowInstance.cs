@@ -268,6 +268,51 @@ namespace Kraken.Core.Graphics
             return _PauseRenderer;
         }
 
+        /// <summary>
+        /// The window's own rectangle in pixels, and the part of it (the view) that shows the canvas.
+        /// </summary>
+        protected Rect _WindowRect = new Rect(0, 0, 0, 0);
+
+        protected Rect _ViewRect = new Rect(0, 0, 0, 0);
+
+        /// <summary>
+        /// The canvas in game units: its offset and size, as the screen bounds hold them.
+        /// </summary>
+        public virtual Rect GetTargetSize()
+        {
+            return new Rect(_ScreenBounds);
+        }
+
+        public virtual Rect GetView()
+        {
+            return _ViewRect;
+        }
+
+        public virtual Vector2 GetViewOffset()
+        {
+            return _ViewRect.TopLeft();
+        }
+
+        public virtual float GetViewWidth()
+        {
+            return _ViewRect.Width;
+        }
+
+        public virtual float GetViewHeight()
+        {
+            return _ViewRect.Height;
+        }
+
+        public virtual Rect GetWindowSize()
+        {
+            return _WindowRect;
+        }
+
+        public bool GetContentAspectRatioLock()
+        {
+            return _ScreenAspectLocked;
+        }
+
         #endregion
     }
 }

@@ -15,7 +15,7 @@ using OpenTK;
 
 namespace Kraken.Core.Input
 {
-    public class Button : GameObject, IHoverInputListener
+    public class Button : GameObject, IHoverInputListener, IAlphable, IColourable
     {
         public delegate void ButtonEvent(Button button);
 

@@ -78,7 +78,7 @@ namespace CS.Core.GameClasses.Controller
                     catch (Exception e)
                     {
                         // Failures are only logged. The round is not retried or queued.
-                        Logger.Log(Logger.LogType.Error, e);
+                        Logger.Log(Logger.LogType.ERROR, e);
                     }
                 });
         }

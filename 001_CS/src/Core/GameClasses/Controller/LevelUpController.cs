@@ -114,10 +114,10 @@ namespace CS.Core.GameClasses.Controller {
 			_CurrentState = AnimState.SHOWING_WHEEL;
 
 			_SpinBtn.OnRelease -= OnSpinRelease;
-			AnimationController.AddAlphaAction(_MessagePrinter, 1f, 0f, TEXT_FADE_DURATION);
+			AnimationController.AddAlphaAction(_MessagePrinter, 1f, 0f, durationInSecs: TEXT_FADE_DURATION);
 			AnimationController.AddAlphaAction(_SpinBtn, 1f, 0f, TEXT_FADE_DURATION);
 
-			AudioManager.SetFade("GenericMusic", AudioManager.FadeState.FADE_OUT, TimeSpan.FromSeconds(0.5f));
+			AudioManager.SetFade("GenericMusic", AudioManager.FadeState.FADING_OUT, TimeSpan.FromSeconds(0.5f));
 			_Wheel.StartSpinning();
 		}
 
@@ -125,7 +125,7 @@ namespace CS.Core.GameClasses.Controller {
 			_MessagePrinter.Text = String.Format("{0}\n{1}", LanguageManager.GetString("LevelUp_Intro"), LanguageManager.GetString("LevelUp_Intro2"));
 			_MessagePrinter.Alpha = 0f;
 			_MessagePrinter.Visible = true;
-			AnimationController.AddAlphaAction(_MessagePrinter, 0f, 1f, TEXT_FADE_DURATION);
+			AnimationController.AddAlphaAction(_MessagePrinter, 0f, 1f, durationInSecs: TEXT_FADE_DURATION);
 		}
 
 		public override void Update(TimeSpan timeSinceLastUpdate) {
@@ -323,7 +323,7 @@ namespace CS.Core.GameClasses.Controller {
 						// Starts disabled. The release handler is attached only after the fade-in
 						// completes, and OnSpinRelease also ignores any state other than
 						// AWAITING_BUTTON.
-						_SpinBtn.State = Button.ButtonState.DISABLED;
+						_SpinBtn.State = Button.ButtonState.INACTIVE;
 						AnimationController.AddAlphaAction(_SpinBtn, 0f, 1f, TEXT_FADE_DURATION);
 					}
 					break;
@@ -387,10 +387,10 @@ namespace CS.Core.GameClasses.Controller {
 							// Get the fruit whose index is this index plus one
 							// our list of fruit begins from kraken, our segments begin with the first fruit
 							case SegmentType.UNLOCK_FRUIT:
-								resultString = String.Format(LanguageManager.GetString("CharacterUnlockText"), Constants.GetFruitName((Map.SymbolType)_Wheel.WinningSegment.Item2));
+								resultString = String.Format(LanguageManager.GetString("CharacterUnlockText"), Map.GetFruitAssetName((Map.SymbolType)_Wheel.WinningSegment.Item2));
 
 								AnalyticsManager.LogEvent("LevelUpWheel", new List<Tuple<string, string>> {
-									new Tuple<string, string>("Fruit", Constants.GetFruitName((Map.SymbolType)_Wheel.WinningSegment.Item2)),
+									new Tuple<string, string>("Fruit", Map.GetFruitAssetName((Map.SymbolType)_Wheel.WinningSegment.Item2)),
 									new Tuple<string, string>("Level", Game.MainSceneInstance.XpBar.CurrentDisplayedLevel.ToString())
 								});
 								break;
@@ -452,7 +452,7 @@ namespace CS.Core.GameClasses.Controller {
 
 						// Set the text and fade it in
 						_MessagePrinter.Text = resultString;
-						AnimationController.AddAlphaAction(_MessagePrinter, 0f, 1f, TEXT_FADE_DURATION);
+						AnimationController.AddAlphaAction(_MessagePrinter, 0f, 1f, durationInSecs: TEXT_FADE_DURATION);
 						_TimeTilAdvance = TimeSpan.Zero;
 					}
 					break;
@@ -460,7 +460,7 @@ namespace CS.Core.GameClasses.Controller {
 				case AnimState.SHOWING_MESSAGE:
 					_TimeTilAdvance += timeSinceLastUpdate;
 					if(_TimeTilAdvance.TotalSeconds >= TEXT_SHOW_DURATION) {
-						AnimationController.AddAlphaAction(_MessagePrinter, 1f, 0f, TEXT_FADE_DURATION);
+						AnimationController.AddAlphaAction(_MessagePrinter, 1f, 0f, durationInSecs: TEXT_FADE_DURATION);
 
 						// Check if we got an arrow and we already have the bell
 						bool arrowError = UnlockedFruitManager.IsFruitUnlocked(Map.SymbolType.BELL) && _Wheel.WinningSegment.Item1 == SegmentType.ARROW;
@@ -642,16 +642,16 @@ namespace CS.Core.GameClasses.Controller {
 
 						// Fade in the fade BG if necessary
 						if(_FadeSprite.Alpha == 0) {
-							AnimationController.AddAlphaAction(_FadeSprite, 0f, MAX_ALPHA, FADE_DURATION);
+							AnimationController.AddAlphaAction(_FadeSprite, 0f, MAX_ALPHA, durationInSecs: FADE_DURATION);
 						}
 
 						// Fade in the message
-						AnimationController.AddAlphaAction(_MessagePrinter, 0f, 1f, 0.5f);
+						AnimationController.AddAlphaAction(_MessagePrinter, 0f, 1f, durationInSecs: 0.5f);
 
 						// We hold on the message for a bit
 						new TimedCallback(TimeSpan.FromSeconds(3.5), delegate {
 							// Start fading the message out
-							AnimationController.AddAlphaAction(_MessagePrinter, 1f, 0f, 0.5f);
+							AnimationController.AddAlphaAction(_MessagePrinter, 1f, 0f, durationInSecs: 0.5f);
 							// Set from the callback after 3.5 s. Until then the state stays
 							// WAITING_STAKE_MESSAGE and Update does nothing.
 							_CurrentState = AnimState.FADING_STAKE_MESSAGE;

@@ -133,8 +133,8 @@ namespace CS.Core.GameClasses.Controller
                         {
                             _CurrentState = AnimState.FLASHING_TEXT;
                             _TimeToAdvance = TimeSpan.FromSeconds(FLASH_WAIT_DURATION);
-                            _FlashingActions.Add(AnimationController.AddAlphaAction(GlobalGameElements.Reelsets[_CurrentReel].ScoreText, 1f, 1f, 0.25f, 0f, 1f, FlashingColourAction.FlashingType.Decaying));
-                            _FlashingActions.Add(AnimationController.AddAlphaAction(GlobalGameElements.Reelsets[_CurrentReel].FadeSprite, 0.7f, 2f, 1f, 0.6f, 0.7f, FlashingColourAction.FlashingType.SineWave));
+                            _FlashingActions.Add(AnimationController.AddAlphaAction(GlobalGameElements.Reelsets[_CurrentReel].ScoreText, 1f, 1f, 0.25f, 0f, 1f, FlashingColourAction.FlashingType.REGULAR));
+                            _FlashingActions.Add(AnimationController.AddAlphaAction(GlobalGameElements.Reelsets[_CurrentReel].FadeSprite, 0.7f, 2f, 1f, 0.6f, 0.7f, FlashingColourAction.FlashingType.PULSING));
                             AudioManager.PlayAudio("Multiplier-Highlight", -1, 1, _HilightSoundPitchModifer);
                             // Each highlighted reelset plays the sound slightly higher, e.g. 1.0,
                             // 1.05, 1.10 for three winners.

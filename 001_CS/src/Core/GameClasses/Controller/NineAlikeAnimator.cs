@@ -175,7 +175,7 @@ namespace CS.Core.GameClasses.Controller
                         _CurrentState = AnimState.SCALING_SYMBOL_OUT;
                         // Grows from 0.31 to 1.2 over 0.5s, then the next state settles it back to
                         // 1.0, giving an overshoot bounce.
-                        _ScalingAction = AnimationController.AddScalingAction(_ReelsetToAnimate.Reels[1].Symbols[1].GetSprite(), OpenTK.Vector2.One * 0.31f, OpenTK.Vector2.One * 1.2f, 0.5f, TAction.AnimType.PowSlowDown, TAction.AnimType.Linear);
+                        _ScalingAction = AnimationController.AddScalingAction(_ReelsetToAnimate.Reels[1].Symbols[1].GetSprite(), OpenTK.Vector2.One * 0.31f, OpenTK.Vector2.One * 1.2f, 0.5f, TAction.AnimType.LINEAR, TAction.AnimType.LINEAR);
                         _ReelsetToAnimate.Reels[1].Symbols[1].SetWiggleCount(0, 6);
 
                         AudioManager.PlayAudio("Multiplier-End");

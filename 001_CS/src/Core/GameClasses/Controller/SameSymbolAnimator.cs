@@ -63,8 +63,8 @@ namespace CS.Core.GameClasses.Controller
             // Make the Score Text and Fake Reelset Backgrounds go translucent to make the end score prominent
             foreach (var reelset in GlobalGameElements.Reelsets)
             {
-                AnimationController.AddAlphaAction(reelset.ScoreText, 1f, 0, 0.3f);
-                AnimationController.AddAlphaAction(reelset.FadeSprite,  0.7f, 0, 0.3f);
+                AnimationController.AddAlphaAction(reelset.ScoreText, 1f, 0, durationInSecs: 0.3f);
+                AnimationController.AddAlphaAction(reelset.FadeSprite,  0.7f, 0, durationInSecs: 0.3f);
             }
         }
 
@@ -172,8 +172,8 @@ namespace CS.Core.GameClasses.Controller
 
                         foreach (var reelset in GlobalGameElements.Reelsets)
                         {
-                            AnimationController.AddAlphaAction(reelset.ScoreText, 0, 1f, 0.3f);
-                            AnimationController.AddAlphaAction(reelset.FadeSprite, 0, 0.7f, 0.3f);
+                            AnimationController.AddAlphaAction(reelset.ScoreText, 0, 1f, durationInSecs: 0.3f);
+                            AnimationController.AddAlphaAction(reelset.FadeSprite, 0, 0.7f, durationInSecs: 0.3f);
                         }
                     }
                     break;

@@ -21,7 +21,7 @@ namespace CS.Core.GameClasses.Controller
         /// <param name="scale">
         ///     Magnitude of the wiggle
         /// </param>
-        public static float CalculateRotation(float progress, float freq, float scale)
+        public static float CalculateRotation(float progress, float freq, float scale = 0.2f)
         {
             // Calculate Wiggle amount for rotation Amplitude
             return (float)Math.Sin(Math.PI * progress * freq) * scale;

@@ -129,39 +129,39 @@ namespace CS.Core.GameClasses.Controller
                         case 1: //Cherry
                             // The flash runs for the whole win-line duration, so the prize entry
                             // stops at the same moment as the wiggle.
-                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanCherries.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.Inout, null, default(TAction.EndBehaviour));
+                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanCherries.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, default(TAction.EndBehaviour));
                             SocialManager.IncrementAchievementProgress(Achievements.CherryWin, +1);
                             break;
                         case 2: //Orange
-                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanOrange.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.Inout, null, default(TAction.EndBehaviour));
+                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanOrange.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, default(TAction.EndBehaviour));
                             SocialManager.IncrementAchievementProgress(Achievements.OrangeWin, +1);
                             break;
                         case 3: //Lemon
-                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanLemon.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.Inout, null, default(TAction.EndBehaviour));
+                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanLemon.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, default(TAction.EndBehaviour));
                             SocialManager.IncrementAchievementProgress(Achievements.LemonWin, +1);
                             break;
                         case 4: //Plum
-                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanPlum.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.Inout, null, default(TAction.EndBehaviour));
+                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanPlum.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, default(TAction.EndBehaviour));
                             SocialManager.IncrementAchievementProgress(Achievements.PlumWin, +1);
                             break;
                         case 5: //Strawberry
-                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanStrawberry.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.Inout, null, default(TAction.EndBehaviour));
+                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanStrawberry.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, default(TAction.EndBehaviour));
                             SocialManager.IncrementAchievementProgress(Achievements.StrawberryWin, +1);
                             break;
                         case 7: //Star
-                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanStar.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.Inout, null, default(TAction.EndBehaviour));
+                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanStar.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, default(TAction.EndBehaviour));
                             SocialManager.IncrementAchievementProgress(Achievements.StarWin, +1);
                             break;
                         case 6: //Melon
-                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanMelon.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.Inout, null, default(TAction.EndBehaviour));
+                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanMelon.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, default(TAction.EndBehaviour));
                             SocialManager.IncrementAchievementProgress(Achievements.MelonWin, +1);
                             break;
                         case 8: //Seven
-                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanSeven.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.Inout, null, default(TAction.EndBehaviour));
+                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanSeven.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, default(TAction.EndBehaviour));
                             SocialManager.IncrementAchievementProgress(Achievements.SevenWin, +1);
                             break;
                         case 9: //Bell
-                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanBell.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.Inout, null, default(TAction.EndBehaviour));
+                            AnimationController.AddAlphaAction(Game.MainSceneInstance.WinplanBell.GetSprite(), 1.0f, (float)_RemainingTime.TotalSeconds, 0.05f, 0.0f, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, default(TAction.EndBehaviour));
                             SocialManager.IncrementAchievementProgress(Achievements.BellWin, +1);
                             break;
                     }

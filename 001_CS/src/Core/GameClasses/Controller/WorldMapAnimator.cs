@@ -94,7 +94,7 @@ namespace CS.Core.GameClasses.Controller
 
                 _MessagePrinter.Visible = true;
                 AudioManager.PlayAudio("ProgWheel3End", -1, 1.0f, 1.0f, false);
-                AnimationController.AddAlphaAction(_MessagePrinter, 0.0f, 1.0f, 0.4f);
+                AnimationController.AddAlphaAction(_MessagePrinter, 0.0f, 1.0f, durationInSecs: 0.4f);
                 _CurrentState = AnimState.DISPLAYING_MESSAGE;
             }
             else
@@ -167,7 +167,7 @@ namespace CS.Core.GameClasses.Controller
             Game.MainSceneInstance.SetAndroidBackEvent(false);
 
             // The same fade sprite goes from opaque to clear to show the map.
-            AnimationController.AddAlphaAction(_FadeSprite, 1.0f, 0.0f, SCENE_CHANGE_DURATION, TAction.AnimType.Normal, OnWorldMapFadeIn);
+            AnimationController.AddAlphaAction(_FadeSprite, 1.0f, 0.0f, SCENE_CHANGE_DURATION, TAction.AnimType.LINEAR, OnWorldMapFadeIn);
             if (Game.MainSceneInstance.MapInstance.AmbientController != null)
             {
                 Game.MainSceneInstance.MapInstance.AmbientController.Enabled = false;
@@ -201,7 +201,7 @@ namespace CS.Core.GameClasses.Controller
                 Game.MainSceneInstance.MapInstance.AmbientController.Enabled = true;
             }
 
-            AnimationController.AddAlphaAction(_FadeSprite, 1.0f, 0.0f, SCENE_CHANGE_DURATION, TAction.AnimType.Normal, OnMainSceneFadeIn);
+            AnimationController.AddAlphaAction(_FadeSprite, 1.0f, 0.0f, SCENE_CHANGE_DURATION, TAction.AnimType.LINEAR, OnMainSceneFadeIn);
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate)
@@ -235,7 +235,7 @@ namespace CS.Core.GameClasses.Controller
                         };
                         _FadeSprite.Visible = true;
 
-                        AnimationController.AddAlphaAction(_FadeSprite, 0.0f, 1.0f, SCENE_CHANGE_DURATION, TAction.AnimType.Normal, OnMainSceneFadeOut);
+                        AnimationController.AddAlphaAction(_FadeSprite, 0.0f, 1.0f, SCENE_CHANGE_DURATION, TAction.AnimType.LINEAR, OnMainSceneFadeOut);
                         _CurrentState = AnimState.FADING_TO_WORLD;
 
                         // Starts loading the world-map pack during the 0.5 s fade; it is fully
@@ -272,12 +272,12 @@ namespace CS.Core.GameClasses.Controller
 
                         // Fades in the unlock message, holds it for 2 s, fades it out, then shows
                         // the prompt and stops the fireworks.
-                        AnimationController.AddAlphaAction(_MessagePrinter, 0.0f, 1.0f, 0.4f, TAction.AnimType.Normal, 
-                            () => new TimedCallback(TimeSpan.FromSeconds(2), () => AnimationController.AddAlphaAction(_MessagePrinter, 1.0f, 0.0f, 0.5f, TAction.AnimType.Normal, () =>
+                        AnimationController.AddAlphaAction(_MessagePrinter, 0.0f, 1.0f, 0.4f, TAction.AnimType.LINEAR, 
+                            () => new TimedCallback(TimeSpan.FromSeconds(2), () => AnimationController.AddAlphaAction(_MessagePrinter, 1.0f, 0.0f, 0.5f, TAction.AnimType.LINEAR, () =>
                             {
                                 _MessagePrinter.Text = LanguageManager.GetString("UnlockedWorldPressSign");
                                 _ShouldEmitFireworks = false;
-                                AnimationController.AddAlphaAction(_MessagePrinter, 0.0f, 1.0f, 0.5f);
+                                AnimationController.AddAlphaAction(_MessagePrinter, 0.0f, 1.0f, durationInSecs: 0.5f);
                             })));
 
                         _TimeTilAdvance = new TimeSpan();
@@ -297,7 +297,7 @@ namespace CS.Core.GameClasses.Controller
 
                         _CurrentState = AnimState.WAITING_BACK_PRESS;
 
-                        AnimationController.AddAlphaAction(_MessagePrinter, 1.0f, 0.0f, 0.4f);
+                        AnimationController.AddAlphaAction(_MessagePrinter, 1.0f, 0.0f, durationInSecs: 0.4f);
 
                         // Moves the selection to the newly unlocked node, so an immediate return
                         // lands on the new world.
@@ -314,7 +314,7 @@ namespace CS.Core.GameClasses.Controller
                 case AnimState.WAITING_BACK_PRESS:
                     if (_WorldMapScene.HasChosen)
                     {
-                        AnimationController.AddAlphaAction(_FadeSprite, 0.0f, 1.0f, SCENE_CHANGE_DURATION, TAction.AnimType.Normal, OnWorldMapFadeOut);
+                        AnimationController.AddAlphaAction(_FadeSprite, 0.0f, 1.0f, SCENE_CHANGE_DURATION, TAction.AnimType.LINEAR, OnWorldMapFadeOut);
                         _CurrentState = AnimState.FADING_TO_GAME;
 
                         if (EventsService.IsEventRegistered(Mobile.AndroidBackPressed))

@@ -166,7 +166,7 @@ namespace CS.Core.GameClasses.Objects
                     if (_StateTimeElapsed.TotalSeconds >= FLASHING_TIME)
                     {
                         _CurrentState = AnimState.HIDING_LOGO;
-                        AudioManager.SetFade("BigWin", AudioManager.FadeState.STOP_FADE,
+                        AudioManager.SetFade("BigWin", AudioManager.FadeState.FADING_OUT,
                                              TimeSpan.FromSeconds(0.3f));
                         _StateTimeElapsed = TimeSpan.Zero;
                         _BigWinText.Visible = false;

@@ -167,9 +167,9 @@ namespace CS.Core.GameClasses.Objects
 
 			CheckNotificationsState();
 
-            if (Game.MainSceneInstance.OptionsBtn.State == Button.ButtonState.State1)
+            if (Game.MainSceneInstance.OptionsBtn.State == Button.ButtonState.ON)
             {
-                Game.MainSceneInstance.OptionsBtn.State = Button.ButtonState.State0;
+                Game.MainSceneInstance.OptionsBtn.State = Button.ButtonState.OFF;
             }
 		}
 

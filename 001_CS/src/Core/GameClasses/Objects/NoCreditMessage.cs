@@ -54,7 +54,7 @@ namespace CS.Core.GameClasses.Objects
 				Visible					= true,
 				Text					= LanguageManager.GetString("NoCreditMessage")
 			};
-			_StoreButton.State			= Button.ButtonState.State0;
+			_StoreButton.State			= Button.ButtonState.OFF;
 			_StoreButton.Alpha			= 0;
 			_StoreButton.SetTextPrinterScale(0.5f,0.5f);
 
@@ -63,12 +63,12 @@ namespace CS.Core.GameClasses.Objects
 			// and is enabled, then it flashes. _AnimationAction always holds the current step so
 			// that Dismiss and Dispose can cancel it.
 			_AnimationAction			=
-				AnimationController.AddBouncingOffsetAction(_PlayerFruit, 2.0f, 0.35f, _FruitOffscreenOffset, _FruitOffset, TAction.EndBehaviour.DEFAULT, () =>
+				AnimationController.AddBouncingOffsetAction(_PlayerFruit, 2.0f, 0.35f, _FruitOffscreenOffset, _FruitOffset, TAction.EndBehaviour.STOP, () =>
 				{
 					_AnimationAction = AnimationController.AddAlphaAction(_StoreButton, 0, 1f, 0.5f, TAction.AnimType.LINEAR, () =>
 					{
 						_StoreButton.InputEnabled = true;
-						_AnimationAction	= AnimationController.AddColourAction(_StoreButton, Color.White, new Color(0.7f,0.7f,0.7f,1), Color.White, 0.3f, 1f, FlashingColourAction.FlashingType.StartOnB); // start normal going to the ( 0.7,0.7,0.7,1 ), once that is complete to start again going back to normal.
+						_AnimationAction	= AnimationController.AddColourAction(_StoreButton, Color.White, new Color(0.7f,0.7f,0.7f,1), Color.White, 0.3f, 1f, FlashingColourAction.FlashingType.PULSING); // start normal going to the ( 0.7,0.7,0.7,1 ), once that is complete to start again going back to normal.
 					});
 				});
 
@@ -81,7 +81,7 @@ namespace CS.Core.GameClasses.Objects
 
 		public void Dismiss()
 		{
-			AnimationController.AddAlphaAction(_PlayerFruit, 1, 0, 0.25f);
+			AnimationController.AddAlphaAction(_PlayerFruit, 1, 0, durationInSecs: 0.25f);
 			// Disposal is delayed until the button fade ends, so the message stays on screen
 			// during the fade.
 			AnimationController.AddAlphaAction(_StoreButton, 1, 0, 0.25f, TAction.AnimType.LINEAR, () =>
@@ -145,22 +145,22 @@ namespace CS.Core.GameClasses.Objects
 				((NinePatchSprite)_StoreButton.CurrentSprite).ScaleLocked = true;
 				((NinePatchSprite)_StoreButton.CurrentSprite).Scale = 1;
 			}
-			else if(IsKeyReleased(Key.NumPad5))
+			else if(IsKeyReleased(Key.KEYPAD5))
 			{
 				test?.Cancel();
-				test = AnimationController.AddUniformScalingAction(_StoreButton.CurrentSprite, 1, 0, 0.5f, TAction.AnimType.LINEAR, null, TAction.EndBehaviour.LOOP_BACK_TO_START);
+				test = AnimationController.AddUniformScalingAction(_StoreButton.CurrentSprite, 1, 0, 0.5f, TAction.AnimType.LINEAR, null, TAction.EndBehaviour.LOOP);
 				((NinePatchSprite)_StoreButton.CurrentSprite).ScaleLocked = false;
 			}
 			else if(IsKeyReleased(Key.V))
 			{
 				test?.Cancel();
-				test = AnimationController.AddUniformScalingAction(_StoreButton.CurrentSprite, 1, 0, 0.5f, TAction.AnimType.LINEAR, null, TAction.EndBehaviour.LOOP_BACK_TO_START);
+				test = AnimationController.AddUniformScalingAction(_StoreButton.CurrentSprite, 1, 0, 0.5f, TAction.AnimType.LINEAR, null, TAction.EndBehaviour.LOOP);
 				((NinePatchSprite)_StoreButton.CurrentSprite).ScaleLocked = true;
 			}
 			else if(IsKeyReleased(Key.X))
 			{
 				test?.Cancel();
-				test = AnimationController.AddUniformScalingAction(_StoreButton.CurrentSprite, 1, 0, 0.5f, TAction.AnimType.LINEAR, null, TAction.EndBehaviour.LOOP_BACK_TO_START);
+				test = AnimationController.AddUniformScalingAction(_StoreButton.CurrentSprite, 1, 0, 0.5f, TAction.AnimType.LINEAR, null, TAction.EndBehaviour.LOOP);
 				((NinePatchSprite)_StoreButton.CurrentSprite).ScaleLocked = false;
 				_StoreButton.CurrentSprite.ScaleOrigin = new Vector2(_StoreButton.CurrentSprite.Width / 2, _StoreButton.CurrentSprite.Height / 2);
 			}

@@ -100,9 +100,9 @@ namespace CS.Core.GameClasses.Objects
         {
             // Each fade clears its own field when it ends, so a non-null field means that fade is
             // still running.
-            _ScoreFade = AnimationController.AddAlphaAction(ScoreText, 0.0f, 1.0f, 0.3f, TAction.AnimType.Linear,
+            _ScoreFade = AnimationController.AddAlphaAction(ScoreText, 0.0f, 1.0f, 0.3f, TAction.AnimType.LINEAR,
                 delegate { _ScoreFade = null; });
-            _ScoreBgFade = AnimationController.AddAlphaAction(FadeSprite, 0.0f, 0.7f, 0.3f, TAction.AnimType.Linear,
+            _ScoreBgFade = AnimationController.AddAlphaAction(FadeSprite, 0.0f, 0.7f, 0.3f, TAction.AnimType.LINEAR,
                 delegate { _ScoreBgFade = null; });
         }
 
@@ -121,10 +121,10 @@ namespace CS.Core.GameClasses.Objects
                 FadeSprite.Alpha = 0;
                 return;
             }
-            _ScoreFade = AnimationController.AddAlphaAction(ScoreText, 1.0f, 0.0f, 0.3f, TAction.AnimType.Linear,
+            _ScoreFade = AnimationController.AddAlphaAction(ScoreText, 1.0f, 0.0f, 0.3f, TAction.AnimType.LINEAR,
                 delegate { _ScoreFade = null; });
             // The background fades from 0.7, the same level the fade-in ends at.
-            _ScoreBgFade = AnimationController.AddAlphaAction(FadeSprite, 0.7f, 0.0f, 0.3f, TAction.AnimType.Linear,
+            _ScoreBgFade = AnimationController.AddAlphaAction(FadeSprite, 0.7f, 0.0f, 0.3f, TAction.AnimType.LINEAR,
                 delegate { _ScoreBgFade = null; });
         }
 

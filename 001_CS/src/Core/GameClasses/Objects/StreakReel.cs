@@ -53,7 +53,7 @@ namespace CS.Core.GameClasses.Objects
         /// </summary>
         private void StateChange(SpinState state)
         {
-            if (state == SpinState.SPINNING)
+            if (state == SpinState.SPIN)
             {
                 _AudioPlayed = false;
             }

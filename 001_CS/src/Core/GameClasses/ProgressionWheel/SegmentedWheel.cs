@@ -208,7 +208,7 @@ namespace CS.Core.GameClasses.ProgressionWheel
                     if (_TimeTilNextChange < TimeSpan.Zero)
                     {
                         // Spins only after the 2 s delay set in StartSpinning has run out.
-                        _Rings[0].StartSpin(CS.Game.GameModel.GetWheelResult(WheelTypes.RingType.OUTER_WHEEL));
+                        _Rings[0].StartSpin(CS.Core.Game.GameModel.GetWheelResult(WheelTypes.RingType.OUTER_WHEEL));
                         _PreparingNextStage = false;
                         // Moves READY to WAITING; relies on the enum order in WheelState.
                         _AnimState += 1;
@@ -220,7 +220,7 @@ namespace CS.Core.GameClasses.ProgressionWheel
                     if (_Rings[(int)_ActiveWheel].IsFinished())
                     {
                         WinningSegment = _Rings[(int)_ActiveWheel].GetTargetSegment().SegmentType;
-                        if (_Rings[(int)_ActiveWheel].GetTargetSegment().SegmentType.Item1 == WheelTypes.SegmentType.BIG_SCORE)
+                        if (_Rings[(int)_ActiveWheel].GetTargetSegment().SegmentType.Item1 == WheelTypes.SegmentType.ARROW)
                         {
 							// we are an outer or middle ring, start the next ring
 							// we are the inner ring, start the final flashing animation
@@ -311,7 +311,7 @@ namespace CS.Core.GameClasses.ProgressionWheel
 									// RingType values double as indices into _Rings, so this moves
 									// to the next ring in outer, middle, inner order.
 									_ActiveWheel += 1;
-									_Rings[(int)_ActiveWheel].StartSpin(CS.Game.GameModel.GetWheelResult(_ActiveWheel));
+									_Rings[(int)_ActiveWheel].StartSpin(CS.Core.Game.GameModel.GetWheelResult(_ActiveWheel));
 									// Cleared so the next ring's landing can run its one-off setup
 									// again.
 									_PreparingNextStage = false;
@@ -333,7 +333,7 @@ namespace CS.Core.GameClasses.ProgressionWheel
                 case WheelState.FINISHED:
 					// Re-lights the overlay each frame after finishing, but only when the last
 					// ring landed on BIG_SCORE.
-					if (_BigMoneyOverlay != null && _Rings[(int)_ActiveWheel].GetTargetSegment().SegmentType.Item1 == WheelTypes.SegmentType.BIG_SCORE)
+					if (_BigMoneyOverlay != null && _Rings[(int)_ActiveWheel].GetTargetSegment().SegmentType.Item1 == WheelTypes.SegmentType.ARROW)
 					{
                         _BigMoneyOverlay.Colour = new Colour(BIG_MONEY_LIT, BIG_MONEY_LIT, BIG_MONEY_LIT, 1);
 					}

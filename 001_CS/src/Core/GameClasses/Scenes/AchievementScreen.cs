@@ -177,7 +177,7 @@ namespace CS.Core.GameClasses.Scenes
 
             // The platform button exists only in the Steam and GooglePlay modes. In any other mode
             // _GameCenterButton stays null, which Dispose allows for.
-            if (GameCore.CurrentGameMode == GameCore.GameMode.Steam)
+            if (GameCore.CurrentGameMode == GameCore.GameMode.IOS)
             {
                 _GameCenterButton = new Button(LayoutOrders.GetZValue("AchievementCredit"),
                                        new Sprite("Graphics/GameWide/Social/Game-Center-icon.png", 0, 0),
@@ -189,7 +189,7 @@ namespace CS.Core.GameClasses.Scenes
 
                 _GameCenterButton.OnRelease += GameCenterButton_OnRelease;
             }
-            else if (GameCore.CurrentGameMode == GameCore.GameMode.GooglePlay)
+            else if (GameCore.CurrentGameMode == GameCore.GameMode.ANDROID)
             {
                 _GameCenterButton = new Button(LayoutOrders.GetZValue("AchievementCredit"),
                                     new Sprite("Graphics/GameWide/Social/GooglePlay.png", 0, 0),

@@ -106,7 +106,7 @@ namespace CS.Core.GameClasses.Scenes
             _CurrentState = AnimState.MELON_FLYING;
 
             // The background fades in alongside the flight, and both take 1 s.
-            AnimationController.AddAlphaAction(FadeSprite, 0, 1, BG_FADE_DURATION, TAction.AnimType.Unique);
+            AnimationController.AddAlphaAction(FadeSprite, 0, 1, BG_FADE_DURATION, TAction.AnimType.LINEAR);
 
             _TimeToAdvance = TimeSpan.Zero;
         }
@@ -155,8 +155,8 @@ namespace CS.Core.GameClasses.Scenes
                         AudioManager.PlayAudio("Streak-Splat");
 
                         _CurrentState = AnimState.EXPANDING_SPLAT;
-                        AnimationController.AddAlphaAction(SplatOne, 0, 1, SPLAT_FADE_DURATION, TAction.AnimType.Unique);
-                        AnimationController.AddAlphaAction(SplatTwo, 0, 1, SPLAT_FADE_DURATION, TAction.AnimType.Unique);
+                        AnimationController.AddAlphaAction(SplatOne, 0, 1, SPLAT_FADE_DURATION, TAction.AnimType.LINEAR);
+                        AnimationController.AddAlphaAction(SplatTwo, 0, 1, SPLAT_FADE_DURATION, TAction.AnimType.LINEAR);
 
                         WindowInstance window = GraphicsManager.GetWindow(0);
                         for (int i = 0; i < 10; ++i)
@@ -178,7 +178,7 @@ namespace CS.Core.GameClasses.Scenes
                     // takes 0.3 s.
                     if (_TimeToAdvance.TotalSeconds > SPLAT_FADE_DURATION)
                     {
-                        AnimationController.AddAlphaAction(ScoreText, 0, 1, SPLAT_FADE_DURATION, TAction.AnimType.Unique);
+                        AnimationController.AddAlphaAction(ScoreText, 0, 1, SPLAT_FADE_DURATION, TAction.AnimType.LINEAR);
                         _TimeToAdvance = TimeSpan.Zero;
 
                         _CurrentState = AnimState.HOLDING_FINAL_SCORE;
@@ -199,10 +199,10 @@ namespace CS.Core.GameClasses.Scenes
                         SplatTwo.Position = _SplatTwoPosition + _EndCanvasPosition;
                         ScoreText.Position = _ScorePosition + _EndCanvasPosition;
 
-                        AnimationController.AddAlphaAction(MainSplat, 1, 0, SPLAT_FADE_DURATION, TAction.AnimType.Unique);
-                        AnimationController.AddAlphaAction(SplatOne, 1, 0, SPLAT_FADE_DURATION, TAction.AnimType.Unique);
-                        AnimationController.AddAlphaAction(SplatTwo, 1, 0, SPLAT_FADE_DURATION, TAction.AnimType.Unique);
-                        AnimationController.AddAlphaAction(ScoreText, 1, 0, SPLAT_FADE_DURATION, TAction.AnimType.Unique);
+                        AnimationController.AddAlphaAction(MainSplat, 1, 0, SPLAT_FADE_DURATION, TAction.AnimType.LINEAR);
+                        AnimationController.AddAlphaAction(SplatOne, 1, 0, SPLAT_FADE_DURATION, TAction.AnimType.LINEAR);
+                        AnimationController.AddAlphaAction(SplatTwo, 1, 0, SPLAT_FADE_DURATION, TAction.AnimType.LINEAR);
+                        AnimationController.AddAlphaAction(ScoreText, 1, 0, SPLAT_FADE_DURATION, TAction.AnimType.LINEAR);
 
                         _CurrentState = AnimState.FADING_MELON;
                     }

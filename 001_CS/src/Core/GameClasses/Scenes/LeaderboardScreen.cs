@@ -77,7 +77,7 @@ namespace CS.Core.GameClasses.Scenes
 
 				// Only iOS and Android get a platform leaderboard button; in any other mode
 				// _GameCenterButton stays null.
-				if(GameCore.CurrentGameMode == GameCore.GameMode.iOS)
+				if(GameCore.CurrentGameMode == GameCore.GameMode.IOS)
 				{
 					_GameCenterButton = new Button(LayoutOrders.GetZValue("LeaderboardStatusTxt"), new Sprite("Graphics/GameWide/Social/Game-Center-icon.png"))
 						{
@@ -87,7 +87,7 @@ namespace CS.Core.GameClasses.Scenes
 					_GameCenterButton.OnRelease += GameCenterButton_OnRelease;
 					AddObjectToScene(_GameCenterButton);
 				}
-				else if(GameCore.CurrentGameMode == GameCore.GameMode.Android)
+				else if(GameCore.CurrentGameMode == GameCore.GameMode.ANDROID)
 				{
 					_GameCenterButton = new Button(LayoutOrders.GetZValue("LeaderboardStatusTxt"), new Sprite("Graphics/GameWide/Social/GooglePlay.png"))
 						{

@@ -928,7 +928,7 @@ namespace CS.Core.GameClasses.Scenes
                     throw new ArgumentOutOfRangeException();
             }
 
-            AudioManager.SetFade(MapMusic.SoundRefName, AudioManager.FadeState.In, TimeSpan.FromSeconds(6));
+            AudioManager.SetFade(MapMusic.SoundRefName, AudioManager.FadeState.FADING_IN, TimeSpan.FromSeconds(6));
             MapMusic.TargetVolume = 0.6f;
         }
 
@@ -994,17 +994,17 @@ namespace CS.Core.GameClasses.Scenes
         public void UpdateButtonStates()
         {
             Game.MainSceneInstance.SlotOneBtn.State = Game.GameModel.GetMainReelSets()[0].IsFull()
-                                                          ? Button.ButtonState.Idle
-                                                          : Button.ButtonState.Inactive;
+                                                          ? Button.ButtonState.ON
+                                                          : Button.ButtonState.INACTIVE;
             Game.MainSceneInstance.SlotTwoBtn.State = Game.GameModel.GetMainReelSets()[1].IsFull()
-                                                          ? Button.ButtonState.Idle
-                                                          : Button.ButtonState.Inactive;
+                                                          ? Button.ButtonState.ON
+                                                          : Button.ButtonState.INACTIVE;
             Game.MainSceneInstance.SlotThreeBtn.State = Game.GameModel.GetMainReelSets()[2].IsFull()
-                                                            ? Button.ButtonState.Idle
-                                                            : Button.ButtonState.Inactive;
+                                                            ? Button.ButtonState.ON
+                                                            : Button.ButtonState.INACTIVE;
             Game.MainSceneInstance.SlotFourBtn.State = Game.GameModel.GetMainReelSets()[3].IsFull()
-                                                           ? Button.ButtonState.Idle
-                                                           : Button.ButtonState.Inactive;
+                                                           ? Button.ButtonState.ON
+                                                           : Button.ButtonState.INACTIVE;
         }
 
         public void UpdateCompensatorText()

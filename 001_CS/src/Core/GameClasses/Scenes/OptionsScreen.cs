@@ -169,9 +169,9 @@ namespace CS.Core.GameClasses.Scenes
             }
             catch (Exception e)
             {
-                Kraken.Core.ErrorManagement.Logger.Log(Kraken.Core.ErrorManagement.Logger.LogType.Normal,
+                Kraken.Core.ErrorManagement.Logger.Log(Kraken.Core.ErrorManagement.Logger.LogType.NOTICE,
                     "Error posting to facebook:");
-                Kraken.Core.ErrorManagement.Logger.Log(Kraken.Core.ErrorManagement.Logger.LogType.Normal, e.Message);
+                Kraken.Core.ErrorManagement.Logger.Log(Kraken.Core.ErrorManagement.Logger.LogType.NOTICE, e.Message);
             }
         }
 
@@ -184,14 +184,14 @@ namespace CS.Core.GameClasses.Scenes
             Game.GambleActive = !Game.GambleActive;
             if (Game.GambleActive)
             {
-                _OptionsContent.GambleBtn.State = Button.ButtonState.On;
+                _OptionsContent.GambleBtn.State = Button.ButtonState.ON;
                 Game.ScrollInstance.SetText(LanguageManager.GetString("OptionsGambleOn"));
 
                 PalGateway.ActivePal.SetSavedSetting("Gamble", true);
             }
             else
             {
-                _OptionsContent.GambleBtn.State = Button.ButtonState.Off;
+                _OptionsContent.GambleBtn.State = Button.ButtonState.OFF;
                 Game.ScrollInstance.SetText(LanguageManager.GetString("OptionsGambleOff"));
 
                 PalGateway.ActivePal.SetSavedSetting("Gamble", false);
@@ -265,7 +265,7 @@ namespace CS.Core.GameClasses.Scenes
                     new Tuple<string, string>("State", "Active")
                 });
 
-                _OptionsContent.TurboBtn.State = Button.ButtonState.On;
+                _OptionsContent.TurboBtn.State = Button.ButtonState.ON;
                 Game.ScrollInstance.SetText(LanguageManager.GetString("OptionsTurboOn"));
 
                 PalGateway.ActivePal.SetSavedSetting("Turbo", true);
@@ -277,7 +277,7 @@ namespace CS.Core.GameClasses.Scenes
                     new Tuple<string, string>("State", "Inactive")
                 });
 
-                _OptionsContent.TurboBtn.State = Button.ButtonState.Off;
+                _OptionsContent.TurboBtn.State = Button.ButtonState.OFF;
                 Game.ScrollInstance.SetText(LanguageManager.GetString("OptionsTurboOff"));
 
                 PalGateway.ActivePal.SetSavedSetting("Turbo", false);
@@ -328,9 +328,9 @@ namespace CS.Core.GameClasses.Scenes
 			}
 			catch (Exception e)
 			{
-				Kraken.Core.ErrorManagement.Logger.Log(Kraken.Core.ErrorManagement.Logger.LogType.Normal,
+				Kraken.Core.ErrorManagement.Logger.Log(Kraken.Core.ErrorManagement.Logger.LogType.NOTICE,
 					"Error tweeting:");
-				Kraken.Core.ErrorManagement.Logger.Log(Kraken.Core.ErrorManagement.Logger.LogType.Normal, e.Message);
+				Kraken.Core.ErrorManagement.Logger.Log(Kraken.Core.ErrorManagement.Logger.LogType.NOTICE, e.Message);
 			}
         }
 
@@ -375,16 +375,16 @@ namespace CS.Core.GameClasses.Scenes
 
             switch (Game.VolLevel)
             {
-                case VolumeControl.VolumeLevel.Off:
+                case VolumeControl.VolumeLevel.OFF:
                     Game.ScrollInstance.SetText(LanguageManager.GetString("OptionsVolumeOff"));
                     break;
-                case VolumeControl.VolumeLevel.Low:
+                case VolumeControl.VolumeLevel.LOW:
                     Game.ScrollInstance.SetText(LanguageManager.GetString("OptionsVolumeLow"));
                     break;
-                case VolumeControl.VolumeLevel.Medium:
+                case VolumeControl.VolumeLevel.MEDIUM:
                     Game.ScrollInstance.SetText(LanguageManager.GetString("OptionsVolumeMedium"));
                     break;
-                case VolumeControl.VolumeLevel.Full:
+                case VolumeControl.VolumeLevel.FULL:
                     Game.ScrollInstance.SetText(LanguageManager.GetString("OptionsVolumeFull"));
                     break;
             }

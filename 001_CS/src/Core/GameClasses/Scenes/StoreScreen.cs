@@ -219,7 +219,7 @@ namespace CS.Core.GameClasses.Scenes
 
 			switch (state)
 			{
-				case PurchaseManager.StoreState.INITIALISED:
+				case PurchaseManager.StoreState.LOADING:
 					if (_Elements.Count == 0)
 					{
 						_StoreStatus.Text = LanguageManager.GetString("PurchaseLoading");
@@ -233,14 +233,14 @@ namespace CS.Core.GameClasses.Scenes
 					_StoreStatus.Text = LanguageManager.GetString("PurchasePurchasing");
 					_StoreStatus.Text = "";
 					break;
-				case PurchaseManager.StoreState.PURCHASE_SUCCESS:
+				case PurchaseManager.StoreState.NORMAL:
 					_StoreStatus.Text = "";
 					break;
-				case PurchaseManager.StoreState.PURCHASE_FAILED:
+				case PurchaseManager.StoreState.UNAVAILABLE:
 					_StoreStatus.Text = LanguageManager.GetString("PurchaseFailed");
 					_StoreStatus.Text = "";
 					break;
-				case PurchaseManager.StoreState.SHOWING:
+				case PurchaseManager.StoreState.UNKNOWN:
 					break;
 			}
 

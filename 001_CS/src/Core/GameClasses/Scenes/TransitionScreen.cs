@@ -359,7 +359,7 @@ namespace CS.Core.GameClasses.Scenes
                     {
                         // The fade starts here and runs for 0.5 s, so it overlaps the draw,
                         // release and flight states.
-                        AnimationController.AddAlphaAction( FadeSprite, 0, 1, (float) MELON_JUMP_DURATION );
+                        AnimationController.AddAlphaAction( FadeSprite, 0, 1, durationInSecs: (float) MELON_JUMP_DURATION );
                         FadeSprite.Visible = true;
                         FadeSprite.Alpha = 0;
 
@@ -404,8 +404,8 @@ namespace CS.Core.GameClasses.Scenes
                         _CurrentState = AnimState.MELON_FLYING;
                         _TimeToAdvance = TimeSpan.Zero;
 
-                        AnimationController.AddAlphaAction( Slingshot, 1, 0, SPLAT_FADE_DURATION );
-                        AnimationController.AddAlphaAction( Sling, 1, 0, SPLAT_FADE_DURATION );
+                        AnimationController.AddAlphaAction( Slingshot, 1, 0, durationInSecs: SPLAT_FADE_DURATION );
+                        AnimationController.AddAlphaAction( Sling, 1, 0, durationInSecs: SPLAT_FADE_DURATION );
 
                         _CurrentMelonVelocity = MELON_FLY_VELOCITY;
                     }
@@ -431,13 +431,13 @@ namespace CS.Core.GameClasses.Scenes
                         _CurrentState = AnimState.EXPANDING_SPLAT;
 
                         //fade in the other sprites
-                        AnimationController.AddAlphaAction( _SplatOne, 0, 1, SPLAT_FADE_DURATION );
-                        AnimationController.AddAlphaAction( SplatTwo, 0, 1, SPLAT_FADE_DURATION );
-                        AnimationController.AddAlphaAction( _SplatThree, 0, 1, SPLAT_FADE_DURATION );
-                        AnimationController.AddAlphaAction( _SplatFour, 0, 1, SPLAT_FADE_DURATION );
-                        AnimationController.AddAlphaAction( SplatFive, 0, 1, SPLAT_FADE_DURATION );
+                        AnimationController.AddAlphaAction( _SplatOne, 0, 1, durationInSecs: SPLAT_FADE_DURATION );
+                        AnimationController.AddAlphaAction( SplatTwo, 0, 1, durationInSecs: SPLAT_FADE_DURATION );
+                        AnimationController.AddAlphaAction( _SplatThree, 0, 1, durationInSecs: SPLAT_FADE_DURATION );
+                        AnimationController.AddAlphaAction( _SplatFour, 0, 1, durationInSecs: SPLAT_FADE_DURATION );
+                        AnimationController.AddAlphaAction( SplatFive, 0, 1, durationInSecs: SPLAT_FADE_DURATION );
 
-                        var window = GraphicsManager.GetWindow();
+                        var window = GraphicsManager.GetWindow(0);
 
                         for ( var i = 0; i < 10; i++ )
                         {

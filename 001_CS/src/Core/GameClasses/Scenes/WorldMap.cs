@@ -471,7 +471,7 @@ namespace CS.Core.GameClasses.Scenes
                 buttonSprite) {ParentAnchor = anchor};
             node.XOffset = -topSprite.Width/2;
             node.YOffset = -topSprite.Height;
-            node.State = Button.ButtonState.DISABLED;
+            node.State = Button.ButtonState.INACTIVE;
             node.OnRelease += OnNodeRelease;
             node.Visible = true;
 

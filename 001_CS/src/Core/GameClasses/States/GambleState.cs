@@ -29,7 +29,7 @@ namespace CS.Core.GameClasses.States
         /// <summary>
         /// A zero TimeSpan is passed to the base pie gamble state.
         /// </summary>
-        public GambleState() : base("GambleState", TimeSpan.FromTicks(0), ButtonType.Type3)
+        public GambleState() : base("GambleState", TimeSpan.FromTicks(0), ButtonType.RELEASE)
         {
         }
 
@@ -55,7 +55,7 @@ namespace CS.Core.GameClasses.States
 		public override void OnGamble(Button button)
         {
             base.OnGamble(button);
-            if(button.State == Button.ButtonState.Locked)
+            if(button.State == Button.ButtonState.OFF)
                 AudioManager.PlayAudio("OnSpinStart");
 
             // Back stays disabled while a gamble spin is under way and is enabled again only after

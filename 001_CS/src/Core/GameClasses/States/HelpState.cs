@@ -242,9 +242,9 @@ namespace CS.Core.GameClasses.States
         /// </summary>
         public void OnBackRelease(Button btn)
         {
-            AnimationController.AddTranslatableAction(_CurrentSprite, _CenterPosition, _RightPosition, CHANGE_DURATION, TAction.AnimType.Decelerate_Accelerate, TAction.AnimType.Constant, OnPreviousComplete);
+            AnimationController.AddTranslatableAction(_CurrentSprite, _CenterPosition, _RightPosition, CHANGE_DURATION, TAction.AnimType.LINEAR, TAction.AnimType.LINEAR, OnPreviousComplete);
 
-            btn.State = Button.ButtonState.Down;
+            btn.State = Button.ButtonState.OFF;
             _CurrentPage--;
 
             // Going back from page 1 makes _CurrentPage 0. In that case no incoming page is built
@@ -253,7 +253,7 @@ namespace CS.Core.GameClasses.States
             {
                 _NextHelpScreen = GetNextPage(_LeftPosition);
                 _NextHelpScreen.Visible = true;
-                AnimationController.AddTranslatableAction(_NextHelpScreen, _LeftPosition, _CenterPosition, CHANGE_DURATION, TAction.AnimType.Decelerate_Accelerate, TAction.AnimType.Constant);
+                AnimationController.AddTranslatableAction(_NextHelpScreen, _LeftPosition, _CenterPosition, CHANGE_DURATION, TAction.AnimType.LINEAR, TAction.AnimType.LINEAR);
             }
 
             AudioManager.PlayAudio("Button-Other");
@@ -287,7 +287,7 @@ namespace CS.Core.GameClasses.States
         /// </summary>
         public void OnNextComplete()
         {
-            _CurrentHelpScreen.NextBtn.State = Button.ButtonState.Up;
+            _CurrentHelpScreen.NextBtn.State = Button.ButtonState.ON;
 
             // Normal case: the incoming page is already centred, so the old page is disposed and
             // the incoming one becomes current. Buttons come back only here, after the animation.
@@ -306,7 +306,7 @@ namespace CS.Core.GameClasses.States
 
                 _NextHelpScreen = GetNextPage(_LeftPosition);
                 _NextHelpScreen.Visible = true;
-                AnimationController.AddTranslatableAction(_NextHelpScreen, _RightPosition, _CenterPosition, CHANGE_DURATION, TAction.AnimType.Decelerate_Accelerate, TAction.AnimType.Constant, OnNextComplete);
+                AnimationController.AddTranslatableAction(_NextHelpScreen, _RightPosition, _CenterPosition, CHANGE_DURATION, TAction.AnimType.LINEAR, TAction.AnimType.LINEAR, OnNextComplete);
             }
         }
 
@@ -316,9 +316,9 @@ namespace CS.Core.GameClasses.States
         /// </summary>
         public void OnNextRelease(Button btn)
         {
-            AnimationController.AddTranslatableAction(_CurrentSprite, _CenterPosition, _LeftPosition, CHANGE_DURATION, TAction.AnimType.Decelerate_Accelerate, TAction.AnimType.Constant, OnNextComplete);
+            AnimationController.AddTranslatableAction(_CurrentSprite, _CenterPosition, _LeftPosition, CHANGE_DURATION, TAction.AnimType.LINEAR, TAction.AnimType.LINEAR, OnNextComplete);
 
-            _CurrentHelpScreen.NextBtn.State = Button.ButtonState.Down;
+            _CurrentHelpScreen.NextBtn.State = Button.ButtonState.OFF;
             _CurrentPage++;
 
             // From page 10 the counter becomes 11. No incoming page is built here; OnNextComplete
@@ -327,7 +327,7 @@ namespace CS.Core.GameClasses.States
             {
                 _NextHelpScreen = GetNextPage(_LeftPosition);
                 _NextHelpScreen.Visible = true;
-                AnimationController.AddTranslatableAction(_NextHelpScreen, _RightPosition, _CenterPosition, CHANGE_DURATION, TAction.AnimType.Decelerate_Accelerate, TAction.AnimType.Constant);
+                AnimationController.AddTranslatableAction(_NextHelpScreen, _RightPosition, _CenterPosition, CHANGE_DURATION, TAction.AnimType.LINEAR, TAction.AnimType.LINEAR);
             }
 
             AudioManager.PlayAudio("Button-Other");
@@ -342,7 +342,7 @@ namespace CS.Core.GameClasses.States
         /// </summary>
         public void OnPreviousComplete()
         {
-            _CurrentHelpScreen.BackBtn.State = Button.ButtonState.Up;
+            _CurrentHelpScreen.BackBtn.State = Button.ButtonState.ON;
             if (_CurrentPage >= 1)
             {
                 _CurrentHelpScreen.EnableButtons(true);
@@ -357,7 +357,7 @@ namespace CS.Core.GameClasses.States
 
                 _NextHelpScreen = GetNextPage(_LeftPosition);
                 _NextHelpScreen.Visible = true;
-                AnimationController.AddTranslatableAction(_NextHelpScreen, _LeftPosition, _CenterPosition, CHANGE_DURATION, TAction.AnimType.Decelerate_Accelerate, TAction.AnimType.Constant, OnPreviousComplete);
+                AnimationController.AddTranslatableAction(_NextHelpScreen, _LeftPosition, _CenterPosition, CHANGE_DURATION, TAction.AnimType.LINEAR, TAction.AnimType.LINEAR, OnPreviousComplete);
             }
         }
 

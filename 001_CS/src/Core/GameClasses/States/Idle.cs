@@ -159,7 +159,7 @@ namespace CS.Core.GameClasses.States
 
         public void OnStartPressed(Button btn)
         {
-            if (btn.State == Button.ButtonState.Lit && btn.Visible)
+            if (btn.State == Button.ButtonState.ON && btn.Visible)
             {
                 // Checks the credit shown in the cash box, not the bank, so coins still animating
                 // do not count yet.
@@ -189,7 +189,7 @@ namespace CS.Core.GameClasses.States
 					if(_FlashingCreditAction != null && !_FlashingCreditAction.IsComplete) {
 						_FlashingCreditAction.Cancel();
 					}
-					_FlashingCreditAction = AnimationController.AddAlphaAction(Game.MainSceneInstance.UsersCredit, 1.0f, 1.0f, 0.1f, 0, 1.0f, FlashingColourAction.FlashingType.Flash, null, TAction.EndBehaviour.Stop);										
+					_FlashingCreditAction = AnimationController.AddAlphaAction(Game.MainSceneInstance.UsersCredit, 1.0f, 1.0f, 0.1f, 0, 1.0f, FlashingColourAction.FlashingType.REGULAR, null, TAction.EndBehaviour.STOP);										
 				}
             }
         }
@@ -200,7 +200,7 @@ namespace CS.Core.GameClasses.States
 			// is not above the experience limit.
 			if (Game.MainSceneInstance.CashBox.GetShownCredit() >= Game.GameModel.GetCurrentStake() && Game.ScrollInstance.IsIdle() && Game.GameModel.CurrentStakeIndex <= Game.GameModel.CurrentMaxStakeIndex)
             {
-                Game.MainSceneInstance.StartBtn.State = Button.ButtonState.Lit;
+                Game.MainSceneInstance.StartBtn.State = Button.ButtonState.ON;
                 Game.MainSceneInstance.StartBtn.Visible = true;
             }
             else
@@ -213,7 +213,7 @@ namespace CS.Core.GameClasses.States
         {
 			if (FreeCreditButton.IsFreeCreditAvailable())
 			{
-				Game.MainSceneInstance.OptionsBtn.State = Button.ButtonState.Lit;
+				Game.MainSceneInstance.OptionsBtn.State = Button.ButtonState.ON;
 			}
             _TimeSinceGiggle += timeSinceUpdate;
             if (_TimeSinceGiggle > _GiggleAfter)
@@ -273,7 +273,7 @@ namespace CS.Core.GameClasses.States
 			_GoingToGame = false;
             // Pulses the map overlay between 75% grey and white in a loop; it is cancelled in
             // OnExit.
-            _PulsingMapAction = AnimationController.AddColourAction(Game.MainSceneInstance.MapOverlay, new Colour(0.75f, 0.75f, 0.75f, 1.0f), Colour.White, Colour.White, 1, 1.0f, FlashingColourAction.FlashingType.Pulse, null, TAction.EndBehaviour.Loop);
+            _PulsingMapAction = AnimationController.AddColourAction(Game.MainSceneInstance.MapOverlay, new Colour(0.75f, 0.75f, 0.75f, 1.0f), Colour.White, Colour.White, 1, 1.0f, FlashingColourAction.FlashingType.PULSING, null, TAction.EndBehaviour.LOOP);
             // Every handler added here is removed in OnExit; adding without removing would fire
             // the handler twice on the next entry.
             Game.MainSceneInstance.StartBtn.OnRelease += OnStartPressed;
@@ -291,9 +291,9 @@ namespace CS.Core.GameClasses.States
 
         protected override void OnExit()
         {
-            if (Game.MainSceneInstance.OptionsBtn.State == Button.ButtonState.Lit)
+            if (Game.MainSceneInstance.OptionsBtn.State == Button.ButtonState.ON)
             {
-                Game.MainSceneInstance.OptionsBtn.State = Button.ButtonState.Unlit;
+                Game.MainSceneInstance.OptionsBtn.State = Button.ButtonState.OFF;
             }
             SetStartButtonActive(false);
             // Reels from the finished round are disposed when leaving Idle.
@@ -325,7 +325,7 @@ namespace CS.Core.GameClasses.States
 			{
 				if (Game.MainSceneInstance.CashBox.GetShownCredit() >= Game.GameModel.GetCurrentStake())
 				{
-					Game.MainSceneInstance.StartBtn.State = Button.ButtonState.Lit;
+					Game.MainSceneInstance.StartBtn.State = Button.ButtonState.ON;
 				}
 				else
 				{
@@ -337,18 +337,18 @@ namespace CS.Core.GameClasses.States
 				// the limits rule out.
 				CheckStakeBounds();
 				Game.MainSceneInstance.StakeTextPrinter.Alpha = 1f;
-				Game.MainSceneInstance.SlotOneBtn.State = Button.ButtonState.Cooldown;
-				Game.MainSceneInstance.SlotTwoBtn.State = Button.ButtonState.Cooldown;
-				Game.MainSceneInstance.SlotThreeBtn.State = Button.ButtonState.Cooldown;
-				Game.MainSceneInstance.SlotFourBtn.State = Button.ButtonState.Cooldown;
+				Game.MainSceneInstance.SlotOneBtn.State = Button.ButtonState.INACTIVE;
+				Game.MainSceneInstance.SlotTwoBtn.State = Button.ButtonState.INACTIVE;
+				Game.MainSceneInstance.SlotThreeBtn.State = Button.ButtonState.INACTIVE;
+				Game.MainSceneInstance.SlotFourBtn.State = Button.ButtonState.INACTIVE;
 			}
 			else
 			{
 				Game.MainSceneInstance.StakeTextPrinter.Alpha = 0.5f;
-				Game.MainSceneInstance.SlotOneBtn.State = Button.ButtonState.Unlit;
-				Game.MainSceneInstance.SlotTwoBtn.State = Button.ButtonState.Unlit;
-				Game.MainSceneInstance.SlotThreeBtn.State = Button.ButtonState.Unlit;
-				Game.MainSceneInstance.SlotFourBtn.State = Button.ButtonState.Unlit;
+				Game.MainSceneInstance.SlotOneBtn.State = Button.ButtonState.OFF;
+				Game.MainSceneInstance.SlotTwoBtn.State = Button.ButtonState.OFF;
+				Game.MainSceneInstance.SlotThreeBtn.State = Button.ButtonState.OFF;
+				Game.MainSceneInstance.SlotFourBtn.State = Button.ButtonState.OFF;
 			}
 			_StartActive = btnAct;
         }

@@ -14,6 +14,7 @@ namespace CS.Core.GameClasses.States
     using Kraken.Core.Graphics;
     using Kraken.Core.Language;
 	using Kraken.Core;
+	using Kraken.Core.Input;
 
 	using GameClasses.Objects;
 	using GameClasses.Scenes;
@@ -81,10 +82,10 @@ namespace CS.Core.GameClasses.States
         protected override void OnEnter()
         {
 			Kraken.Core.Platform.Analytics.AnalyticsManager.SetGameState("Game-" + Game.MainSceneInstance.MapInstance.Type);
-            Game.MainSceneInstance.SlotOneBtn.State = Button.ButtonState.Cooldown;
-            Game.MainSceneInstance.SlotTwoBtn.State = Button.ButtonState.Cooldown;
-            Game.MainSceneInstance.SlotThreeBtn.State = Button.ButtonState.Cooldown;
-            Game.MainSceneInstance.SlotFourBtn.State = Button.ButtonState.Cooldown;
+            Game.MainSceneInstance.SlotOneBtn.State = Button.ButtonState.INACTIVE;
+            Game.MainSceneInstance.SlotTwoBtn.State = Button.ButtonState.INACTIVE;
+            Game.MainSceneInstance.SlotThreeBtn.State = Button.ButtonState.INACTIVE;
+            Game.MainSceneInstance.SlotFourBtn.State = Button.ButtonState.INACTIVE;
 
             // With no wins yet the prompt to place a reel is shown instead of a score.
             if (Game.GameModel.GetTotalWins() == 0)

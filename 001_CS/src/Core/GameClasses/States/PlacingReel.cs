@@ -109,7 +109,7 @@ namespace CS.Core.GameClasses.States
 		{
 			Game.SetGlobalOffset(new Vector2(0,0));
 
-			Kraken.Core.Platform.Analytics.AnalyticsManager.SetGameState("Game-" + CS.Core.Global.Game.MainSceneInstance.MapInstance.Type);
+			Kraken.Core.Platform.Analytics.AnalyticsManager.SetGameState("Game-" + CS.Core.Game.MainSceneInstance.MapInstance.Type);
 			_PlacingReel = false;
 			_FlashingSprites = new List<TAction>();
 			// Indexed [reel set][reel][row]: four reel sets of three reels with three symbols
@@ -123,7 +123,7 @@ namespace CS.Core.GameClasses.States
 					_SpriteFlashCheck[i][j] = new bool[3];
 				}
 			}
-			CS.Core.Global.Game.MainSceneInstance.ClearSlotButtonPresses();
+			CS.Core.Game.MainSceneInstance.ClearSlotButtonPresses();
 			SetFlashingSymbols();
 			UpdateButtons();
 			foreach (var reelSet in GlobalGameElements.Reelsets)
@@ -150,7 +150,7 @@ namespace CS.Core.GameClasses.States
 				// divide by zero: level 1 gives 0.6, level 3 gives 0.2.
 				_ReelFlashingSpritesActions.Add(AnimationController.AddAlphaAction(spr,
 					0, 5, 1, 0f, (0.6f / Math.Max(Game.MainSceneInstance.XpBar.CurrentDisplayedLevel, 1)),
-					FlashingColourAction.FlashingType.FLASH, null, TAction.EndBehaviour.DESTROY, 1f, ""));
+					FlashingColourAction.FlashingType.REGULAR, null, TAction.EndBehaviour.STOP, 1f, ""));
 			}
 
 			// These handlers are removed again in OnExit; entering twice without exiting would
@@ -177,7 +177,7 @@ namespace CS.Core.GameClasses.States
 			_FlashingSprites.Clear();
 			_FlashingSprites = null;
 			DeactivateButtons();
-			CS.Core.Global.Game.MainSceneInstance.ClearNextReel();
+			CS.Core.Game.MainSceneInstance.ClearNextReel();
 			foreach (var t in _ReelFlashingSpritesActions)
 			{
 				t.Cancel();
@@ -271,8 +271,8 @@ namespace CS.Core.GameClasses.States
 							if(reel.Symbols[i] != null)
 								_FlashingSprites.Add(AnimationController.AddAlphaAction(reel.Symbols[i].GetSprite(),
 								                                                       1, 1, 0.25f, 0, 1,
-								                                                       FlashingColourAction.FlashingType.REPEAT, null,
-								                                                       TAction.EndBehaviour.DESTROY, 1f));
+								                                                       FlashingColourAction.FlashingType.REGULAR, null,
+								                                                       TAction.EndBehaviour.STOP, 1f));
 							_SpriteFlashCheck[reelSet.Id][reel.ID][i] = false;
 						}
 					}
@@ -284,10 +284,10 @@ namespace CS.Core.GameClasses.States
 		{
 			// Full sets become INACTIVE so OnSlotRelease ignores them; the others take
 			// INACTIVE_ALWAYS_ON.
-			Game.MainSceneInstance.SlotOneBtn.State = GlobalGameElements.Reelsets[0].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.INACTIVE_ALWAYS_ON;
-			Game.MainSceneInstance.SlotTwoBtn.State = GlobalGameElements.Reelsets[1].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.INACTIVE_ALWAYS_ON;
-			Game.MainSceneInstance.SlotThreeBtn.State = GlobalGameElements.Reelsets[2].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.INACTIVE_ALWAYS_ON;
-			Game.MainSceneInstance.SlotFourBtn.State = GlobalGameElements.Reelsets[3].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.INACTIVE_ALWAYS_ON;
+			Game.MainSceneInstance.SlotOneBtn.State = GlobalGameElements.Reelsets[0].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.ON;
+			Game.MainSceneInstance.SlotTwoBtn.State = GlobalGameElements.Reelsets[1].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.ON;
+			Game.MainSceneInstance.SlotThreeBtn.State = GlobalGameElements.Reelsets[2].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.ON;
+			Game.MainSceneInstance.SlotFourBtn.State = GlobalGameElements.Reelsets[3].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.ON;
 		}
 
 		#endregion

@@ -205,9 +205,9 @@ namespace CS.Core.GameClasses.States
             _StreakScreen.Crank.OnCrank -= OnSpinPress;
             // Only the left reel's bounce reports completion, which then drives the whole reel
             // sequence.
-            AnimationController.AddBouncingOffsetAction(_LeftReelContainer, REEL_GRAVITY, REEL_RESTITUTION, _LeftReelContainer.Offset, new Vector2(_LeftReelContainer.XOffset, _Rng.Next((int)MIN_REEL_OFFSET, (int)MAX_REEL_OFFSET)), TAction.EndBehaviour.NONE, OnReelsUp);
-            AnimationController.AddBouncingOffsetAction(_MidReelContainer, REEL_GRAVITY, REEL_RESTITUTION, _MidReelContainer.Offset, new Vector2(_MidReelContainer.XOffset, _Rng.Next((int)MIN_REEL_OFFSET, (int)MAX_REEL_OFFSET)), TAction.EndBehaviour.NONE);
-            AnimationController.AddBouncingOffsetAction(_RightReelContainer, REEL_GRAVITY, REEL_RESTITUTION, _RightReelContainer.Offset, new Vector2(_RightReelContainer.XOffset, _Rng.Next((int)MIN_REEL_OFFSET, (int)MAX_REEL_OFFSET)), TAction.EndBehaviour.NONE);
+            AnimationController.AddBouncingOffsetAction(_LeftReelContainer, REEL_GRAVITY, REEL_RESTITUTION, _LeftReelContainer.Offset, new Vector2(_LeftReelContainer.XOffset, _Rng.Next((int)MIN_REEL_OFFSET, (int)MAX_REEL_OFFSET)), TAction.EndBehaviour.STOP, OnReelsUp);
+            AnimationController.AddBouncingOffsetAction(_MidReelContainer, REEL_GRAVITY, REEL_RESTITUTION, _MidReelContainer.Offset, new Vector2(_MidReelContainer.XOffset, _Rng.Next((int)MIN_REEL_OFFSET, (int)MAX_REEL_OFFSET)), TAction.EndBehaviour.STOP);
+            AnimationController.AddBouncingOffsetAction(_RightReelContainer, REEL_GRAVITY, REEL_RESTITUTION, _RightReelContainer.Offset, new Vector2(_RightReelContainer.XOffset, _Rng.Next((int)MIN_REEL_OFFSET, (int)MAX_REEL_OFFSET)), TAction.EndBehaviour.STOP);
         }
 
         /// <summary>
@@ -226,7 +226,7 @@ namespace CS.Core.GameClasses.States
                 // _LightingAction is only replaced when a new light-up starts. LIGHTING_SYMBOL
                 // therefore reads the previous action, already complete, when the symbol was
                 // already lit, but that path sets CHECK_NEXT_REEL first.
-                _LightingAction = AnimationController.AddAlphaAction(glowingSprites[reel], 1f, 0f, COUNTUP_DURATION);
+                _LightingAction = AnimationController.AddAlphaAction(glowingSprites[reel], 1f, 0f, durationInSecs: COUNTUP_DURATION);
 
                 Map.PlayAreaSpecificSound("Place");
             }

@@ -4,7 +4,6 @@ using Android.Runtime;
 using Kraken.Android.Input;
 using Kraken.Core.Events;
 using static Kraken.Core.Events.Defined;
-using static Kraken.Core.UsefulThings;
 
 namespace Kraken.Android.Input.SensorHandlers
 {

@@ -10,12 +10,12 @@ using Kraken.Core.Platform.Analytics;
 namespace Kraken.Android.Platform.Analytics
 {
     [global::Android.Runtime.PreserveAttribute(AllMembers = true)]
-    internal class AnalyticsHandler : Kraken.Core.Platform.Analytics.AnalyticsHandler
+    internal partial class AnalyticsHandler : Kraken.Core.Platform.Analytics.AnalyticsHandler
     {
         private string _LastGameState = "";
         private FirebaseAnalytics _FirebaseInstance;
         
-        internal override void StartSession(string userID)
+        internal override void StartSession(string idGoogle, string userID)
         {
             // Must run before LogEvent, SetGameState or LogPurchase, which rely on the instance.
             _FirebaseInstance = FirebaseAnalytics.GetInstance(KrakenActivity.GetSingleton());
@@ -74,7 +74,7 @@ namespace Kraken.Android.Platform.Analytics
             FirebaseCrash.Log(error);
         }
 
-        internal override void LogPurchase(string currencyCode, long microsPrice, string name, string productID)
+        internal void LogPurchase(string currencyCode, long microsPrice, string name, string productID)
         {
             // A fresh id on each call, so logging the same purchase twice shows as two
             // transactions.

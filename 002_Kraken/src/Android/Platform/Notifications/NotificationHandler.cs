@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Widget;
-using Kraken.Android.Activity;
 using Kraken.Core.Platform.Objects;
 using System.Linq;
 

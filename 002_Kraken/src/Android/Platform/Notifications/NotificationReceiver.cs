@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Content;
-using Kraken.Android.Activity;
 
 namespace Kraken.Android.Platform.Notifications
 {

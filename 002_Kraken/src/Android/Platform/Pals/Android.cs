@@ -9,7 +9,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Kraken.Android.Activity;
 using Kraken.Core;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
@@ -31,7 +30,7 @@ namespace Kraken.Android.Platform.Pals
     /// results are held in memory per game and folded into credit only when the game ends.
     /// </summary>
     [Kraken.Core.UsefulThings.Preserve(AllMembers = true)]
-    public class Android : BasePal
+    public partial class Android : BasePal
     {
 
         bool _DodgyVersion;
@@ -123,7 +122,7 @@ namespace Kraken.Android.Platform.Pals
         }
 
         [Preserve]
-        public override void EndGame(Action onComplete, string gamelog = null)
+        public void EndGame(Action onComplete, string gamelog = null)
         {
             EventsService.TriggerEvent(Defined.Pal.OnEndGameBegin);
             _Lock.EnterWriteLock();
@@ -158,7 +157,7 @@ namespace Kraken.Android.Platform.Pals
             }
         }
 
-        public override List<Vector2> GetScreenResolutions()
+        public List<Vector2> GetScreenResolutions()
         {
 
             Display display = KrakenActivity.GetSingleton().WindowManager.DefaultDisplay;
@@ -462,7 +461,7 @@ namespace Kraken.Android.Platform.Pals
             }
         }
 
-        public override void ShareToWhatsapp(string message, Action<bool> completeAction)
+        public void ShareToWhatsapp(string message, Action<bool> completeAction)
         {
             Intent whatsappIntent = new Intent();
             whatsappIntent.SetAction(Intent.ActionSend);

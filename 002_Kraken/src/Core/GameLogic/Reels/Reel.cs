@@ -68,6 +68,7 @@ namespace Kraken.Core.GameLogic.Reels
 
 		protected TimeSpan  _CurrentSpinDuration;
 		protected SpinState _CurrentSpinState;
+		private Action<SpinState> _StateChangeAction;
 
 		protected bool _IsBouncing;
 		private   bool _IsBouncingDownward;
@@ -311,6 +312,7 @@ namespace Kraken.Core.GameLogic.Reels
 				_CurrentSpinDuration += timeSinceLastUpdate;
 			}
 
+			var previousSpinState = _CurrentSpinState;
 			switch ( _CurrentSpinState )
 			{
 				case SpinState.PRESPINSTART:
@@ -389,6 +391,10 @@ namespace Kraken.Core.GameLogic.Reels
 					break;
 				case SpinState.STOPPED:
 					break;
+			}
+			if ( _CurrentSpinState != previousSpinState )
+			{
+				_StateChangeAction?.Invoke ( _CurrentSpinState );
 			}
 
 			if ( _CurrentSpinState != SpinState.STOPPED )
@@ -804,6 +810,15 @@ namespace Kraken.Core.GameLogic.Reels
 		public virtual SpinState GetCurrentSpinState ()
 		{
 			return _CurrentSpinState;
+		}
+
+		/// <summary>
+		/// The action is called with the new state each time Update moves the reel to another
+		/// spin state.
+		/// </summary>
+		public void SetStateChangeAction ( Action<SpinState> action )
+		{
+			_StateChangeAction = action;
 		}
 
 		public override bool IsUpdatePaused ()

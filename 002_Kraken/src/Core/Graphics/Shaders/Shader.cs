@@ -304,6 +304,17 @@ namespace Kraken.Core.Graphics.Shaders
             return _ActiveShaderHandler.GetShaders();
         }
 
+        /// <summary>
+        /// Deletes every shader's program on the engine, e.g. when its textures are unloaded on pause.
+        /// </summary>
+        public static void DeleteAllShaders(RenderEngine engine)
+        {
+            foreach (var shader in _ActiveShaderHandler.GetShaders().ToList())
+            {
+                _ActiveShaderHandler.DeleteShader(engine, shader);
+            }
+        }
+
         internal static void RegisterShader(Shader shader)
         {
             _ActiveShaderHandler.RegisterShader(shader);

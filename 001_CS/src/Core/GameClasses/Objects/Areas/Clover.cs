@@ -196,7 +196,7 @@ namespace CS.Core.GameClasses.Objects.Areas
         internal Clover(bool lockBelow)
             : base(true)
         {
-            var window = GraphicsManager.GetWindow();
+            var window = GraphicsManager.GetWindow(0);
             _ScreenOffset = window.GetCanvasOffset();
             // Clovers spawn between 250 and 1000 units left of the canvas, so they appear in a
             // staggered order rather than all at once.

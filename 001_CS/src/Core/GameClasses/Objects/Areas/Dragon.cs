@@ -20,7 +20,7 @@ namespace CS.Core.GameClasses.Objects.Areas
         internal Dragon(bool aboveReel)
             : base(true)
         {
-            var window = GraphicsManager.GetWindow();
+            var window = GraphicsManager.GetWindow(0);
 
             _ScreenOffset = window.GetCanvasOffset();
 
@@ -61,7 +61,7 @@ namespace CS.Core.GameClasses.Objects.Areas
                 _Dragon.ScaleX = -_Dragon.ScaleX;
             }
 
-            _Dragon.EndBehaviour = AnimSprite.EndAnimBehaviour.Loop;
+            _Dragon.EndBehaviour = AnimSprite.EndAnimBehaviour.LOOP_AT_END;
             _Dragon.Playing = true;
             _Dragon.Fps = 30;
             _Dragon.Visible = true;
@@ -86,7 +86,7 @@ namespace CS.Core.GameClasses.Objects.Areas
                              ParentAnchor = parentAnchor,
                              Offset = new Vector2(bounds.X - 400, _Rng.Next((int) bounds.Y, (int) (bounds.Y + bounds.Height - 400))),
                              ScaleOriginPercent = new Vector2(0.5f, 0.5f),
-                             EndBehaviour = AnimSprite.EndAnimBehaviour.Loop,
+                             EndBehaviour = AnimSprite.EndAnimBehaviour.LOOP_AT_END,
                              Playing = true,
                              Fps = 30
                          };

@@ -150,8 +150,8 @@ namespace CS.Core.GameClasses.Objects.Areas
             public Snow()
                 : base(true)
             {
-                var window = GraphicsManager.GetWindow();
-                _ScreenOffset = GraphicsManager.GetWindow().GetCanvasOffset();
+                var window = GraphicsManager.GetWindow(0);
+                _ScreenOffset = GraphicsManager.GetWindow(0).GetCanvasOffset();
                 // Flakes spawn across X from -100 to 2019 and from 350 to 100 units above the
                 // canvas, so they fall into view instead of appearing on screen.
                 _Position.X = _RNG.Next(-100, 2020) + _ScreenOffset.X;

@@ -222,8 +222,8 @@ namespace CS.Core.GameClasses.Objects.Areas
             public Ufo(bool movesLeft, bool lockBelow = false)
                 : base(true)
             {
-                var window = GraphicsManager.GetWindow();
-                _ScreenOffset = GraphicsManager.GetWindow().GetCanvasOffset();
+                var window = GraphicsManager.GetWindow(0);
+                _ScreenOffset = GraphicsManager.GetWindow(0).GetCanvasOffset();
                 // UFOs spawn 250 to 400 units left of the canvas. UFOs moving left are moved to X
                 // 2000 to 2299 further down.
                 _Position = new Vector2(_RNG.Next(-400, -250), _RNG.Next(100, 700)) + _ScreenOffset;

@@ -190,7 +190,7 @@ namespace CS.Core.GameClasses.Objects.Areas
             public Bubble(int x, bool above)
                 : base(true)
             {
-                var window = GraphicsManager.GetWindow();
+                var window = GraphicsManager.GetWindow(0);
                 _ScreenOffset = window.GetCanvasOffset();
                 // Each bubble lies within -25 to +24 of the group column, so one group spreads
                 // into a loose cluster.

@@ -428,7 +428,7 @@ namespace CS.Core.GameClasses.Objects.Map
 					if (force)
 						OnChangeMapFadeout();
 					else
-						AnimationController.AddAlphaAction(_FadeSprite, 0.0f, 1f, 0.3f, TAction.AnimType.Linear, OnChangeMapFadeout);
+						AnimationController.AddAlphaAction(_FadeSprite, 0.0f, 1f, 0.3f, TAction.AnimType.LINEAR, OnChangeMapFadeout);
 				}
 			}
 		}
@@ -870,7 +870,7 @@ namespace CS.Core.GameClasses.Objects.Map
 			DisposeMainAssets();
 			SetAssetPack(Type, true);
 			LoadAssets();
-			AnimationController.AddAlphaAction(_FadeSprite, 1.0f, 0.0f, 0.3f, TAction.AnimType.Linear, OnChangeMapComplete);
+			AnimationController.AddAlphaAction(_FadeSprite, 1.0f, 0.0f, 0.3f, TAction.AnimType.LINEAR, OnChangeMapComplete);
 		}
 
 		public void OnFadeoutSprite()
@@ -880,7 +880,7 @@ namespace CS.Core.GameClasses.Objects.Map
 			_NewScore = _CurrentTarget = 0;
 			ResetPositions();
 
-			AnimationController.AddAlphaAction(_FadeSprite, 1.0f, 0.0f, 0.3f, TAction.AnimType.Linear);
+			AnimationController.AddAlphaAction(_FadeSprite, 1.0f, 0.0f, 0.3f, TAction.AnimType.LINEAR);
 
 			_MoveSpeed = BASE_MOVE_SPEED;
 			float startTime = (1 / (FREQUENCY * _MoveSpeed)) / 4;
@@ -949,7 +949,7 @@ namespace CS.Core.GameClasses.Objects.Map
 			// A map already at score 0 is not faded unless forced.
 			if (_NewScore != 0 || force)
 			{
-				AnimationController.AddAlphaAction(_FadeSprite, 0.0f, 1f, 0.3f, TAction.AnimType.Linear, OnFadeoutSprite);
+				AnimationController.AddAlphaAction(_FadeSprite, 0.0f, 1f, 0.3f, TAction.AnimType.LINEAR, OnFadeoutSprite);
 			}
 		}
 

@@ -147,10 +147,10 @@ namespace CS.Core.GameClasses.Objects.Map
                                                  Vector2.One * SCALE_OUT_VAL,
                                                  Vector2.One * SCALE_IN_VAL,
                                                  SCALE_DURATION,
-                                                 TAction.AnimType.Linear,
-                                                 TAction.AnimType.Linear,
+                                                 TAction.AnimType.LINEAR,
+                                                 TAction.AnimType.LINEAR,
                                                  null,
-                                                 TAction.EndBehaviour.Reset);
+                                                 TAction.EndBehaviour.STOP);
 
             if (_ID != 0)
             {
@@ -213,10 +213,10 @@ namespace CS.Core.GameClasses.Objects.Map
                                                  Vector2.One * SCALE_IN_VAL,
                                                  Vector2.One * SCALE_OUT_VAL,
                                                  SCALE_DURATION,
-                                                 TAction.AnimType.Linear,
-                                                 TAction.AnimType.Linear,
+                                                 TAction.AnimType.LINEAR,
+                                                 TAction.AnimType.LINEAR,
                                                  OnScaleOut,
-                                                 TAction.EndBehaviour.Reset);
+                                                 TAction.EndBehaviour.STOP);
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate)

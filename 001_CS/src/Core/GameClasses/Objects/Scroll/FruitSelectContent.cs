@@ -382,22 +382,22 @@ namespace CS.Core.GameClasses.Objects.Scroll
             if (_FirstTime)
             {
                 _PulsingActions.Add(AnimationController.AddColourAction(_CherryBtn, Colour.Red, Colour.White,
-                    Colour.White, 1.0F, 1.0F, FlashingColourAction.FlashingType.BounceBackAndForth, null,
-                    TAction.EndBehaviour.Destroy));
+                    Colour.White, 1.0F, 1.0F, FlashingColourAction.FlashingType.PULSING, null,
+                    TAction.EndBehaviour.STOP));
                 _CherrySprite.LockSprite.Visible = false;
                 // Frame 23 is set while the lock is hidden; the lock only shows and plays again
                 // for the two starters that are not picked.
                 _CherrySprite.LockSprite.CurrentFrame = 23;
 
                 _PulsingActions.Add(AnimationController.AddColourAction(_LemonBtn, Colour.Red, Colour.White,
-                    Colour.White, 1.0F, 1.0F, FlashingColourAction.FlashingType.BounceBackAndForth, null,
-                    TAction.EndBehaviour.Destroy));
+                    Colour.White, 1.0F, 1.0F, FlashingColourAction.FlashingType.PULSING, null,
+                    TAction.EndBehaviour.STOP));
                 _LemonSprite.LockSprite.Visible = false;
                 _LemonSprite.LockSprite.CurrentFrame = 23;
 
                 _PulsingActions.Add(AnimationController.AddColourAction(_OrangeBtn, Colour.Red, Colour.White,
-                    Colour.White, 1.0F, 1.0F, FlashingColourAction.FlashingType.BounceBackAndForth, null,
-                    TAction.EndBehaviour.Destroy));
+                    Colour.White, 1.0F, 1.0F, FlashingColourAction.FlashingType.PULSING, null,
+                    TAction.EndBehaviour.STOP));
                 _OrangeSprite.LockSprite.Visible = false;
                 _OrangeSprite.LockSprite.CurrentFrame = 23;
 
@@ -410,7 +410,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
                 // fruit may be preselected, so it is unlit and forgotten. This assumes one of the
                 // unlocked fruits matched _SelectedSymbol, otherwise _ChosenFruitButton is null
                 // here.
-                _ChosenFruitButton.State = Button.ButtonState.Default;
+                _ChosenFruitButton.State = Button.ButtonState.OFF;
                 _ChosenFruitButton = null;
 
                 // The options button is raised to the stake-button layer for the first-time flow;
@@ -439,15 +439,15 @@ namespace CS.Core.GameClasses.Objects.Scroll
             button.Visible = true;
             // The state is set here and then set again in the branch below to the same value; the
             // branch is what also records the chosen button.
-            button.State = type == _SelectedSymbol ? Button.ButtonState.Lit : Button.ButtonState.Default;
+            button.State = type == _SelectedSymbol ? Button.ButtonState.ON : Button.ButtonState.OFF;
             if (type == _SelectedSymbol)
             {
-                button.State = Button.ButtonState.Lit;
+                button.State = Button.ButtonState.ON;
                 _ChosenFruitButton = button;
             }
             else
             {
-                button.State = Button.ButtonState.Default;
+                button.State = Button.ButtonState.OFF;
             }
             button.OnRelease += OnButtonRelease;
         }
@@ -470,7 +470,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
             // previous values.
             if (_ChosenFruitButton != null)
             {
-                _ChosenFruitButton.State = Button.ButtonState.Default;
+                _ChosenFruitButton.State = Button.ButtonState.OFF;
             }
 
             switch (btn.Name)
@@ -593,7 +593,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
             // preselection.
             if (_ChosenFruitButton != null)
             {
-                _ChosenFruitButton.State = Button.ButtonState.Lit;
+                _ChosenFruitButton.State = Button.ButtonState.ON;
             }
 
             // A pick that returned early for a locked fruit never reaches here, and a button whose
@@ -658,7 +658,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
                     backup2Fruit.LockSprite.Visible = true;
                     backup2Fruit.LockSprite.Playing = true;
                     backup2Fruit.LockSprite.Alpha = 1.0F;
-                    backup2Fruit.LockSprite.AddEndAction(delegate
+                    backup2Fruit.LockSprite.OnAnimComplete += delegate
                         {
                             AnimationController.AddAlphaAction(backup1Fruit.LockSprite,
                                 1.0F, 0.65F, FADE_DURATION);
@@ -668,18 +668,18 @@ namespace CS.Core.GameClasses.Objects.Scroll
                             AnimationController.AddAlphaAction(backup2Fruit.LockSprite,
                                 1.0F, 0.65F, FADE_DURATION);
                             AnimationController.AddAlphaAction(backup1Fruit.FruitSprite, 1.0F, 0.35F, FADE_DURATION,
-                                TAction.AnimType.None, delegate
+                                TAction.AnimType.LINEAR, delegate
                                 {
                                     new TimedCallback(TimeSpan.FromSeconds(BUTTON_FADE_DURATION), delegate
                                     {
-                                        AnimationController.AddAlphaAction(_BackBtn, 0.0F, 1.0F, FADE_DURATION, TAction.AnimType.None, delegate
+                                        AnimationController.AddAlphaAction(_BackBtn, 0.0F, 1.0F, FADE_DURATION, TAction.AnimType.LINEAR, delegate
                                             {
                                                 _BackBtn.InputEnabled = true;
-                                                _BackBtn.State = Button.ButtonState.Pressed;
+                                                _BackBtn.State = Button.ButtonState.ON;
                                             });
                                     });
                                 });
-                        }, true);
+                        };
                 });
                 // Disabling every fruit button stops a second pick from starting another lock
                 // sequence while this one runs; the back button is hidden and input-disabled from
@@ -705,7 +705,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
             {
                 AnalyticsManager.LogEvent("ChangedFruit", new List<Tuple<string, string>>
                 {
-                    new Tuple<string, string>("NewFruit", Constants.GetFruitName(_SelectedSymbol))
+                    new Tuple<string, string>("NewFruit", Map.GetFruitAssetName(_SelectedSymbol))
                 });
             }
 

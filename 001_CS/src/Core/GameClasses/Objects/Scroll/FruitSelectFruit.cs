@@ -56,7 +56,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
                 Visible = IsLocked,
                 ClipperState = true,
                 Fps = -LOCK_ANIM_SPEED,
-                EndBehaviour = AnimSprite.EndAnimBehaviour.friendly_signal,
+                EndBehaviour = AnimSprite.EndAnimBehaviour.STOP_AT_END,
                 CurrentFrame = IsLocked ? 0 : 23
             };
         }

@@ -6,7 +6,7 @@ using Kraken.Core;
 using Kraken.Core.Assets;
 using Kraken.Core.Audio;
 using Kraken.Core.Events;
-using static Kraken.Core.Events.Defined.GameLogic;
+using GameState = Kraken.Core.Events.Defined.GameLogic.GameState;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.GameLogic.States.BuiltIn;
@@ -168,8 +168,8 @@ namespace CS.Core.GameClasses.Objects.Scroll
             }
             else
             {
-                _CustomMapBtn.State = Button.ButtonState.DISABLED;
-                _CustomFruitBtn.State = Button.ButtonState.DISABLED;
+                _CustomMapBtn.State = Button.ButtonState.INACTIVE;
+                _CustomFruitBtn.State = Button.ButtonState.INACTIVE;
             }
 
             // Paired with the UnHookEvent in Dispose. If that pairing is lost, the handler runs
@@ -828,7 +828,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
         {
             // Both handlers act only when the button is not DISABLED and the scroll reports it is
             // holding, so a press during a transition does nothing.
-            if (btn.State != Button.ButtonState.DISABLED && Game.ScrollInstance.IsHolding())
+            if (btn.State != Button.ButtonState.INACTIVE && Game.ScrollInstance.IsHolding())
             {
                 AudioManager.PlayAudio("Button-Other");
                 Game.ScrollInstance.InitialiseInstance(Scroll.ScrollType.FRUIT_SELECT, new FruitSelectContent(LanguageManager.GetString("CharacterTitle"), false));
@@ -837,7 +837,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 
         public void OnCustomMapRelease(Button btn)
         {
-            if (btn.State != Button.ButtonState.DISABLED && Game.ScrollInstance.IsHolding())
+            if (btn.State != Button.ButtonState.INACTIVE && Game.ScrollInstance.IsHolding())
             {
                 AudioManager.PlayAudio("Button-Other");
                 // Fades over 500 ms into the world map state. Scroll buttons and gyro input are
@@ -854,7 +854,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
         /// </summary>
         public void OnNewState(object data)
         {
-            if (Game.GsIdle.StateName == ((GameState)data).StateName)
+            if (Game.GsIdle.StateName == ((Kraken.Core.GameLogic.States.GameState)data).StateName)
             {
                 _CustomMapBtn.State = Button.ButtonState.INACTIVE;
                 _CustomFruitBtn.State = Button.ButtonState.INACTIVE;

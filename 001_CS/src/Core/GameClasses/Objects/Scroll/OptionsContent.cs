@@ -49,7 +49,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 			// The turbo button shows as disabled when turbo is not active for this game; the
 			// gamble button below follows the same rule.
 			if (!Game.TurboActive)
-				TurboBtn.State = Button.ButtonState.Disabled;
+				TurboBtn.State = Button.ButtonState.INACTIVE;
 
 
 			var gambleBtnSprOn = new Sprite(OPTIONS_ROOT + "GambleBtn.png");
@@ -61,7 +61,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 				Visible = false,
 			};
 			if (!Game.GambleActive)
-				GambleBtn.State = Button.ButtonState.Disabled;
+				GambleBtn.State = Button.ButtonState.INACTIVE;
 
 			HelpBtn = new Button(
 				zVal,
@@ -160,13 +160,13 @@ namespace CS.Core.GameClasses.Objects.Scroll
 			if (GameStateService.IsGameStateActive(Game.GsIdle))
 			{
 				CreditBtn.Visible = true;
-				StoreBtn.State = Button.ButtonState.NotDown;
+				StoreBtn.State = Button.ButtonState.ON;
 				StoreBtn.InputEnabled = true;
 			}
 			else
 			{
 				CreditBtn.Visible = true;
-				StoreBtn.State = Button.ButtonState.NotDown;
+				StoreBtn.State = Button.ButtonState.ON;
 				StoreBtn.InputEnabled = false;
 			}
 
@@ -258,14 +258,14 @@ namespace CS.Core.GameClasses.Objects.Scroll
 			if (Game.GsIdle.StateName == ((Kraken.Core.GameLogic.States.GameState) data).StateName)
 			{
 				CreditBtn.Visible = true;
-				StoreBtn.State = Button.ButtonState.NotDown;
+				StoreBtn.State = Button.ButtonState.ON;
 				StoreBtn.InputEnabled = true;
 
 			}
 			else
 			{
 				CreditBtn.Visible = true;
-				StoreBtn.State = Button.ButtonState.NotDown;
+				StoreBtn.State = Button.ButtonState.ON;
 				StoreBtn.InputEnabled = false;
 			}
 		}
@@ -275,7 +275,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 			base.OnScrollCloseStart();
 			// Fades the credit button out over 0.2 seconds and disables it only when the fade
 			// ends.
-			AnimationController.AddAlphaAction(CreditBtn, 1, 0, 0.2f, TAction.AnimType.Decelerate,
+			AnimationController.AddAlphaAction(CreditBtn, 1, 0, 0.2f, TAction.AnimType.LINEAR,
 				() => { CreditBtn.SetEnabled(false); });
 			// Stops option buttons from reacting while the scroll closes.
 			SetButtonEnabled(false);
@@ -285,7 +285,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 		{
 			base.OnScrollOpened();
 			// Enables the credit button only after it has fully faded in.
-			AnimationController.AddAlphaAction(CreditBtn, 0, 1, 0.2f, TAction.AnimType.Decelerate,
+			AnimationController.AddAlphaAction(CreditBtn, 0, 1, 0.2f, TAction.AnimType.LINEAR,
 				() => { CreditBtn.SetEnabled(true); });
 		}
 

@@ -164,7 +164,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
                             _CurrentContent.OnScrollStartHide();
                             // Fades the dim overlay from 0.7 back to 0 over 0.19s, mirroring the
                             // fade-in done when opening.
-                            AnimationController.AddAlphaAction(_FadeSprite, 0.7f, 0.0f, 0.19f);
+                            AnimationController.AddAlphaAction(_FadeSprite, 0.7f, 0.0f, durationInSecs: 0.19f);
                             _TimeToAdvance = TimeSpan.Zero;
                         }
                         else
@@ -308,7 +308,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
                     Visible = true
                 };
 
-                AnimationController.AddAlphaAction(_FadeSprite, 0, 0.7f, 0.19f);
+                AnimationController.AddAlphaAction(_FadeSprite, 0, 0.7f, durationInSecs: 0.19f);
 
                 // The page is made visible and clipped to the current closed gap before the first
                 // frame, so it does not flash at full width.

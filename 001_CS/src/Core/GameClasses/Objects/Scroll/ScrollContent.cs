@@ -171,7 +171,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
         {
             // Acts only on the DIABLED or OUT states. Closing is allowed only while the scroll is
             // fully open, so repeated presses during an animation do nothing.
-            if (btn.State == Button.ButtonState.DIABLED || btn.State == Button.ButtonState.OUT)
+            if (btn.State == Button.ButtonState.INACTIVE || btn.State == Button.ButtonState.ON)
             {
                 if (Game.ScrollInstance.IsHolding())
                 {

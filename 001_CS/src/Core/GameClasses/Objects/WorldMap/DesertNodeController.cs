@@ -214,7 +214,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
 					// once, and OnFadeout disposes the weed.
 					if (_MovementTime.TotalSeconds > 0.5 && !_IsFading)
 					{
-						_FadeAction = AnimationController.AddAlphaAction(_Sprite, 1, 0, RESTITUTION, TAction.AnimType.TO, OnFadeout);
+						_FadeAction = AnimationController.AddAlphaAction(_Sprite, 1, 0, RESTITUTION, TAction.AnimType.LINEAR, OnFadeout);
 						_IsFading = true;
 					}
 				}

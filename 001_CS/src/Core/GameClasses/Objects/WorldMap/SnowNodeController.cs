@@ -63,7 +63,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
                     Visible = true,
                 };
 
-                _FadeAction = AnimationController.AddAlphaAction (_Sprite, 0, 1f, FADE_DURATION);
+                _FadeAction = AnimationController.AddAlphaAction (_Sprite, 0, 1f, durationInSecs: FADE_DURATION);
 
                 // Sway amplitude grows with flake size. For example, scale 0.8 times a roll of 15
                 // gives a 12-unit sway.
@@ -110,7 +110,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
                     // This waits for the fade-in to finish, so the fade-out starts only once and
                     // starts from full alpha.
                     if (_FadeAction == null || _FadeAction.IsComplete)
-                        _FadeAction = AnimationController.AddAlphaAction(_Sprite, 1f, 0f, FADE_DURATION, TAction.AnimType.LinearTween, OnFadeOut);
+                        _FadeAction = AnimationController.AddAlphaAction(_Sprite, 1f, 0f, FADE_DURATION, TAction.AnimType.LINEAR, OnFadeOut);
                 }
             }
         }

@@ -83,7 +83,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
                 // The flag keeps a second fade from being queued on later frames.
                 if (_LifeDuration.TotalSeconds > _LifeTime && !_IsFading)
                 {
-                    AnimationController.AddAlphaAction (_Sprite, 1, 0f, 0.3f, TAction.AnimType.LinearTween, OnFadeout);
+                    AnimationController.AddAlphaAction (_Sprite, 1, 0f, 0.3f, TAction.AnimType.LINEAR, OnFadeout);
                     _IsFading = true;
                 }
                 return;

@@ -67,7 +67,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
                     Alpha = 0,
                 };
 
-                _FadeAction = AnimationController.AddAlphaAction(_Sprite, 0, 1.0f, FADE_DURATION);
+                _FadeAction = AnimationController.AddAlphaAction(_Sprite, 0, 1.0f, durationInSecs: FADE_DURATION);
 
                 _XVariance = _RNG.Next(10, 20) * bubbleScale;
             }
@@ -108,7 +108,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
                 if (_Position.Y < -_Bounds.Height)
                 {
                     if (_FadeAction == null || _FadeAction.IsComplete)
-                        _FadeAction = AnimationController.AddAlphaAction(_Sprite, 1f, 0f, FADE_DURATION, TAction.AnimType.LinearTween, OnFadeOut);
+                        _FadeAction = AnimationController.AddAlphaAction(_Sprite, 1f, 0f, FADE_DURATION, TAction.AnimType.LINEAR, OnFadeOut);
                 }
             }
         }

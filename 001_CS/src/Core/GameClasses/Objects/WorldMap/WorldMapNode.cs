@@ -174,7 +174,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
             }
             // Deselected maps are drawn at half brightness; Select restores full white.
             _WorldMap.Colour = new Colour(0.5f, 0.5f, 0.5f);
-            _MapBtn.State = Button.ButtonState.NOT_OVER;
+            _MapBtn.State = Button.ButtonState.OFF;
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace CS.Core.GameClasses.Objects.WorldMap
             }
 
             _WorldMap.Colour = Colour.White;
-            _MapBtn.State = Button.ButtonState.OVER;
+            _MapBtn.State = Button.ButtonState.ON;
         }
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace IxdeLia.Apis.Crazyslots.v1
 		}
 
 		/// <summary>Gets the current API version.</summary>
-		public const string VERSION = "v1";
+		public const string Version = "v1";
 
 		/// <summary>Gets the service name.</summary>
 		public override string Name { get { return "crazyslots"; } }

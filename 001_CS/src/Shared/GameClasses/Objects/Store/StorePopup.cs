@@ -97,7 +97,7 @@ namespace Shared.GameClasses.Objects.Store
 			AnimationController.AddTranslatableOffsetAction(ParentAnchor,
 			new OpenTK.Vector2(ParentAnchor.XOffset, -ParentAnchor.YOffset - _Background.Height),
 				ParentAnchor.Offset + Game.RootScreenOffset / 2f,
-				tweenTime: 0.35f, start: TAction.AnimType.SLOW_OUT, end: TAction.AnimType.SLOW_OUT, handler: () => PurchaseManager.PurchaseProduct(_Product));
+				tweenTime: 0.35f, start: TAction.AnimType.LINEAR, end: TAction.AnimType.LINEAR, handler: () => PurchaseManager.PurchaseProduct(_Product));
 
 			ParentAnchor.Offset = new Vector2(ParentAnchor.XOffset, -ParentAnchor.YOffset - _Background.Height);
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Kraken.Core;
 using Kraken.Core.Graphics;
 using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.Input;
@@ -450,7 +451,7 @@ namespace CS.Core.GameClasses.Controller
             _ForcerBackground.Visible = false;
             // The pane starts inactive and hidden. SetElementsActive switches it together with the
             // rest of the overlay.
-            _ForcerBackground.State = Button.ButtonState.Inactive;
+            _ForcerBackground.State = Button.ButtonState.INACTIVE;
         
             // Level 1 Symbol Textprinters Array.
             _NextReelTextPrinter = new[]
@@ -658,7 +659,7 @@ namespace CS.Core.GameClasses.Controller
             // "ForcerBackgroundHidden".
             _ForcerBackground.SetZ(LayoutOrders.GetZValue("ForcerBackground" + appendText));
             _ForcerBackground.Visible = isActive;
-            _ForcerBackground.State = isActive ? Button.ButtonState.Active : Button.ButtonState.Inactive;
+            _ForcerBackground.State = isActive ? Button.ButtonState.ON : Button.ButtonState.INACTIVE;
             _ForcerBackground.InputEnabled = isActive;
 
             foreach (var text in _NextReelTextPrinter)

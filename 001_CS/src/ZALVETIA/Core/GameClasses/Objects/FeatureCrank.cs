@@ -212,18 +212,18 @@ namespace CS.Core.GameClasses.Objects
         /// </summary>
         public void OnArrowFadeIn()
         {
-            _ArrowAnimAction = AnimationController.AddTranslatableOffsetAction(_Arrow, _TopOffset, _BottomOffset, ARROW_TRANSLATE_DURATION, TAction.AnimType.Linear, TAction.AnimType.Linear, OnArrowTranslate);
+            _ArrowAnimAction = AnimationController.AddTranslatableOffsetAction(_Arrow, _TopOffset, _BottomOffset, ARROW_TRANSLATE_DURATION, TAction.AnimType.LINEAR, TAction.AnimType.LINEAR, OnArrowTranslate);
         }
 
         public void OnArrowFadeOut()
         {
             _Arrow.SetOffset(_TopOffset);
-            _ArrowAnimAction = AnimationController.AddAlphaAction(_Arrow, 0, 1, ARROW_FADE_DURATION, TAction.AnimType.Linear, OnArrowFadeIn);
+            _ArrowAnimAction = AnimationController.AddAlphaAction(_Arrow, 0, 1, ARROW_FADE_DURATION, TAction.AnimType.LINEAR, OnArrowFadeIn);
         }
 
         public void OnArrowTranslate()
         {
-            _ArrowAnimAction = AnimationController.AddAlphaAction(_Arrow, 1, 0, ARROW_FADE_DURATION, TAction.AnimType.Linear, OnArrowFadeOut);
+            _ArrowAnimAction = AnimationController.AddAlphaAction(_Arrow, 1, 0, ARROW_FADE_DURATION, TAction.AnimType.LINEAR, OnArrowFadeOut);
         }
         #endregion
 
@@ -382,7 +382,7 @@ namespace CS.Core.GameClasses.Objects
                         if (TimeSinceTouch.TotalSeconds > MAX_TIME_UNTOUCHED && !_ArrowAnimStarted)
                         {
                             _ArrowAnimStarted = true;
-                            _ArrowAnimAction = AnimationController.AddAlphaAction(_Arrow, 0, 1, ARROW_FADE_DURATION, TAction.AnimType.Linear, OnArrowFadeIn);
+                            _ArrowAnimAction = AnimationController.AddAlphaAction(_Arrow, 0, 1, ARROW_FADE_DURATION, TAction.AnimType.LINEAR, OnArrowFadeIn);
                         }
                     }
                     break;
@@ -431,7 +431,7 @@ namespace CS.Core.GameClasses.Objects
                         if (_MouseReleased)
                         {
                             // Make the handle bounce.
-                            _BounceAction = AnimationController.AddBouncingOffsetAction(_CrankHandle, BOUNCE_GRAVITY, BOUNCE_RESTITUTION, _CrankHandle.Offset, _TopOffset, TAction.EndBehaviour.Reset, OnBounceComplete);
+                            _BounceAction = AnimationController.AddBouncingOffsetAction(_CrankHandle, BOUNCE_GRAVITY, BOUNCE_RESTITUTION, _CrankHandle.Offset, _TopOffset, TAction.EndBehaviour.STOP, OnBounceComplete);
                             _CurrentState = AnimState.BOUNCING;
                         }
                     }
@@ -443,7 +443,7 @@ namespace CS.Core.GameClasses.Objects
                     if (_HoldTimeElapsed.TotalMilliseconds > _HoldTime)
                     {
                         // Make the handle bounce.
-                        _BounceAction = AnimationController.AddBouncingOffsetAction(_CrankHandle, BOUNCE_GRAVITY, BOUNCE_RESTITUTION, _CrankHandle.Offset, _TopOffset, TAction.EndBehaviour.Reset, OnBounceComplete);
+                        _BounceAction = AnimationController.AddBouncingOffsetAction(_CrankHandle, BOUNCE_GRAVITY, BOUNCE_RESTITUTION, _CrankHandle.Offset, _TopOffset, TAction.EndBehaviour.STOP, OnBounceComplete);
                         _CurrentState = AnimState.BOUNCING;
                     }
                     break;

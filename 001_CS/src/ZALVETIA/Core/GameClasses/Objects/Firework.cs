@@ -70,12 +70,12 @@ namespace CS.Core.GameClasses.Objects
                 VelocityRange = new Vector4(-PARTICLE_X_VELOCITY, -PARTICLE_Y_VELOCITY, PARTICLE_X_VELOCITY, 0),
                 LinearDrag = new Vector2(0, GRAVITY),
                 NumberOfParticleToAdd = PARTICLES_TO_ADD,
-                AnimMode = CpuParticleSystem.AnimationMode.FromTexturePage,
+                AnimMode = CpuParticleSystem.AnimationMode.DISTRIBUTION,
                 Emitting = false
             };
 
             _Explosion.Visible = true;
-            _Explosion.ColourMode = CpuParticleSystem.ColourChangeMode.RandomBetweenTwoColours;
+            _Explosion.ColourMode = CpuParticleSystem.ColourChangeMode.RANDOM;
             _Explosion.OneShot = true;
             _Explosion.SetTexturePage(TextureManager.GetTexture("Graphics/GameWide/Effects/STAR_PARTICLE.png", true), 50, 50, 1, 2, 2);
 
@@ -91,7 +91,7 @@ namespace CS.Core.GameClasses.Objects
 
             // animate the rocket moving up
             AnimationController.AddTranslatableAction(_RocketSprite, spawnPosition, spawnPosition + new Vector2(_Rng.Next(MIN_ROCKET_X, MAX_ROCKET_X), -_Rng.Next(MIN_ROCKET_HEIGHT, MAX_ROCKET_HEIGHT)),
-                ROCKET_TRAVEL_TIME, TAction.AnimType.Sin, TAction.AnimType.Linear, OnExplode);
+                ROCKET_TRAVEL_TIME, TAction.AnimType.SINUSOIDAL, TAction.AnimType.LINEAR, OnExplode);
 
 
             Visible = true;

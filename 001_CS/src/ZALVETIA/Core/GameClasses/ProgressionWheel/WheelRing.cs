@@ -502,7 +502,7 @@ namespace CS.Core.GameClasses.ProgressionWheel
                 case SpinState.STOPPED_LERP:
                     // Make the target seg sparkle
                     AnimationController.AddAlphaAction(_TargetSeg, 1.0f, 2.0f, 0.2f, 0.0f, 1.0f,
-                                                       FlashingColourAction.FlashingType.SPARKLE);
+                                                       FlashingColourAction.FlashingType.REGULAR);
                     _TimeTilStateAdvance = TimeSpan.FromSeconds(2);
                     AudioManager.StopAudio("ProgWheel" + ((int)_Loc + 1) + "Loop");
                     AudioManager.PlayAudio(
