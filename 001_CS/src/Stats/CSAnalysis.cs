@@ -405,7 +405,7 @@ namespace CS.Stats
 
             for (int i = 0; i < _FeatureWinDistribution.Length; i++)
             {
-                if (rngValue >= AccumulatedWeightValue(_FeatureWinDistribution, i) && rngValue <= AccumulatedWeightValue(_FeatureWinDistribution, i) + _FeatureWinDistribution[i].Weight)
+                if (rngValue >= AccumulatedWeightValue(_FeatureWinDistribution, i) && rngValue < AccumulatedWeightValue(_FeatureWinDistribution, i) + _FeatureWinDistribution[i].Weight)
                 {
                     currProg = i;
                     break;
@@ -422,7 +422,7 @@ namespace CS.Stats
                 return 0;
             }
             int total = 0;
-            for (int i = 0; i < currentProgress - 1; i++)
+            for (int i = 0; i < currentProgress; i++)
             {
                 total += distTable[i].Weight;
             }

@@ -165,7 +165,7 @@ namespace Kraken.Android
 
 			// Rendering restarts 100 ms later instead of at once, giving the surface time to come
 			// back before frames are drawn.
-			new TimedCallback(ZalmeLio.FromMilliseconds(100), () => GraphicsManager.PauseRendering(false));
+			new TimedCallback(TimeSpan.FromMilliseconds(100), () => GraphicsManager.PauseRendering(false));
 
 			_GravityHandler?.Resume();
 
@@ -246,13 +246,13 @@ namespace Kraken.Android
 
 			// Events defined in OnCreate are undefined here, so a new activity can define them
 			// again without duplicates.
-			if (EventsService.IsEventRegistered(Social.SignInSucceeded))
+			if (EventsService.IsEventRegistered(Defined.Social.SignInSucceeded))
 			{
-				EventsService.UnDefineEvent(Social.SignInSucceeded);
+				EventsService.UnDefineEvent(Defined.Social.SignInSucceeded);
 			}
-			if (EventsService.IsEventRegistered(Social.SignInFailed))
+			if (EventsService.IsEventRegistered(Defined.Social.SignInFailed))
 			{
-				EventsService.UnDefineEvent(Social.SignInFailed);
+				EventsService.UnDefineEvent(Defined.Social.SignInFailed);
 			}
 			if (EventsService.IsEventRegistered(IAP.OnAndroidPurchase))
 			{
@@ -280,12 +280,12 @@ namespace Kraken.Android
 
 			// Events are defined before anything else starts, because the game thread and the
 			// sign-in callbacks trigger them.
-			if(!EventsService.IsEventRegistered(Social.SignInSucceeded))
-				EventsService.DefineEvent(Social.SignInSucceeded);
+			if(!EventsService.IsEventRegistered(Defined.Social.SignInSucceeded))
+				EventsService.DefineEvent(Defined.Social.SignInSucceeded);
 			if (!EventsService.IsEventRegistered(IAP.OnAndroidPurchase))
 				EventsService.DefineEvent(IAP.OnAndroidPurchase);
-			if (!EventsService.IsEventRegistered(Social.SignInFailed))
-				EventsService.DefineEvent(Social.SignInFailed);
+			if (!EventsService.IsEventRegistered(Defined.Social.SignInFailed))
+				EventsService.DefineEvent(Defined.Social.SignInFailed);
 			if (!EventsService.IsEventRegistered(MobileInput.AndroidBackPressed))
 				EventsService.DefineEvent(MobileInput.AndroidBackPressed);
 
@@ -334,7 +334,7 @@ namespace Kraken.Android
 		{
 			try
 			{
-				GameCore.CurrentGameMode = GameCore.GameMode.Other;
+				GameCore.CurrentGameMode = GameCore.GameMode.ANDROID;
 				_TheGame                 = (GameCore)Activator.CreateInstance(_GameType);
 
 				Logger.HookLogEvent(Loghook);
@@ -377,20 +377,18 @@ namespace Kraken.Android
 		{
 			switch (type)
 			{
-				case Logger.LogType.Exception:
+				case Logger.LogType.CRITICAL:
+				case Logger.LogType.ERROR:
 					global::Android.Util.Log.Error("Kraken", s);
 					break;
 				// Debug messages are logged at error level, like exceptions.
-				case Logger.LogType.Debug:
+				case Logger.LogType.DEBUG:
 					global::Android.Util.Log.Error("Kraken", s);
 					break;
-				case Logger.LogType.Warning:
+				case Logger.LogType.WARNING:
 					global::Android.Util.Log.Warn("Kraken", s);
 					break;
-				case Logger.LogType.Info:
-					global::Android.Util.Log.Info("Kraken", s);
-					break;
-				case Logger.LogType.Other:
+				case Logger.LogType.NOTICE:
 					global::Android.Util.Log.Info("Kraken", s);
 					break;
 				default:
@@ -447,7 +445,7 @@ namespace Kraken.Android
 						// always sent, so a press is never left stuck down.
 						if (w.GetView().Contains(new OpenTK.Vector2(e.GetX(pointerIndex), e.GetY(pointerIndex))))
 						{
-							InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.Down, Id = pointerId, X = x, Y = y, Data = e });
+							InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.PRESS, Id = pointerId, X = x, Y = y, Data = e });
 						}
 						break;
 					case MotionEventActions.Move:
@@ -460,20 +458,20 @@ namespace Kraken.Android
 								int mX = (int)((e.GetX(size) - w.GetViewOffset().X) / w.GetWindowScaleX());
 								int mY = (int)((e.GetY(size) - w.GetViewOffset().Y) / w.GetWindowScaleY());
 
-								InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.Move, Id = e.GetPointerId(size), X = mX, Y = mY, Data = e });
+								InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.MOVE, Id = e.GetPointerId(size), X = mX, Y = mY, Data = e });
 							}
 							else
 							{
-								InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.Hover, Data = e });
+								InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.HOVER, Data = e });
 							}
 						}
 						break;
 					case MotionEventActions.Up:
 					case MotionEventActions.PointerUp:
-						InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.Up, Id = pointerId, X = x, Y = y, Data = e });
+						InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.RELEASE, Id = pointerId, X = x, Y = y, Data = e });
 						break;
 					case MotionEventActions.Cancel:
-						InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.Hover, Data = e });
+						InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.HOVER, Data = e });
 						break;
 				}
 			}
@@ -562,7 +560,7 @@ namespace Kraken.Android
 			{
 				if (GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(_Singleton) != ConnectionResult.Success)
 				{
-					Logger.Log(Logger.LogType.Exception, "Google API not working with the following error: " + GoogleApiAvailability.Instance.GetErrorString(GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(_Singleton)));
+					Logger.Log(Logger.LogType.ERROR, "Google API not working with the following error: " + GoogleApiAvailability.Instance.GetErrorString(GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(_Singleton)));
 					return;
 				}
 
@@ -614,8 +612,8 @@ namespace Kraken.Android
 				}
 				catch (Exception e)
 				{
-					Logger.Log(Logger.LogType.Exception, "Error connecting to Google Play Services");
-					Logger.Log(Logger.LogType.Exception, e);
+					Logger.Log(Logger.LogType.ERROR, "Error connecting to Google Play Services");
+					Logger.Log(Logger.LogType.ERROR, e);
 				}
 			}
 		}
@@ -638,8 +636,8 @@ namespace Kraken.Android
 			// Saved so that PreFirstFrame reconnects automatically on the next launch.
 			DataManager.SetEngineValue("GooglePlayerId", GamesClass.GetCurrentAccountName(_Client));
 
-			if (EventsService.IsEventRegistered(Social.SignInSucceeded))
-				EventsService.TriggerEvent(Social.SignInSucceeded);
+			if (EventsService.IsEventRegistered(Defined.Social.SignInSucceeded))
+				EventsService.TriggerEvent(Defined.Social.SignInSucceeded);
 		}
 
 		public void OnConnectionSuspended(int cause)
@@ -695,8 +693,8 @@ namespace Kraken.Android
 					}
 					else
 					{
-						if (EventsService.IsEventRegistered(Social.SignInFailed))
-							EventsService.TriggerEvent(Social.SignInFailed);
+						if (EventsService.IsEventRegistered(Defined.Social.SignInFailed))
+							EventsService.TriggerEvent(Defined.Social.SignInFailed);
 					}
 					break;
 				case RC_PURCHASE:

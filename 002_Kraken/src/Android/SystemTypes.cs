@@ -33,6 +33,7 @@ namespace Kraken.Android
 			Kraken.Core.SystemTypes.GLFunctions = typeof(GLFunctions);
 			Kraken.Core.SystemTypes.IO = typeof(Io);
 			Kraken.Core.SystemTypes.PurchaseHandler = typeof(PurchaseHandler);
+			Kraken.Core.SystemTypes.RatingHandler = typeof(RatingHandler);
 			Kraken.Core.SystemTypes.ShaderHandler = typeof(Kraken.Core.Graphics.Shaders.GLShaderHandler);
 		}
 	}

@@ -21,5 +21,6 @@ namespace Kraken.Core
         public static Type GLFunctions;
         public static Type IO;
         public static Type PurchaseHandler;
+        public static Type RatingHandler;
     }
 }

@@ -11,6 +11,7 @@ using Kraken.Core;
 using Kraken.Core.Audio;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.Events;
+using Kraken.Core.GameLogic;
 using OpenTK.Audio;
 using OpenTK.Audio.OpenAL;
 using static Kraken.Core.Audio.AudioService;
@@ -43,8 +44,8 @@ namespace Kraken.Android.Audio
 		        }
 		        catch (Exception ex)
 		        {
-			        Logger.Log(Logger.LogType.Error, "Audio Manager Failed to initialise");
-			        Logger.Log(Logger.LogType.Error, ex);
+			        Logger.Log(Logger.LogType.ERROR, "Audio Manager Failed to initialise");
+			        Logger.Log(Logger.LogType.ERROR, ex);
 		        }
 
 		        // Every category and every channel gets an entry up front, so indexers never miss
@@ -87,7 +88,7 @@ namespace Kraken.Android.Audio
                 }
                 else
                 {
-                    Logger.Log(Logger.LogType.Warning, "Audio File: " + filePath + " is already loaded");
+                    Logger.Log(Logger.LogType.WARNING, "Audio File: " + filePath + " is already loaded");
                 }
             }
         }
@@ -102,7 +103,7 @@ namespace Kraken.Android.Audio
                 }
                 else
                 {
-                    Logger.Log(Logger.LogType.Warning, "Audio File: " + filePath + " is already loaded");
+                    Logger.Log(Logger.LogType.WARNING, "Audio File: " + filePath + " is already loaded");
                 }
             }
         }
@@ -180,7 +181,7 @@ namespace Kraken.Android.Audio
                         }
                     if (i == -1 || i >= (int)Channels.ChannelMax)
                     {
-                        Logger.Log(Logger.LogType.Warning, "Could not find free channel for Audioplayer");
+                        Logger.Log(Logger.LogType.WARNING, "Could not find free channel for Audioplayer");
                         return false;
                     }
 
@@ -239,7 +240,7 @@ namespace Kraken.Android.Audio
             // the array.
             if (channel == Channels.ChannelMax)
             {
-                Logger.Log(Logger.LogType.Warning, string.Format(
+                Logger.Log(Logger.LogType.WARNING, string.Format(
                     "Invalid value passed to GetSourceID\nSource: {0}",
                     channel));
                 return -1;

@@ -130,7 +130,7 @@ namespace Kraken.Android.Audio
                 // while Playing stays false.
                 if(sourceId == -1)
                 {
-                    Logger.Log(Logger.LogType.Error, "No Channel to play Audio");
+                    Logger.Log(Logger.LogType.ERROR, "No Channel to play Audio");
                     return;
                 }
 
@@ -147,7 +147,7 @@ namespace Kraken.Android.Audio
             }
             else
             {
-                Logger.Log(Logger.LogType.Error, "Failed to Register Audio Player: " + Data.FilePath);
+                Logger.Log(Logger.LogType.ERROR, "Failed to Register Audio Player: " + Data.FilePath);
             }
         }
 
@@ -176,7 +176,7 @@ namespace Kraken.Android.Audio
                 int sourceId = (AudioService.Instance as IAudioManagerInternal).GetSourceID((this as IAudioPlayerInternal).AssignedChannel);
                 if (sourceId == -1)
                 {
-                    Logger.Log(Logger.LogType.Error, "Trying to Stop a sound that is not in an audio channel");
+                    Logger.Log(Logger.LogType.ERROR, "Trying to Stop a sound that is not in an audio channel");
                     return;
                 }
 
@@ -219,7 +219,7 @@ namespace Kraken.Android.Audio
             int sourceId = (AudioService.Instance as IAudioManagerInternal).GetSourceID((this as IAudioPlayerInternal).AssignedChannel);
             if (sourceId == -1)
             {
-                Logger.Log(Logger.LogType.Error, "Trying to Pause sound that is not in an audio channel");
+                Logger.Log(Logger.LogType.ERROR, "Trying to Pause sound that is not in an audio channel");
                 return;
             }
 
@@ -239,7 +239,7 @@ namespace Kraken.Android.Audio
             int sourceId = (AudioService.Instance as IAudioManagerInternal).GetSourceID((this as IAudioPlayerInternal).AssignedChannel);
             if (sourceId == -1)
             {
-                Logger.Log(Logger.LogType.Error, "Trying to Pause sound that is not in an audio channel");
+                Logger.Log(Logger.LogType.ERROR, "Trying to Pause sound that is not in an audio channel");
                 return;
             }
 
@@ -270,7 +270,7 @@ namespace Kraken.Android.Audio
 
             if (sourceId == -1)
             {
-                Logger.Log(Logger.LogType.Error, "Trying to Pause sound that is not in an audio channel");
+                Logger.Log(Logger.LogType.ERROR, "Trying to Pause sound that is not in an audio channel");
                 return;
             }
 
@@ -352,7 +352,7 @@ namespace Kraken.Android.Audio
             int sourceId = (AudioService.Instance as IAudioManagerInternal).GetSourceID((this as IAudioPlayerInternal).AssignedChannel);
             if (sourceId == -1)
             {
-                Logger.Log(Logger.LogType.Error, "Trying to Pause sound that is not in an audio channel");
+                Logger.Log(Logger.LogType.ERROR, "Trying to Pause sound that is not in an audio channel");
                 return;
             }
 

@@ -219,7 +219,7 @@ namespace Kraken.Android.Graphics
             }
             catch (Exception e)
             {
-                Logger.Log(Logger.LogType.Fatal, $"Render Engine Creation Exceptioned : {e}");
+                Logger.Log(Logger.LogType.CRITICAL, $"Render Engine Creation Exceptioned : {e}");
             }
         }
     }

@@ -105,7 +105,7 @@ namespace Kraken.Android.Graphics
             }
             catch (Exception e)
             {
-                Logger.Log(Logger.LogType.Fatal, Describe.DescribeException(e));
+                Logger.Log(Logger.LogType.CRITICAL, Describe.DescribeException(e));
                 // Outside debug mode a construction failure is only logged, and the engine is left
                 // without a context.
                 if (GameLogic.GameCore.Debug)
@@ -135,7 +135,7 @@ namespace Kraken.Android.Graphics
             }
             catch (Exception e)
             {
-                Logger.Log(Logger.LogType.Error, e);
+                Logger.Log(Logger.LogType.ERROR, e);
             }
 
             _RenderIntervals.Clear();
@@ -635,7 +635,7 @@ namespace Kraken.Android.Graphics
             }
             catch (Exception e)
             {
-                Logger.Log(Logger.LogType.Warning, e);
+                Logger.Log(Logger.LogType.WARNING, e);
             }
         }
 
@@ -760,15 +760,12 @@ namespace Kraken.Android.Graphics
             {
                 switch (GameLogic.GameCore.CurrentGameMode)
                 {
-                    case GameLogic.GameCore.GameMode.Game:
-                    case GameLogic.GameCore.GameMode.PhysicalSimulation:
-                    case GameLogic.GameCore.GameMode.Replay:
-                    case GameLogic.GameCore.GameMode.Tutorial:
-                    case GameLogic.GameCore.GameMode.Level:
+                    case GameLogic.GameCore.GameMode.ANDROID:
+                    case GameLogic.GameCore.GameMode.IOS:
                         GL.ClearColor(0f, 0f, 0f, 0f);
                         break;
-                    case GameLogic.GameCore.GameMode.PhysicalHardware:
-                    case GameLogic.GameCore.GameMode.Default:
+                    case GameLogic.GameCore.GameMode.DESKTOP:
+                    case GameLogic.GameCore.GameMode.VIDEOBET:
                         GL.ClearColor(0f, 0f, 0f, 0f);
                         break;
                     default:
@@ -820,7 +817,7 @@ namespace Kraken.Android.Graphics
 
             if (GameLogic.GameCore.Debug)
             {
-                Logger.Log(Logger.LogType.Debug,
+                Logger.Log(Logger.LogType.DEBUG,
                     "Render Engine Viewport TriggerPositionUpdate " + (int) _ParentWindow.GetViewWidth() + "x" +
                     (int) _ParentWindow.GetViewHeight());
             }
@@ -828,14 +825,14 @@ namespace Kraken.Android.Graphics
 
             if (GameLogic.GameCore.Debug)
             {
-                Logger.Log(Logger.LogType.Debug, "CalculatingViewMatrix");
+                Logger.Log(Logger.LogType.DEBUG, "CalculatingViewMatrix");
             }
 
             CalculateViewMatrix();
 
             if (GameLogic.GameCore.Debug)
             {
-                Logger.Log(Logger.LogType.Debug, "CalculateProjectionMatrix");
+                Logger.Log(Logger.LogType.DEBUG, "CalculateProjectionMatrix");
             }
 
             CalculateProjectionMatrix();

@@ -15,7 +15,7 @@ using Debug = System.Diagnostics.Debug;
 namespace Kraken.Android.Graphics
 {
     [Preserve(AllMembers = true)]
-    public class WindowInstance : Kraken.Core.Graphics.WindowInstance
+    public partial class WindowInstance : Kraken.Core.Graphics.WindowInstance
     {
 		private AndroidGameView _InternalWindow = null;
 
@@ -31,19 +31,19 @@ namespace Kraken.Android.Graphics
 
 			// The scale maps target (game) units to device pixels. For example, a 1080-pixel-wide
 			// device with a 540-unit target gives 2.0.
-			_CanvasScaleX = (float) r.DeviceWidth / (float) r.TargetWidth;
-			_CanvasScaleY = (float) r.DeviceHeight / (float) r.TargetHeight;
+			_CanvasScaleX = (float) r.Width / (float) r.Width;
+			_CanvasScaleY = (float) r.Height / (float) r.Height;
 
-			_ViewRect = new Rect(r.CameraOffsetX, r.CameraOffsetY, r.DeviceWidth, r.DeviceHeight);
+			_ViewRect = new Rect(r.CameraOffsetX, r.CameraOffsetY, r.Width, r.Height);
 
-			_WindowRect = new Rect(r.CameraOffsetX, r.CameraOffsetY, r.DeviceWidth, r.DeviceHeight);
+			_WindowRect = new Rect(r.CameraOffsetX, r.CameraOffsetY, r.Width, r.Height);
 
 
 			// The view is taken only from a FormsControl request. It is linked back to this
 			// instance so that view callbacks can reach it.
-			if (r.WindowMode == WindowMode.FormsControl)
+			if (r.WindowMode == WindowMode.EMBEDDED)
 			{
-				_TargetSize = new Rect(0, 0, r.TargetWidth, r.TargetHeight);
+				SetTargetSize(new Rect(0, 0, r.Width, r.Height));
 				_InternalWindow = (AndroidGameView)_InitialWindowRequest.FormsControl;
 				_InternalWindow.SetWindowInstance(this);
 			}
@@ -53,7 +53,7 @@ namespace Kraken.Android.Graphics
 
 			if (GameCore.Debug)
 			{
-				Logger.LogDebug(r.TargetWidth + "x" + r.TargetHeight + " " + device.RefreshRate + "htz at " + device.Bounds.X + "x" +
+				Logger.LogDebug(r.Width + "x" + r.Height + " " + device.RefreshRate + "htz at " + device.Bounds.X + "x" +
 				                device.Bounds.Y);
 				Logger.LogDebug("Building context");
 				Logger.LogDebug("Render Thread Ready");
@@ -141,7 +141,7 @@ namespace Kraken.Android.Graphics
 			}
 			catch (Exception ex)
 			{
-				Logger.Log(Logger.LogType.Fatal, "Rendering Thread Exceptioned with :" + Describe.DescribeException(ex));
+				Logger.Log(Logger.LogType.CRITICAL, "Rendering Thread Exceptioned with :" + Describe.DescribeException(ex));
             }
             finally {
                 // Teardown runs here so it also happens after a failed render. Order matters: the

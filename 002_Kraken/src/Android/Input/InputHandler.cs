@@ -31,8 +31,8 @@ namespace Kraken.Android.Input
         public InputHandler()
         {
             // Mobile key events are defined here so the hooks below have something to attach to.
-            EventsService.DefineEvent(Defined.Input.Mobile.OnMobileKeyPressed, EventsService.EventType.SINGLE_NO_NULL);
-            EventsService.DefineEvent(Defined.Input.Mobile.OnMobileKeyReleased, EventsService.EventType.SINGLE_NO_NULL);
+            EventsService.DefineEvent(Defined.Input.Mobile.OnMobileKeyPressed, EventsService.EventType.ENGINE);
+            EventsService.DefineEvent(Defined.Input.Mobile.OnMobileKeyReleased, EventsService.EventType.ENGINE);
 
             EventsService.HookEvent(Defined.Input.Mobile.OnMobileKeyPressed, OnKeyPressed);
             EventsService.HookEvent(Defined.Input.Mobile.OnMobileKeyReleased, OnKeyReleased);

@@ -282,7 +282,7 @@ namespace Kraken.Android.Social
 
 			foreach(Achievement achievement in SocialManager.Achievements)
 			{
-				if (achievement.CurrentValue >= achievement.TargetValue)
+				if (achievement.CurrentValue >= achievement.TargetValues.Last())
 				{
 					AwardAchievement(achievement, 100);
 				}
@@ -290,7 +290,7 @@ namespace Kraken.Android.Social
 				{
 					// The division runs in the type of CurrentValue before the cast; with integer
 					// values any partial progress yields 0 and is then skipped.
-					UpdateAchievementProgress(achievement, (Single)(achievement.CurrentValue / achievement.TargetValue) * 100);
+					UpdateAchievementProgress(achievement, (Single)(achievement.CurrentValue / achievement.TargetValues.Last()) * 100);
 				}
 			}
 

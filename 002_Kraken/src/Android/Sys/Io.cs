@@ -104,7 +104,7 @@ namespace Kraken.Android.Sys
 					_IsolatedStorage.CreateDirectory( folder );
 				}
 
-				using( IsolatedStorageFileStream stream = _IsolatedStorage.OpenFile( folder + @"\" + fileIdetifier , FileMode.OpenOrCreate , FileAccess.ReadWrite , FileShare.ReadWrite ) )
+				using( IsolatedStorageFileStream stream = _IsolatedStorage.OpenFile( Path.Combine( folder , fileIdetifier ) , FileMode.OpenOrCreate , FileAccess.ReadWrite , FileShare.ReadWrite ) )
 				{
 					// Locks exactly the byte range being written, from filePosition for
 					// data.Length bytes, and the finally block releases that same range.
@@ -173,7 +173,7 @@ namespace Kraken.Android.Sys
 					_IsolatedStorage.CreateDirectory( folder );
 				}
 
-				using( IsolatedStorageFileStream stream = _IsolatedStorage.OpenFile( folder + @"\" + fileIdetifier , FileMode.OpenOrCreate , FileAccess.ReadWrite , FileShare.ReadWrite ) )
+				using( IsolatedStorageFileStream stream = _IsolatedStorage.OpenFile( Path.Combine( folder , fileIdetifier ) , FileMode.OpenOrCreate , FileAccess.ReadWrite , FileShare.ReadWrite ) )
 				{
 					if( requiresLock )
 						stream.Lock( filePosition , dataLength );

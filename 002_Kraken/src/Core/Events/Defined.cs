@@ -20,6 +20,7 @@ namespace Kraken.Core.Events
             /// </summary>
             /// <remarks>Graphics (System) Layer</remarks>
             public static readonly EventHandle WindowCanvasOffsetChanged = new EventHandle("System-Graphics-WindowCanvasOffsetChanged");
+            public static readonly EventHandle ViewPortChanged = new EventHandle("System-Graphics-ViewPortChanged");
         }
 
         public static class Audio
@@ -76,6 +77,8 @@ namespace Kraken.Core.Events
                 /// </summary>
                 /// <remarks>Input (System) Layer</remarks>
                 public static readonly EventHandle AndroidBackPressed = new EventHandle("System-Input-Mobile-AndroidBackPressed");
+                public static readonly EventHandle OnMobileKeyPressed = new EventHandle("System-Input-Mobile-OnMobileKeyPressed");
+                public static readonly EventHandle OnMobileKeyReleased = new EventHandle("System-Input-Mobile-OnMobileKeyReleased");
             }
         }
 

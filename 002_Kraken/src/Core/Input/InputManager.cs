@@ -21,10 +21,14 @@ namespace Kraken.Core.Input
             {
                 PRESS,
                 RELEASE,
-                MOVE
+                MOVE,
+                // A pointer outside the view: nothing is sent for it.
+                HOVER
             }
 
             internal EventTypes EventType;
+            // The platform's own event, e.g. Android's MotionEvent.
+            internal object     Data;
             internal int        X;
             internal int        Y;
             internal int        Id;
@@ -306,6 +310,11 @@ namespace Kraken.Core.Input
         public static void ToggleInputLock (bool toLock)
         {
             _IgnoreInput = toLock;
+        }
+
+        public static bool GetInputLock ()
+        {
+            return _IgnoreInput;
         }
 
         #endregion

@@ -115,7 +115,7 @@ namespace CS.Core.GameClasses.Controller {
 
 			_SpinBtn.OnRelease -= OnSpinRelease;
 			AnimationController.AddAlphaAction(_MessagePrinter, 1f, 0f, durationInSecs: TEXT_FADE_DURATION);
-			AnimationController.AddAlphaAction(_SpinBtn, 1f, 0f, TEXT_FADE_DURATION);
+			AnimationController.AddAlphaAction(_SpinBtn, 1f, 0f, durationInSecs: TEXT_FADE_DURATION);
 
 			AudioManager.SetFade("GenericMusic", AudioManager.FadeState.FADING_OUT, TimeSpan.FromSeconds(0.5f));
 			_Wheel.StartSpinning();
@@ -202,7 +202,7 @@ namespace CS.Core.GameClasses.Controller {
 								// _FadeSprite. FADING_IN waits for _FadeSprite.Alpha to reach
 								// MAX_ALPHA exactly.
 								_FadeSprite.Visible = true;
-								AnimationController.AddAlphaAction(_InvisiBtn, 0f, MAX_ALPHA, FADE_DURATION);
+								AnimationController.AddAlphaAction(_InvisiBtn, 0f, MAX_ALPHA, durationInSecs: FADE_DURATION);
 								// Only preloaded here. The pack is fully loaded in
 								// HOLDING_INITIAL_MESSAGE, just before the wheel that uses it is
 								// created, and unloaded in FADING_OUT.
@@ -229,7 +229,7 @@ namespace CS.Core.GameClasses.Controller {
 
 								// Remove the dim up
 								if(_InvisiBtn != null && _InvisiBtn.Alpha == MAX_ALPHA) {
-									AnimationController.AddAlphaAction(_InvisiBtn, MAX_ALPHA, 0f, 0.5f);
+									AnimationController.AddAlphaAction(_InvisiBtn, MAX_ALPHA, 0f, durationInSecs: 0.5f);
 								}
 
 								_CurrentState = AnimState.FADING_OUT;
@@ -324,7 +324,7 @@ namespace CS.Core.GameClasses.Controller {
 						// completes, and OnSpinRelease also ignores any state other than
 						// AWAITING_BUTTON.
 						_SpinBtn.State = Button.ButtonState.INACTIVE;
-						AnimationController.AddAlphaAction(_SpinBtn, 0f, 1f, TEXT_FADE_DURATION);
+						AnimationController.AddAlphaAction(_SpinBtn, 0f, 1f, durationInSecs: TEXT_FADE_DURATION);
 					}
 					break;
 				// Wait for the button to fade in
@@ -608,7 +608,7 @@ namespace CS.Core.GameClasses.Controller {
 					// The dim is kept if a stake message, map unlock or further level-up will
 					// follow. Otherwise it fades now.
 					if (!Game.GameModel.HasReachedStakeLevel(Game.MainSceneInstance.XpBar.PreviousLevel) && !_IsNextMapUnlocked && !Game.MainSceneInstance.XpBar.HasLevelledUp()) {
-						AnimationController.AddAlphaAction(_InvisiBtn, MAX_ALPHA, 0f, FADE_DURATION);
+						AnimationController.AddAlphaAction(_InvisiBtn, MAX_ALPHA, 0f, durationInSecs: FADE_DURATION);
 					}
 
 					// We need time for the animation to run

@@ -365,31 +365,31 @@ namespace CS.Core.GameClasses.Objects
             switch (Game.FruitType)
             {
                 case Map.Map.SymbolType.BELL:
-                    _Sprite = GlobalSprites.SymBell.Copy();
+                    _Sprite = (Sprite)GlobalSprites.SymBell.Copy();
                     break;
                 case Map.Map.SymbolType.MELON:
-                    _Sprite = GlobalSprites.SymMelon.Copy();
+                    _Sprite = (Sprite)GlobalSprites.SymMelon.Copy();
                     break;
                 case Map.Map.SymbolType.STAR:
-                    _Sprite = GlobalSprites.SymRedStar.Copy();
+                    _Sprite = (Sprite)GlobalSprites.SymRedStar.Copy();
                     break;
                 case Map.Map.SymbolType.SEVEN:
-                    _Sprite = GlobalSprites.SymBlueSeven.Copy();
+                    _Sprite = (Sprite)GlobalSprites.SymBlueSeven.Copy();
                     break;
                 case Map.Map.SymbolType.PLUM:
-                    _Sprite = GlobalSprites.SymPlum.Copy();
+                    _Sprite = (Sprite)GlobalSprites.SymPlum.Copy();
                     break;
                 case Map.Map.SymbolType.STRAWBERRY:
-                    _Sprite = GlobalSprites.SymStrawberry.Copy();
+                    _Sprite = (Sprite)GlobalSprites.SymStrawberry.Copy();
                     break;
                 case Map.Map.SymbolType.ORANGE:
-                    _Sprite = GlobalSprites.SymOrange.Copy();
+                    _Sprite = (Sprite)GlobalSprites.SymOrange.Copy();
                     break;
                 case Map.Map.SymbolType.CHERRY:
-                    _Sprite = GlobalSprites.SymCherry.Copy();
+                    _Sprite = (Sprite)GlobalSprites.SymCherry.Copy();
                     break;
                 case Map.Map.SymbolType.LEMON:
-                    _Sprite = GlobalSprites.SymLemon.Copy();
+                    _Sprite = (Sprite)GlobalSprites.SymLemon.Copy();
                     break;
                 default:
                     throw new ArgumentException("Unknown fruit type selected for XP");

@@ -60,7 +60,7 @@ namespace CS.Core.GameClasses.Scenes
 
 			// Both the pressed and released states reuse the same two sprites, with copies
 			// supplied so no sprite instance is shared between states.
-			ExitBtn = new Button(LayoutOrders.GetZValue("HelpBtn"), ExitOn, ExitOn.Copy(), ExitOff, ExitOff.Copy(), null)
+			ExitBtn = new Button(LayoutOrders.GetZValue("HelpBtn"), ExitOn, (Sprite)ExitOn.Copy(), ExitOff, (Sprite)ExitOff.Copy(), null)
 			{
 				ParentAnchor = Anchor.GetAnchorByName("HelpExitBtnAnchor"),
 				Visible = true

@@ -93,9 +93,9 @@ namespace CS.Core.GameClasses.Scenes
                 EnableButtons(false);
 
                 GameStateService.StartState(new Fader(
-                    gsFrom: null,
-                    gsTo: Game.GsAchievement,
-                    outDuration: TimeSpan.FromMilliseconds(300)));
+                    stateToLeave: null,
+                    stateToEnter: Game.GsAchievement,
+                    timeForFade: TimeSpan.FromMilliseconds(300)));
                 _OptionsContent.EnableButtons(false);
 
                 Game.GyroEnabled = false;
@@ -209,9 +209,9 @@ namespace CS.Core.GameClasses.Scenes
                 EnableButtons(false);
 
                 GameStateService.StartState(new Fader(
-                    gsFrom: null,
-                    gsTo: Game.GsHelp,
-                    outDuration: TimeSpan.FromMilliseconds(300)));
+                    stateToLeave: null,
+                    stateToEnter: Game.GsHelp,
+                    timeForFade: TimeSpan.FromMilliseconds(300)));
                 _OptionsContent.EnableButtons(false);
 
                 Game.GyroEnabled = false;
@@ -226,9 +226,9 @@ namespace CS.Core.GameClasses.Scenes
                 EnableButtons(false);
 
                 GameStateService.StartState(new Fader(
-                    gsFrom: null,
-                    gsTo: Game.GsLeaderboard,
-                    outDuration: TimeSpan.FromMilliseconds(300)));
+                    stateToLeave: null,
+                    stateToEnter: Game.GsLeaderboard,
+                    timeForFade: TimeSpan.FromMilliseconds(300)));
                 _OptionsContent.EnableButtons(false);
 
                 Game.GyroEnabled = false;
@@ -244,9 +244,9 @@ namespace CS.Core.GameClasses.Scenes
                 EnableButtons(false);
 
                 GameStateService.StartState(new Fader(
-                    gsFrom: null,
-                    gsTo: Game.GsStore,
-                    outDuration: TimeSpan.FromMilliseconds(300)));
+                    stateToLeave: null,
+                    stateToEnter: Game.GsStore,
+                    timeForFade: TimeSpan.FromMilliseconds(300)));
                 _OptionsContent.EnableButtons(false);
 
                 Game.GyroEnabled = false;

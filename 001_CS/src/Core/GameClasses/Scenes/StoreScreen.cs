@@ -59,8 +59,8 @@ namespace CS.Core.GameClasses.Scenes
 			// With a max stake of 10, the third pack is round(10*23*1.1) = 253 coins.
 			_StoreData = new List<StoreElementData>()
 			{
-				new StoreElementData((int)Math.Round(Game.GameModel.GetCurrentMaxStake()*7), "uk.co.fenveren.kraken.crazyslots.cp2","Graphics/GameWide/Coins/Coin_Copper1.png"),
-				new StoreElementData((int)Math.Round(Game.GameModel.GetCurrentMaxStake()*14), "uk.co.fenveren.kraken.crazyslots.cp3","Graphics/GameWide/Coins/Coin_Copper2.png"),
+				new StoreElementData((int)Math.Round(Game.GameModel.GetCurrentMaxStake()*7.0), "uk.co.fenveren.kraken.crazyslots.cp2","Graphics/GameWide/Coins/Coin_Copper1.png"),
+				new StoreElementData((int)Math.Round(Game.GameModel.GetCurrentMaxStake()*14.0), "uk.co.fenveren.kraken.crazyslots.cp3","Graphics/GameWide/Coins/Coin_Copper2.png"),
 				new StoreElementData((int)Math.Round(Game.GameModel.GetCurrentMaxStake()*23*1.1f), "uk.co.fenveren.kraken.crazyslots.cp4","Graphics/GameWide/Coins/Coin_Silver1.png"),
 				new StoreElementData((int)Math.Round(Game.GameModel.GetCurrentMaxStake()*37*1.2f), "uk.co.fenveren.kraken.crazyslots.cp8","Graphics/GameWide/Coins/Coin_Silver2.png"),
 				new StoreElementData((int)Math.Round(Game.GameModel.GetCurrentMaxStake()*45*1.3f), "uk.co.fenveren.kraken.crazyslots.cp5","Graphics/GameWide/Coins/Coin_Gold2.png"),

@@ -170,7 +170,7 @@ namespace CS.Core.GameClasses.States
                     _GoingToGame = true;
                     Game.GameModel.NewRound();
 					Game.Tracker.StartGame();
-                    Map.PlayAreaSpecificSound("Start", loop: true);
+                    Map.PlayAreaSpecificSound("Start");
                     SetNextGameState(Game.GsInGame);
                     Game.MainSceneInstance.MapInstance.ResetMap();
                     Game.MainSceneInstance.ResetPointsText();

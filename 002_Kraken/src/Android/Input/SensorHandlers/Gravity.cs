@@ -15,7 +15,7 @@ namespace Kraken.Android.Input.SensorHandlers
         public Gravity (Context applicationContext) {
             _ApplicationContext = applicationContext;
             
-            EventsService.DefineEvent(Defined.Input.Mobile.GravitySensorChange, EventsService.EventType.SINGLE_NO_NULL);
+            EventsService.DefineEvent(Defined.Input.Mobile.GravitySensorChange, EventsService.EventType.ENGINE);
         }
         
         /// <summary>

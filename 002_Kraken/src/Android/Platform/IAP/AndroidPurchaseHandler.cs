@@ -53,7 +53,7 @@ namespace Kraken.Android.Platform.IAP
                 {
                     // Runs whether or not the connect threw, so the caller always hears back; a
                     // failed or thrown connect reports the previous value of _Connected.
-                    new TimedCallback(ZalmeLio.Zero, () => onConnect?.Invoke(_Connected));
+                    new TimedCallback(TimeSpan.Zero, () => onConnect?.Invoke(_Connected));
                 }
             });
         }
@@ -112,7 +112,7 @@ namespace Kraken.Android.Platform.IAP
                     {
                         // A zero-delay TimedCallback hands the result back outside the worker
                         // task; the callback may receive null.
-                        new TimedCallback(ZalmeLio.FromSeconds(0), () => onProductsReceived?.Invoke(_Products));
+                        new TimedCallback(TimeSpan.FromSeconds(0), () => onProductsReceived?.Invoke(_Products));
                     }
                 });
             }
@@ -169,7 +169,7 @@ namespace Kraken.Android.Platform.IAP
                         // Success means only that a purchase list came back, even an empty one.
                         GetPurchasesResult result = new GetPurchasesResult(purchases != null, failureResult, products);
                         
-                        new TimedCallback(ZalmeLio.Zero, () => onPurchasesReceived?.Invoke(result));
+                        new TimedCallback(TimeSpan.Zero, () => onPurchasesReceived?.Invoke(result));
                     }
                 }
             );
@@ -217,7 +217,7 @@ namespace Kraken.Android.Platform.IAP
                 }
                 finally
                 {
-                    new TimedCallback(ZalmeLio.Zero, (() =>
+                    new TimedCallback(TimeSpan.Zero, (() =>
                     {
                         // Either a failed result with the caught failure, or a successful one with
                         // the purchase data and no failure.
@@ -281,7 +281,7 @@ namespace Kraken.Android.Platform.IAP
                 }
                 finally
                 {
-                    new TimedCallback(ZalmeLio.FromSeconds(0), (() =>
+                    new TimedCallback(TimeSpan.FromSeconds(0), (() =>
                     {
                         // The original PurchaseData and type are passed back so the caller can tie
                         // the result to its request.

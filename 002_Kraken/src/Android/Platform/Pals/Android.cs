@@ -53,14 +53,14 @@ namespace Kraken.Android.Platform.Pals
         [Preserve]
         public override void Initialise()
         {
-            EventsService.DefineEvent(Defined.Pal.OnAppRate, EventsService.EventType.Static);
+            EventsService.DefineEvent(Defined.Pal.OnAppRate, EventsService.EventType.ENGINE);
             // Load then save so a first run, with no stored value, writes the default credit of
             // 1500 straight away.
             LoadCredit();
             SaveCredit();
             LoadSettings();
 
-            _PerformanceIndex = PlatformPerformanceIndex.AllDeviceSupport;
+            _PerformanceIndex = PlatformPerformanceIndex.LOW;
         }
 
         [Preserve]
@@ -102,7 +102,7 @@ namespace Kraken.Android.Platform.Pals
             new TimedCallback(TimeSpan.FromSeconds(3), () =>
             {
                 EventsService.TriggerEvent(Defined.Pal.OnAppRate);
-            }, null, TimedCallback.CallbackLevel.Foreground);
+            });
         }
 
         [Preserve]

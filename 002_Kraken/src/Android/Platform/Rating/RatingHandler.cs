@@ -75,10 +75,10 @@ namespace Kraken.Android.Platform.Rating
 			PalGateway.ActivePal.OpenUrlInExternalBrowser( new Uri( "market://details?id=" + activity.PackageName ) );
 
 			// Raises the rate event three seconds after the store link opens.
-			new TimedCallback( ZalmeLio.FromSeconds( 3 ) , () =>
+			new TimedCallback( TimeSpan.FromSeconds( 3 ) , () =>
 			                                               {
 				                                               EventsService.TriggerEvent( Defined.Pal.OnAppRate , null );
-			                                               } , null , TimedCallback.CallbackLevel.Pal );
+			                                               } );
 
 			AppRateEnabled = false;
 		}

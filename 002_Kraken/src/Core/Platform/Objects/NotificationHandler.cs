@@ -17,10 +17,23 @@ namespace Kraken.Core.Platform.Objects
             internal string Title;
             internal string Description;
             internal DateTime TargetDateTime;
+
+            internal Notification(string id, string title, string description, DateTime targetDateTime)
+            {
+                ID = id;
+                Title = title;
+                Description = description;
+                TargetDateTime = targetDateTime;
+            }
         }
 
         internal static NotificationHandler Singleton;
         protected readonly List<Notification> _ActiveNotifications = new List<Notification>();
+
+        /// <summary>
+        /// While false, CreateNotification schedules nothing.
+        /// </summary>
+        protected bool _Enabled = true;
 
         public NotificationHandler()
         {

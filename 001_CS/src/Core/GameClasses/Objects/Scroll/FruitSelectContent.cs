@@ -661,12 +661,12 @@ namespace CS.Core.GameClasses.Objects.Scroll
                     backup2Fruit.LockSprite.OnAnimComplete += delegate
                         {
                             AnimationController.AddAlphaAction(backup1Fruit.LockSprite,
-                                1.0F, 0.65F, FADE_DURATION);
+                                1.0F, 0.65F, durationInSecs: FADE_DURATION);
                             AnimationController.AddAlphaAction(backup2Fruit.FruitSprite,
-                                1.0F, 0.35F, FADE_DURATION);
+                                1.0F, 0.35F, durationInSecs: FADE_DURATION);
 
                             AnimationController.AddAlphaAction(backup2Fruit.LockSprite,
-                                1.0F, 0.65F, FADE_DURATION);
+                                1.0F, 0.65F, durationInSecs: FADE_DURATION);
                             AnimationController.AddAlphaAction(backup1Fruit.FruitSprite, 1.0F, 0.35F, FADE_DURATION,
                                 TAction.AnimType.LINEAR, delegate
                                 {

@@ -97,7 +97,7 @@ namespace Shared.GameClasses.Objects.Store
 			AnimationController.AddTranslatableOffsetAction(ParentAnchor,
 			new OpenTK.Vector2(ParentAnchor.XOffset, -ParentAnchor.YOffset - _Background.Height),
 				ParentAnchor.Offset + Game.RootScreenOffset / 2f,
-				tweenTime: 0.35f, start: TAction.AnimType.LINEAR, end: TAction.AnimType.LINEAR, handler: () => PurchaseManager.PurchaseProduct(_Product));
+				durationInSecs: 0.35f, xAnimType: TAction.AnimType.LINEAR, yAnimType: TAction.AnimType.LINEAR, delegateFunction: () => PurchaseManager.PurchaseProduct(_Product));
 
 			ParentAnchor.Offset = new Vector2(ParentAnchor.XOffset, -ParentAnchor.YOffset - _Background.Height);
 		}

@@ -550,7 +550,7 @@ namespace CS.Core.GameClasses.Controller
 
             // Every text button gets its own new backing sprite, 300 by 50 in black.
             var whitePixelBlackSprite = new Sprite("System/WhitePixel", 0, 0, true) { Colour = Colour.Black, Width = 300, Height = 50 };
-            _UsePreviousReelBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Previous Reel");
+            _UsePreviousReelBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Previous Reel");
             _UsePreviousReelBtn.SetTextPrinterScale(0.5f, 0.5f);
             // Buttons sit in two columns, at X 1000 and X 1400, stepping 100 down the screen.
             _UsePreviousReelBtn.SetPosition(1400, 600);
@@ -558,25 +558,25 @@ namespace CS.Core.GameClasses.Controller
 
             // Map Selectio Buttons
             whitePixelBlackSprite = new Sprite("System/WhitePixel", 0, 0, true) { Colour = Colour.Black, Width = 300, Height = 50 };
-            _OriginalBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Original Map");
+            _OriginalBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Original Map");
             _OriginalBtn.SetTextPrinterScale(0.5f, 0.5f);
             _OriginalBtn.SetPosition(1000, 100);
             _OriginalBtn.OnRelease += OnMapButtonRelease;
 
             whitePixelBlackSprite = new Sprite("System/WhitePixel", 0, 0, true) { Colour = Colour.Black, Width = 300, Height = 50 };
-            _ForestBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Forest Map");
+            _ForestBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Forest Map");
             _ForestBtn.SetTextPrinterScale(0.5f, 0.5f);
             _ForestBtn.SetPosition(1000, 200);
             _ForestBtn.OnRelease += OnMapButtonRelease;
 
             whitePixelBlackSprite = new Sprite("System/WhitePixel", 0, 0, true) { Colour = Colour.Black, Width = 300, Height = 50 };
-            _DesertBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Desert Map");
+            _DesertBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Desert Map");
             _DesertBtn.SetTextPrinterScale(0.5f, 0.5f);
             _DesertBtn.SetPosition(1000, 300);
             _DesertBtn.OnRelease += OnMapButtonRelease;
 
             whitePixelBlackSprite = new Sprite("System/WhitePixel", 0, 0, true) { Colour = Colour.Black, Width = 300, Height = 50 };
-            _SnowBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Snow Map");
+            _SnowBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Snow Map");
             _SnowBtn.SetTextPrinterScale(0.5f, 0.5f);
             _SnowBtn.SetPosition(1000, 400);
             _SnowBtn.OnRelease += OnMapButtonRelease;
@@ -585,7 +585,7 @@ namespace CS.Core.GameClasses.Controller
             whitePixelBlackSprite.Colour = Colour.Black;
             whitePixelBlackSprite.Width = 300;
             whitePixelBlackSprite.Height = 50;
-            _WaterBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Water Map");
+            _WaterBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Water Map");
             _WaterBtn.SetTextPrinterScale(0.5f, 0.5f);
             _WaterBtn.SetPosition(1000, 500);
             _WaterBtn.OnRelease += OnMapButtonRelease;
@@ -594,7 +594,7 @@ namespace CS.Core.GameClasses.Controller
             whitePixelBlackSprite.Colour = Colour.Black;
             whitePixelBlackSprite.Width = 300;
             whitePixelBlackSprite.Height = 50;
-            _SpaceBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Space Map");
+            _SpaceBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Space Map");
             _SpaceBtn.SetTextPrinterScale(0.5f, 0.5f);
             _SpaceBtn.SetPosition(1000, 600);
             _SpaceBtn.OnRelease += OnMapButtonRelease;
@@ -603,7 +603,7 @@ namespace CS.Core.GameClasses.Controller
             whitePixelBlackSprite.Colour = Colour.Black;
             whitePixelBlackSprite.Width = 300;
             whitePixelBlackSprite.Height = 50;
-            _CavemanBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Caveman Map");
+            _CavemanBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Caveman Map");
             _CavemanBtn.SetTextPrinterScale(0.5f, 0.5f);
             _CavemanBtn.SetPosition(1400, 100);
             _CavemanBtn.OnRelease += OnMapButtonRelease;
@@ -612,7 +612,7 @@ namespace CS.Core.GameClasses.Controller
             whitePixelBlackSprite.Colour = Colour.Black;
             whitePixelBlackSprite.Width = 300;
             whitePixelBlackSprite.Height = 50;
-            _RainbowBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Rainbow Map");
+            _RainbowBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Rainbow Map");
             _RainbowBtn.SetTextPrinterScale(0.5f, 0.5f);
             _RainbowBtn.SetPosition(1400, 200);
             _RainbowBtn.OnRelease += OnMapButtonRelease;
@@ -621,7 +621,7 @@ namespace CS.Core.GameClasses.Controller
             whitePixelBlackSprite.Colour = Colour.Black;
             whitePixelBlackSprite.Width = 300;
             whitePixelBlackSprite.Height = 50;
-            _DragonsBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Dragons Map");
+            _DragonsBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Dragons Map");
             _DragonsBtn.SetTextPrinterScale(0.5f, 0.5f);
             _DragonsBtn.SetPosition(1400, 300);
             _DragonsBtn.OnRelease += OnMapButtonRelease;
@@ -630,7 +630,7 @@ namespace CS.Core.GameClasses.Controller
             whitePixelBlackSprite.Colour = Colour.Black;
             whitePixelBlackSprite.Width = 300;
             whitePixelBlackSprite.Height = 50;
-            _CreditBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Add Credit");
+            _CreditBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Add Credit");
             _CreditBtn.SetTextPrinterScale(0.5f, 0.5f);
             _CreditBtn.SetPosition(1400, 400);
             _CreditBtn.OnRelease += OnCreditRelease;
@@ -639,7 +639,7 @@ namespace CS.Core.GameClasses.Controller
             whitePixelBlackSprite.Colour = Colour.Black;
             whitePixelBlackSprite.Width = 300;
             whitePixelBlackSprite.Height = 50;
-            _LevelUpBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, "Level Up");
+            _LevelUpBtn = new TextButton(LayoutOrders.GetZValue("ForcerButton"), "Graphics/Fonts/OutlinedFont", whitePixelBlackSprite, buttonText: "Level Up");
             _LevelUpBtn.SetTextPrinterScale(0.5f, 0.5f);
             _LevelUpBtn.SetPosition(1400, 500);
             _LevelUpBtn.OnRelease += OnLevelUpRelease;

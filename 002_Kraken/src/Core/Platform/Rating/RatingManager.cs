@@ -1,0 +1,72 @@
+using System;
+using Kraken.Core.GameLogic;
+
+namespace Kraken.Core.Platform.Rating
+{
+    /// <summary>
+    /// What the rating prompt says and when it may appear.
+    /// </summary>
+    public class RatingSettings
+    {
+        public int LaunchesUntilPrompt;
+        public int EventsUntilPrompt;
+        public double DaysUntilPrompt;
+        public string AppName;
+        public string Message;
+        public string RateText;
+        public string CancelText;
+        public string RateLaterText;
+    }
+
+    /// <summary>
+    /// The platform's rating prompt, created from SystemTypes.RatingHandler.
+    /// </summary>
+    public abstract class RatingHandler : Object
+    {
+        internal abstract void Init(RatingSettings settings);
+        internal abstract void RateApp();
+        internal abstract void IncrementLaunches(bool canShowPopup);
+        internal abstract void IncrementEvents();
+        internal abstract void ResetProgress();
+    }
+
+    /// <summary>
+    /// Counts launches and events towards the rating prompt. The prompt asks after 15 launches and
+    /// 2 days, with the name and message the Pal was given in SetAppRateInfo.
+    /// </summary>
+    public class RatingManager
+    {
+        private static RatingManager _Instance;
+        private readonly RatingHandler _Handler;
+
+        public static RatingManager Instance => _Instance ?? (_Instance = new RatingManager());
+
+        private RatingManager()
+        {
+            if (SystemTypes.RatingHandler == null) return;
+
+            _Handler = (RatingHandler)Activator.CreateInstance(SystemTypes.RatingHandler, true);
+            _Handler.Init(new RatingSettings
+            {
+                LaunchesUntilPrompt = 15,
+                EventsUntilPrompt = 0,
+                DaysUntilPrompt = 2,
+                AppName = PalGateway.ActivePal?.RateApplicationName,
+                Message = PalGateway.ActivePal?.RateApplicationMessage,
+                RateText = "Yes",
+                CancelText = "No",
+                RateLaterText = "Maybe Later"
+            });
+        }
+
+        public void IncrementLaunches(bool canShowPopup)
+        {
+            _Handler?.IncrementLaunches(canShowPopup);
+        }
+
+        public void IncreaseEvents()
+        {
+            _Handler?.IncrementEvents();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for the native library map a device's OpenTK ships with (OpenTK.dll.config's dllmap, which .NET ignores): OpenAL is Debian's libopenal.so.1.
+using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace OpenTK.Platform.Android
+{
+	internal static class NativeLibraries
+	{
+		[ModuleInitializer]
+		internal static void Map()
+		{
+			try
+			{
+				NativeLibrary.SetDllImportResolver(typeof(OpenTK.Audio.AudioContext).Assembly, Resolve);
+			}
+			catch (InvalidOperationException)
+			{
+				// Someone else maps OpenTK's libraries already.
+			}
+		}
+
+		static IntPtr Resolve(string name, Assembly assembly, DllImportSearchPath? path)
+		{
+			if (name == "openal32.dll" && NativeLibrary.TryLoad("libopenal.so.1", out var handle)) return handle;
+			return IntPtr.Zero;
+		}
+	}
+}
