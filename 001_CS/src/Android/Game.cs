@@ -22,7 +22,7 @@ namespace CS.Android
         {
             GameCore.GameMode mode = GameCore.CurrentGameMode;
 
-            if (mode == GameCore.GameMode.Android)
+            if (mode == GameCore.GameMode.ANDROID)
             {
                 // Sets up a fixed 1920x1080 logical window, which matches the world map's screen
                 // bounds.

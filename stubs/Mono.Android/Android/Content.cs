@@ -22,6 +22,11 @@ namespace Android.Content
 
 		public virtual PM.PackageManager PackageManager { get; } = new PM.PackageManager();
 
+		public string GetString(int resId)
+		{
+			return Res.Resources.Strings.TryGetValue(resId, out var value) ? value : null;
+		}
+
 		/// <summary>One service object per name and context, as the system hands out.</summary>
 		public virtual Java.Lang.Object GetSystemService(string name)
 		{
@@ -164,6 +169,12 @@ namespace Android.Content.Res
 		{
 			return File.OpenRead(Full(fileName));
 		}
+	}
+
+	/// <summary>The app's resources: its string values by id, filled by the host from res/values.</summary>
+	public class Resources : Java.Lang.Object
+	{
+		public static readonly Dictionary<int, string> Strings = new Dictionary<int, string>();
 	}
 
 	public class Configuration : Java.Lang.Object

@@ -48,7 +48,7 @@ namespace CS.Core.GameClasses.Objects
         }
 
         /// <summary>
-        /// The stop sound plays once per spin: the flag resets on SPINNING and blocks repeat
+        /// The stop sound plays once per spin: the flag resets on SPIN and blocks repeat
         /// STOPPED events.
         /// </summary>
         private void StateChange(SpinState state)

@@ -320,7 +320,7 @@ namespace CS.Core.GameClasses.ProgressionWheel
                         }
                         else
                         {
-                            // Any result other than BIG_SCORE ends the sequence on this ring;
+                            // Any result other than ARROW ends the sequence on this ring;
                             // remaining rings never spin.
                             _Rings[(int)_ActiveWheel].LightOnlyTarget();
 							_AnimState += 1;
@@ -332,7 +332,7 @@ namespace CS.Core.GameClasses.ProgressionWheel
                     break;
                 case WheelState.FINISHED:
 					// Re-lights the overlay each frame after finishing, but only when the last
-					// ring landed on BIG_SCORE.
+					// ring landed on ARROW.
 					if (_BigMoneyOverlay != null && _Rings[(int)_ActiveWheel].GetTargetSegment().SegmentType.Item1 == WheelTypes.SegmentType.ARROW)
 					{
                         _BigMoneyOverlay.Colour = new Colour(BIG_MONEY_LIT, BIG_MONEY_LIT, BIG_MONEY_LIT, 1);

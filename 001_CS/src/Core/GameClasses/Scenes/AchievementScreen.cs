@@ -175,7 +175,7 @@ namespace CS.Core.GameClasses.Scenes
 
             AddObjectToScene(userScore);
 
-            // The platform button exists only in the Steam and GooglePlay modes. In any other mode
+            // The platform button exists only in the IOS and ANDROID modes. In any other mode
             // _GameCenterButton stays null, which Dispose allows for.
             if (GameCore.CurrentGameMode == GameCore.GameMode.IOS)
             {

@@ -199,7 +199,7 @@ namespace CS.Core.GameClasses.States
 		private void OnSlotRelease(Button btn)
 		{
 			// Buttons set INACTIVE (full reel sets, or after exit) ignore releases;
-			// INACTIVE_ALWAYS_ON ones still react.
+			// ON ones still react.
 			if (btn.State != Button.ButtonState.INACTIVE)
 			{
 				if(btn == Game.MainSceneInstance.SlotOneBtn)
@@ -283,7 +283,7 @@ namespace CS.Core.GameClasses.States
 		private void UpdateButtons()
 		{
 			// Full sets become INACTIVE so OnSlotRelease ignores them; the others take
-			// INACTIVE_ALWAYS_ON.
+			// ON.
 			Game.MainSceneInstance.SlotOneBtn.State = GlobalGameElements.Reelsets[0].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.ON;
 			Game.MainSceneInstance.SlotTwoBtn.State = GlobalGameElements.Reelsets[1].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.ON;
 			Game.MainSceneInstance.SlotThreeBtn.State = GlobalGameElements.Reelsets[2].Full ? Button.ButtonState.INACTIVE : Button.ButtonState.ON;

@@ -169,7 +169,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 
         public void OnBackRelease(Button btn)
         {
-            // Acts only on the DIABLED or OUT states. Closing is allowed only while the scroll is
+            // Acts only on the INACTIVE or ON states. Closing is allowed only while the scroll is
             // fully open, so repeated presses during an animation do nothing.
             if (btn.State == Button.ButtonState.INACTIVE || btn.State == Button.ButtonState.ON)
             {
