@@ -1,5 +1,6 @@
 // Stand-in for Android.App of Xamarin's Mono.Android: the activity lifecycle as plain calls from the host, a UI-thread queue, dialogs, alarms and notifications kept in memory.
 using System;
+using System.Linq;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
@@ -51,6 +52,12 @@ namespace Android.App
 		public bool IsFinishing { get; private set; }
 
 		public int ContentViewId { get; private set; }
+
+		/// <summary>Host side: the views the activity has looked up or inflated.</summary>
+		public View[] Views
+		{
+			get { lock (_Views) return _Views.Values.ToArray(); }
+		}
 
 		public void RunOnUiThread(Action action)
 		{

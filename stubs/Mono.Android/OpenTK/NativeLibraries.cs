@@ -1,4 +1,4 @@
-// Stand-in for the native library map a device's OpenTK ships with (OpenTK.dll.config's dllmap, which .NET ignores): OpenAL is Debian's libopenal.so.1.
+// Stand-in for the native library map a device's OpenTK ships with (OpenTK.dll.config's dllmap, which .NET ignores): OpenAL is Debian's libopenal.so.1 and the display comes from Debian's SDL2.
 using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -24,6 +24,8 @@ namespace OpenTK.Platform.Android
 		static IntPtr Resolve(string name, Assembly assembly, DllImportSearchPath? path)
 		{
 			if (name == "openal32.dll" && NativeLibrary.TryLoad("libopenal.so.1", out var handle)) return handle;
+			// The display OpenTK reports comes from SDL2, with its dummy video driver when there is no screen.
+			if (name == "SDL2.dll" && NativeLibrary.TryLoad("libSDL2-2.0.so.0", out handle)) return handle;
 			return IntPtr.Zero;
 		}
 	}

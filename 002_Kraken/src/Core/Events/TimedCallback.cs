@@ -39,7 +39,11 @@ namespace Kraken.Core.Events
 
         public void CancelTimer()
         {
-            EventsService.RemoveTimedCallback(this);
+            // A timer that has already fired has left EventsService, so it is not removed again.
+            if (!_IsComplete)
+            {
+                EventsService.RemoveTimedCallback(this);
+            }
             _IsComplete = true;
         }
 

@@ -77,6 +77,7 @@ namespace Kraken.Core.Graphics
             _SpritesToRender.Clear();
             EventsService.UnDefineEvent(Defined.Graphics.WindowCreated);
             EventsService.UnDefineEvent(Defined.Graphics.WindowCanvasOffsetChanged);
+            EventsService.UnDefineEvent(Defined.Graphics.ViewPortChanged);
             // Unhooks only when the same conditions that StaticInit used to hook still hold.
             if (GameCore.Debug && EventsService.IsEventRegistered(Defined.Input.KeyReleased))
             {
@@ -88,6 +89,7 @@ namespace Kraken.Core.Graphics
         {
             EventsService.DefineEvent(Defined.Graphics.WindowCreated, EventsService.EventType.ENGINE);
             EventsService.DefineEvent(Defined.Graphics.WindowCanvasOffsetChanged, EventsService.EventType.ENGINE);
+            EventsService.DefineEvent(Defined.Graphics.ViewPortChanged, EventsService.EventType.ENGINE);
         }
 
         /// <summary>

@@ -1,0 +1,56 @@
+// Stand-in for the Android device: starts the app through the host and reads commands from standard
+// input, one a line: tap X Y, drag X1 Y1 X2 Y2, back, wait MS, shot FILE.png, pause, resume, quit.
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Threading;
+
+namespace AndroidHost
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			var lines = new BlockingCollection<string>();
+			new Thread(() =>
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null) lines.Add(line);
+				lines.CompleteAdding();
+			}) { IsBackground = true }.Start();
+
+			var host = Host.Start();
+			Console.WriteLine("started");
+			while (true)
+			{
+				if (!lines.TryTake(out var line, 10))
+				{
+					if (lines.IsCompleted) line = "quit";
+					else
+					{
+						host.Wait(0);
+						continue;
+					}
+				}
+				var words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				if (words.Length == 0) continue;
+				float F(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
+				switch (words[0])
+				{
+					case "tap": host.Tap(F(1), F(2)); break;
+					case "drag": host.Drag(F(1), F(2), F(3), F(4)); break;
+					case "back": host.Back(); break;
+					case "wait": host.Wait(int.Parse(words[1], CultureInfo.InvariantCulture)); break;
+					case "shot": Console.WriteLine(host.Shot(words[1]) ? "saved " + words[1] : "no frame"); break;
+					case "pause": host.Pause(); break;
+					case "resume": host.Resume(); break;
+					case "quit":
+						host.Quit();
+						return 0;
+					default: Console.WriteLine("unknown command: " + line); break;
+				}
+				Console.WriteLine("ok " + line);
+			}
+		}
+	}
+}
