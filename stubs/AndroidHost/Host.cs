@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Loader;
 using System.Threading;
 using System.Xml.Linq;
 using Android.App;
@@ -55,13 +56,18 @@ namespace AndroidHost
 			return host;
 		}
 
+		/// <summary>
+		/// Finds the activity a manifest names in the app's assembly whose name begins its own.
+		/// </summary>
 		static Type FindType(string appDirectory, string javaName)
 		{
+			var context = AssemblyLoadContext.GetLoadContext(typeof(Host).Assembly);
 			foreach (var file in Directory.GetFiles(appDirectory, "*.dll"))
 			{
-				Assembly assembly;
-				try { assembly = Assembly.LoadFrom(file); } catch (BadImageFormatException) { continue; }
-				var type = assembly.GetTypes().FirstOrDefault(t => string.Equals(t.FullName, javaName, StringComparison.OrdinalIgnoreCase) && typeof(Activity).IsAssignableFrom(t));
+				string name = Path.GetFileNameWithoutExtension(file);
+				if (!javaName.StartsWith(name + ".", StringComparison.OrdinalIgnoreCase)) continue;
+				var type = context.LoadFromAssemblyName(new AssemblyName(name)).GetTypes()
+					.FirstOrDefault(t => string.Equals(t.FullName, javaName, StringComparison.OrdinalIgnoreCase) && typeof(Activity).IsAssignableFrom(t));
 				if (type != null) return type;
 			}
 			throw new TypeLoadException("The launcher activity " + javaName + " is not in " + appDirectory);

@@ -8,9 +8,15 @@ namespace OpenTK.Platform.Android
 {
 	internal static class NativeLibraries
 	{
+		[DllImport("libc", EntryPoint = "setenv")] static extern int SetEnv(string name, string value, int overwrite);
+
 		[ModuleInitializer]
 		internal static void Map()
 		{
+			// There is no sound card or screen: OpenAL plays to its null output and SDL2 has its dummy
+			// display, unless the environment says otherwise.
+			SetEnv("ALSOFT_DRIVERS", "null", 0);
+			SetEnv("SDL_VIDEODRIVER", "dummy", 0);
 			try
 			{
 				NativeLibrary.SetDllImportResolver(typeof(OpenTK.Audio.AudioContext).Assembly, Resolve);
