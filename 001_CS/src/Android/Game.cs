@@ -45,6 +45,8 @@ namespace CS.Android
             // can already be found there.
             ContentManager.AddContentDirectory("assets");
 
+            _GameTracker = new ClientGameTracker();
+
             return base.Init();
         }
     }

@@ -176,7 +176,9 @@ namespace Kraken.Android
 				PalGateway.ActivePal.SetBlocked(false);
 			}
 
-			RatingManager.Instance.IncrementLaunches(true);
+			// Counted only once the game has set the engine's types up, or the rating manager is
+			// made without its handler; the launch itself is counted by the pal's GameLoadComplete.
+			if (GameCore.IsInit()) RatingManager.Instance.IncrementLaunches(true);
 
 			// Reapplied on every resume because the system UI flags can be cleared while the
 			// activity is in the background.
@@ -432,10 +434,10 @@ namespace Kraken.Android
 				pointerIndex      = e.ActionIndex;
 				var pointerId     = e.GetPointerId(pointerIndex);
 				var maskedAction  = e.Action & MotionEventActions.Mask;
-				// Screen coordinates are mapped into game space by removing the view offset and
-				// dividing by the window scale.
-				int x             = (int)((e.GetX(pointerIndex) - w.GetViewOffset().X) / w.GetWindowScaleX());
-				int y             = (int)((e.GetY(pointerIndex) - w.GetViewOffset().Y) / w.GetWindowScaleY());
+				// Screen coordinates are mapped into game space by removing the view offset, dividing
+				// by the window scale and adding the canvas offset the view is moved by.
+				int x             = (int)((e.GetX(pointerIndex) - w.GetViewOffset().X) / w.GetWindowScaleX() + w.GetCanvasOffset().X);
+				int y             = (int)((e.GetY(pointerIndex) - w.GetViewOffset().Y) / w.GetWindowScaleY() + w.GetCanvasOffset().Y);
 
 				switch (maskedAction)
 				{
@@ -455,8 +457,8 @@ namespace Kraken.Android
 						{
 							if (w.GetView().Contains(new OpenTK.Vector2(e.GetX(size), e.GetY(size))))
 							{
-								int mX = (int)((e.GetX(size) - w.GetViewOffset().X) / w.GetWindowScaleX());
-								int mY = (int)((e.GetY(size) - w.GetViewOffset().Y) / w.GetWindowScaleY());
+								int mX = (int)((e.GetX(size) - w.GetViewOffset().X) / w.GetWindowScaleX() + w.GetCanvasOffset().X);
+								int mY = (int)((e.GetY(size) - w.GetViewOffset().Y) / w.GetWindowScaleY() + w.GetCanvasOffset().Y);
 
 								InputManager.TriggerDelayedMouseEvent(new InputManager.DelayedEvent { EventType = InputManager.DelayedEvent.EventTypes.MOVE, Id = e.GetPointerId(size), X = mX, Y = mY, Data = e });
 							}

@@ -9,6 +9,7 @@ namespace CS.Core.GameClasses.Controller
     using Kraken.Core;
     using Kraken.Core.ErrorManagement;
     using Kraken.Core.Events;
+    using Kraken.Core.GameLogic;
     using Kraken.Core.Platform;
 
     using IxdeLia.Apis.Crazyslots.v1;
@@ -44,7 +45,7 @@ namespace CS.Core.GameClasses.Controller
                 PalGateway.ActivePal.SetSavedSetting("DeviceID", _DeviceId);
             }
 
-            _CrazySlotsService = new CrazyslotsService(new BaseClientService.Initializer() { ApplicationName = "CrossPromotions Service" });  
+            _CrazySlotsService = new CrazyslotsService(new BaseClientService.Initializer() { ApplicationName = "CrossPromotions Service", BaseUri = (string)DataManager.GetINIValue("StatsServiceUri") });  
         }
 
         private void OnStart(object data)

@@ -213,8 +213,9 @@ namespace CS.Core.GameClasses.Objects
 			if(IsFreeCreditAvailable())
 			{
 				// The tickle hook is added once per available period; _ButtonEnabled prevents
-				// adding OnRelease handlers again on every frame.
-				if(_ButtonEnabled == false && _PlayerSymbol.Visible)
+				// adding OnRelease handlers again on every frame. It waits for the faded-in scroll,
+				// as the tap area is fixed where the scroll back is when it is made.
+				if(_ButtonEnabled == false && _PlayerSymbol.Visible && _ScrollRight.Alpha == 1)
 				{
 					_PlayerSymbol.EnableTickle("FreeCreditScroll", new Kraken.Core.Rect(_ScrollBack.X, _ScrollBack.Y, _ScrollBack.Width,	_ScrollBack.Height));
 					// Input stays off until the scroll has fully faded in.

@@ -83,7 +83,7 @@ namespace CS.Core.GameClasses.States
 				totalWins += Game.GameModel.GetWinnings();
 
 				PalGateway.ActivePal.SetSavedSetting("TotalWins", totalWins);
-				SocialManager.SetLeaderboardProgress("LEADERBOARD_ID_PLACEHOLDER", "uk.co.fenveren.kraken.crazyslots.leaderboards.totalwins", totalWins);
+				SocialManager.SetLeaderboardProgress("GOOGLE_PLAY_LEADERBOARD_ID", "uk.co.fenveren.kraken.crazyslots.leaderboards.totalwins", totalWins);
 			}
 
 			// CumulativeWin counts consecutive winning rounds; any round with no final winnings

@@ -37,14 +37,30 @@ namespace Kraken.Core.Platform.Rating
     public class RatingManager
     {
         private static RatingManager _Instance;
-        private readonly RatingHandler _Handler;
+        private RatingHandler _Handler;
 
         public static RatingManager Instance => _Instance ?? (_Instance = new RatingManager());
 
         private RatingManager()
         {
-            if (SystemTypes.RatingHandler == null) return;
+        }
 
+        /// <summary>
+        /// The handler is made once the engine has initialised: an activity resume during start-up
+        /// comes before the handler type, the saved data and the Pal's rate info are there, and
+        /// counts nothing.
+        /// </summary>
+        private RatingHandler Handler
+        {
+            get
+            {
+                if (_Handler == null && GameCore.IsInit() && SystemTypes.RatingHandler != null) CreateHandler();
+                return _Handler;
+            }
+        }
+
+        private void CreateHandler()
+        {
             _Handler = (RatingHandler)Activator.CreateInstance(SystemTypes.RatingHandler, true);
             _Handler.Init(new RatingSettings
             {
@@ -61,12 +77,12 @@ namespace Kraken.Core.Platform.Rating
 
         public void IncrementLaunches(bool canShowPopup)
         {
-            _Handler?.IncrementLaunches(canShowPopup);
+            Handler?.IncrementLaunches(canShowPopup);
         }
 
         public void IncreaseEvents()
         {
-            _Handler?.IncrementEvents();
+            Handler?.IncrementEvents();
         }
     }
 }

@@ -458,9 +458,9 @@ namespace CS.Core.GameClasses.Objects.Scroll
         /// <param name="btn">The button pressed</param>
         public void OnButtonRelease(Button btn)
         {
-            // Releases on a button that is not lit are ignored. This check runs before the old
-            // choice is unlit, so an ignored release leaves the current highlight alone.
-            if (!btn.Lit) return;
+            // A release on the lit button, the current choice, is ignored. This check runs before
+            // the old choice is unlit, so an ignored release leaves the current highlight alone.
+            if (btn.Lit) return;
 
             AudioManager.PlayAudio("Button-Other"); // Play the basic button audio!
             bool startTransition = false;

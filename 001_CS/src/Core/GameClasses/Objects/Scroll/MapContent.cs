@@ -158,7 +158,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
             _CustomMapBtn.OnRelease += OnCustomMapRelease;
             _CustomMapBtn.Visible = true;
 
-            // While idle the buttons are INACTIVE. Any other state gives DISABLED, which the
+            // While idle the buttons are INACTIVE. Any other state gives OFF, which the
             // release handlers ignore. OnNewState turns them back to INACTIVE when the idle state
             // begins later.
             if (GameStateService.IsGameStateActive(Game.GsIdle))
@@ -168,8 +168,8 @@ namespace CS.Core.GameClasses.Objects.Scroll
             }
             else
             {
-                _CustomMapBtn.State = Button.ButtonState.INACTIVE;
-                _CustomFruitBtn.State = Button.ButtonState.INACTIVE;
+                _CustomMapBtn.State = Button.ButtonState.OFF;
+                _CustomFruitBtn.State = Button.ButtonState.OFF;
             }
 
             // Paired with the UnHookEvent in Dispose. If that pairing is lost, the handler runs
@@ -826,9 +826,9 @@ namespace CS.Core.GameClasses.Objects.Scroll
 
         public void OnCustomFruitRelease(Button btn)
         {
-            // Both handlers act only when the button is not DISABLED and the scroll reports it is
+            // Both handlers act only when the button is not OFF and the scroll reports it is
             // holding, so a press during a transition does nothing.
-            if (btn.State != Button.ButtonState.INACTIVE && Game.ScrollInstance.IsHolding())
+            if (btn.State != Button.ButtonState.OFF && Game.ScrollInstance.IsHolding())
             {
                 AudioManager.PlayAudio("Button-Other");
                 Game.ScrollInstance.InitialiseInstance(Scroll.ScrollType.FRUIT_SELECT, new FruitSelectContent(LanguageManager.GetString("CharacterTitle"), false));
@@ -837,7 +837,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 
         public void OnCustomMapRelease(Button btn)
         {
-            if (btn.State != Button.ButtonState.INACTIVE && Game.ScrollInstance.IsHolding())
+            if (btn.State != Button.ButtonState.OFF && Game.ScrollInstance.IsHolding())
             {
                 AudioManager.PlayAudio("Button-Other");
                 // Fades over 500 ms into the world map state. Scroll buttons and gyro input are
@@ -850,7 +850,7 @@ namespace CS.Core.GameClasses.Objects.Scroll
 
         /// <summary>
         /// Only the change into the idle state is handled here. Leaving idle does not set the
-        /// buttons back to DISABLED.
+        /// buttons back to OFF.
         /// </summary>
         public void OnNewState(object data)
         {

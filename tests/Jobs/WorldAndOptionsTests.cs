@@ -1,0 +1,369 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Android.App;
+using CS.Core.GameClasses.Controller;
+using CS.Core.GameClasses.Objects;
+using CS.Core.GameClasses.Objects.Map;
+using CS.Core.GameClasses.Objects.Scroll;
+using CS.Core.GameClasses.States;
+using Kraken.Core.Assets;
+using Kraken.Core.GameLogic;
+using Kraken.Core.GameLogic.Misc;
+using Kraken.Core.GameLogic.States;
+using Kraken.Core.Platform;
+using Kraken.Core.Sys;
+using Tests.Engine;
+using Xunit;
+
+namespace Tests.Jobs
+{
+    using Game = CS.Core.Game;
+
+    /// <summary>
+    /// The world map, the map scroll and fruit picker, options, free credit and help, each run from
+    /// the program's start. Touch points come from the layouts in 001_CS/Content/XML/Layout.
+    /// </summary>
+    public class WorldAndOptionsTests : IDisposable
+    {
+        private const float OPTIONS_X = 120, OPTIONS_Y = 995, MAP_X = 1000, MAP_Y = 200;
+
+        public WorldAndOptionsTests()
+        {
+            GameRun.ClearSave();
+        }
+
+        public void Dispose()
+        {
+            Io.Dispose();
+        }
+
+        [Fact]
+        public void WorldMapFromTheXpBarChangesTheWorldAndTheMapScrollLeadsBackToIt()
+        {
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(LaterLaunchAtLevelFive));
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(TravelFromTheXpBar));
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(ReturnThroughTheMapScroll));
+        }
+
+        [Fact]
+        public void FruitPickerChoosesAFirstFruitThenAnUnlockedOneThatWalksOnTheMap()
+        {
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(ChooseTheFirstFruit));
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(ChooseAnUnlockedFruitFromTheMapScroll));
+        }
+
+        [Fact]
+        public void OptionsAreSavedAndReadBackAndTheirButtonsReachTheirScreens()
+        {
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(LaterLaunch));
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(ToggleOptionsAndVisitTheirScreens));
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(ReadOptionsBackAndQuit));
+        }
+
+        [Fact]
+        public void FreeCreditPaysTheMaxStakeOncePerWaitAndRatingPaysAfterTheStorePage()
+        {
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(LaterLaunchWithARatingDue));
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(ClaimFreeCredit));
+        }
+
+        [Fact]
+        public void HelpTurnsTenPagesBothWaysAndExits()
+        {
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(LaterLaunch));
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(BrowseHelp));
+        }
+
+        [Fact]
+        public void FreeCreditComesBackFourHoursAfterTheLastClaim()
+        {
+            FreeCreditButton.TimeOfPress = DateTime.Now - TimeSpan.FromHours(3.99);
+            Assert.False(FreeCreditButton.IsFreeCreditAvailable());
+            FreeCreditButton.TimeOfPress = DateTime.Now - TimeSpan.FromHours(4.01);
+            Assert.True(FreeCreditButton.IsFreeCreditAvailable());
+        }
+
+        [Fact]
+        public void WorldsGetTheLevelsInOrderTheFirstFromTheStartTheExtrasLast()
+        {
+            MemoryIo.Storage.Clear();
+            SystemTypes.IO = typeof(MemoryIo);
+
+            var maps = UnlockedMapManager.GetMapList();
+
+            Assert.Equal(new[] { 0, 2, 5, 10, 20, 30, 45, 60, 75 }, maps.Select(m => m.Level));
+            Assert.Equal(Map.MapType.ORIGINAL, maps[0].Type);
+            Assert.True(maps[0].IsUnlocked);
+            Assert.Equal(Map.ExtraMaps[0].OrderBy(t => t), maps.Skip(6).Select(m => m.Type).OrderBy(t => t));
+            Assert.True(MemoryIo.Storage.ContainsKey("MapLevels"));
+        }
+
+        #region Launches
+
+        private static void LaterLaunch()
+        {
+            using (new GameRun())
+            {
+                PalGateway.ActivePal.SetSavedSetting("PlayerCharacter", (int)Map.SymbolType.CHERRY);
+            }
+        }
+
+        private static void LaterLaunchAtLevelFive()
+        {
+            using (new GameRun())
+            {
+                PalGateway.ActivePal.SetSavedSetting("PlayerCharacter", (int)Map.SymbolType.CHERRY);
+                // The saved level progress, as XpBar saves it: previous, shown and new level first.
+                var progress = new byte[36];
+                foreach (var at in new[] { 0, 4, 8 }) BitConverter.GetBytes(5).CopyTo(progress, at);
+                Io.SaveToUserStorage("LevelProgress", progress, 0);
+            }
+        }
+
+        private static void LaterLaunchWithARatingDue()
+        {
+            using (new GameRun())
+            {
+                PalGateway.ActivePal.SetSavedSetting("PlayerCharacter", (int)Map.SymbolType.CHERRY);
+                // The rating prompt's saved counters: no launches left and its days gone by.
+                DataManager.SetEngineValue("RateLaunchesLeft", 0);
+                DataManager.SetEngineValue("RateStartDate", DateTime.Now.AddDays(-3).Ticks);
+            }
+        }
+
+        private static void TravelFromTheXpBar()
+        {
+            using (var run = new GameRun())
+            {
+                WaitForIdle(run);
+                var original = Game.GameModel.GetScoreThresholds();
+                run.Host.Tap(1807, 118);
+                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsWorldMap));
+                run.Host.Wait(1000);
+                // Level 5 unlocks the worlds of levels 0, 2 and 5; the view rests on the level 5 one.
+                var world = UnlockedMapManager.GetMapList().Single(m => m.Level == 5).Type;
+                run.Host.Tap(960, 400);
+                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle) && Game.MapType == world);
+
+                Assert.Equal((int)world, PalGateway.ActivePal.GetSavedSetting("PlayerMap"));
+                Assert.Equal(world, Game.MainSceneInstance.MapInstance.Type);
+                Assert.False(AssetPack.IsAssetPackLoaded("MapOriginal"));
+                Assert.True(AssetPack.IsAssetPackLoaded(Map.GetFruitAssetPrefix(world).Split('/')[1]));
+                Assert.NotEqual(original, Game.GameModel.GetScoreThresholds());
+                Game.MainSceneInstance.StartMapMusic();
+                Assert.StartsWith(Map.GetFruitAssetPrefix(world).Split('/')[1].Substring(3).ToLower(), Game.MainSceneInstance.MapMusic.SoundRefName);
+                AppContext.SetData("WorldAndOptionsTests.World", world.ToString());
+            }
+        }
+
+        private static void ReturnThroughTheMapScroll()
+        {
+            using (var run = new GameRun())
+            {
+                WaitForIdle(run);
+                var world = Enum.Parse<Map.MapType>((string)AppContext.GetData("WorldAndOptionsTests.World"));
+                Assert.Equal(world, Game.MapType);
+                Assert.Equal(world, UnlockedMapManager.GetMapList().Single(m => m.Level == 5).Type);
+
+                run.Host.Tap(MAP_X, MAP_Y);
+                run.WaitFor(() => Game.ScrollInstance.IsHolding());
+                Assert.Equal(Scroll.ScrollType.MAP, Game.ScrollInstance.GetCurrentType());
+                run.Host.Tap(1620, 955);
+                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsWorldMap));
+                run.Host.Wait(1000);
+                run.Host.Tap(240, 95);
+                run.WaitFor(() => !GameStateService.IsGameStateActive(Game.GsWorldMap));
+                Assert.Equal(world, Game.MapType);
+            }
+        }
+
+        private static void ChooseTheFirstFruit()
+        {
+            using (var run = new GameRun())
+            {
+                run.WaitFor(() => Game.ScrollInstance.IsHolding());
+                Assert.Equal(Scroll.ScrollType.FRUIT_SELECT, Game.ScrollInstance.GetCurrentType());
+                run.Host.Tap(1252, 352);
+                // The back arrow comes once the other two starters have locked.
+                CloseScroll(run, 1680, 105);
+
+                Assert.Equal(Map.SymbolType.ORANGE, Game.FruitType);
+                Assert.Equal((int)Map.SymbolType.ORANGE, PalGateway.ActivePal.GetSavedSetting("PlayerCharacter"));
+                Assert.False(UnlockedFruitManager.IsFruitUnlocked(Map.SymbolType.CHERRY));
+                // The prize wheel's fruit unlock, which saves UnlockedFruit.
+                UnlockedFruitManager.UnlockFruit(Map.SymbolType.MELON);
+            }
+        }
+
+        private static void ChooseAnUnlockedFruitFromTheMapScroll()
+        {
+            using (var run = new GameRun())
+            {
+                WaitForIdle(run);
+                Assert.Equal(Map.SymbolType.ORANGE, Game.FruitType);
+                run.Host.Tap(MAP_X, MAP_Y);
+                run.WaitFor(() => Game.ScrollInstance.IsHolding());
+                run.Host.Tap(300, 955);
+                run.WaitFor(() => Game.ScrollInstance.GetCurrentType() == Scroll.ScrollType.FRUIT_SELECT && Game.ScrollInstance.IsHolding());
+                run.Host.Tap(668, 352);
+                run.Host.Wait(300);
+                run.Host.Tap(1252, 602);
+                CloseScroll(run, 240, 105);
+
+                Assert.Equal(Map.SymbolType.MELON, Game.FruitType);
+                Assert.Equal((int)Map.SymbolType.MELON, PalGateway.ActivePal.GetSavedSetting("PlayerCharacter"));
+                var fruit = Game.MainSceneInstance.MapInstance.PlayerFruit;
+                var start = fruit.XOffset;
+                Game.MainSceneInstance.MapInstance.IncreaseScore(40);
+                run.WaitFor(() => fruit.XOffset > start + 50);
+            }
+        }
+
+        private static void ToggleOptionsAndVisitTheirScreens()
+        {
+            using (var run = new GameRun())
+            {
+                WaitForIdle(run);
+                var credit = PalGateway.ActivePal.GetCreditBank();
+                OpenOptions(run);
+                run.Host.Tap(460, 335);
+                run.Host.Tap(700, 335);
+                run.Host.Tap(940, 335);
+                run.Host.Wait(300);
+                Assert.Equal(true, PalGateway.ActivePal.GetSavedSetting("Turbo"));
+                Assert.Equal(true, PalGateway.ActivePal.GetSavedSetting("Gamble"));
+                Assert.Equal((int)VolumeControl.VolumeLevel.FULL, PalGateway.ActivePal.GetSavedSetting("Volume"));
+
+                // Facebook and Twitter go out through the pal; no such app is on the stand-in phone.
+                run.Host.Tap(940, 555);
+                run.Host.Tap(1180, 555);
+                run.Host.Wait(300);
+                Assert.Equal(credit, PalGateway.ActivePal.GetCreditBank());
+
+                foreach (var (x, y, state) in new[] { (1180f, 335f, (GameState)Game.GsHelp), (1420f, 335f, Game.GsStore), (460f, 555f, Game.GsAchievement), (700f, 555f, Game.GsLeaderboard) })
+                {
+                    run.WaitFor(() => Game.ScrollInstance.IsHolding() && !GameStateService.IsGameStateActive("Fader"));
+                    run.Host.Tap(x, y);
+                    run.WaitFor(() => GameStateService.IsGameStateActive(state));
+                    run.Host.Wait(500);
+                    run.Host.Back();
+                    run.WaitFor(() => !GameStateService.IsGameStateActive(state));
+                }
+            }
+        }
+
+        private static void ReadOptionsBackAndQuit()
+        {
+            using (var run = new GameRun())
+            {
+                WaitForIdle(run);
+                Assert.True(Game.TurboActive);
+                Assert.True(Game.GambleActive);
+                Assert.Equal(VolumeControl.VolumeLevel.FULL, Game.VolLevel);
+                OpenOptions(run);
+                run.Host.Tap(1420, 555);
+                run.WaitFor(() => run.Host.Activity.IsFinishing || GameCore.GetInstance() == null);
+            }
+        }
+
+        private static void ClaimFreeCredit()
+        {
+            using (var run = new GameRun())
+            {
+                WaitForIdle(run);
+                var max = Game.GameModel.GetCurrentMaxStake();
+                var credit = PalGateway.ActivePal.GetCreditBank();
+                var rating = AlertDialog.Current;
+                Assert.True(rating.IsShowing);
+
+                OpenOptions(run);
+                run.Host.Wait(1000);
+                run.Host.Tap(960, 820);
+                run.WaitFor(() => PalGateway.ActivePal.GetCreditBank() == credit + max);
+                Assert.NotNull(DataManager.GetGameValue("FreeCreditTime"));
+                run.Host.Tap(960, 820);
+                run.Host.Wait(500);
+                Assert.Equal(credit + max, PalGateway.ActivePal.GetCreditBank());
+
+                // A completed share, as the pal reports it, pays once a day for each network.
+                var options = Game.MainSceneInstance.OptionsScreenInstance;
+                options.OnFacebookComplete(true);
+                options.OnFacebookComplete(true);
+                options.OnTwitterComplete(true);
+                Assert.Equal(credit + 3 * max, PalGateway.ActivePal.GetCreditBank());
+
+                rating.Click(AlertDialog.ButtonPositive);
+                Assert.StartsWith("market://details", run.Host.Activity.StartedIntents.Last().Data.ToString());
+                run.WaitFor(() => PalGateway.ActivePal.GetCreditBank() == credit + 4 * max, 30000);
+            }
+        }
+
+        private static void BrowseHelp()
+        {
+            using (var run = new GameRun())
+            {
+                WaitForIdle(run);
+                OpenOptions(run);
+                run.Host.Tap(1180, 335);
+                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsHelp) && !GameStateService.IsGameStateActive("Fader"));
+                var page = typeof(HelpState).GetField("_CurrentPage", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.Equal(1, page.GetValue(Game.GsHelp));
+                for (var expected = 2; expected <= 11; expected++)
+                {
+                    TurnHelpPage(run, 1270);
+                    Assert.Equal(expected == 11 ? 1 : expected, page.GetValue(Game.GsHelp));
+                }
+                TurnHelpPage(run, 690);
+                Assert.Equal(10, page.GetValue(Game.GsHelp));
+                run.Host.Tap(110, 65);
+                run.WaitFor(() => !GameStateService.IsGameStateActive(Game.GsHelp));
+                Assert.Equal(Scroll.ScrollType.OPTIONS, Game.ScrollInstance.GetCurrentType());
+            }
+        }
+
+        #endregion
+
+        #region Touches
+
+        private static void WaitForIdle(GameRun run)
+        {
+            run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle) && !GameStateService.IsGameStateActive("Fader"));
+        }
+
+        private static void OpenOptions(GameRun run)
+        {
+            run.WaitFor(() =>
+            {
+                run.Host.Tap(OPTIONS_X, OPTIONS_Y);
+                run.Host.Wait(200);
+                return !Game.ScrollInstance.IsIdle();
+            });
+            run.WaitFor(() => Game.ScrollInstance.IsHolding());
+            run.Host.Wait(300);
+        }
+
+        private static void CloseScroll(GameRun run, float backX, float backY)
+        {
+            run.WaitFor(() =>
+            {
+                run.Host.Tap(backX, backY);
+                run.Host.Wait(200);
+                return !Game.ScrollInstance.IsHolding();
+            }, 40000);
+            run.WaitFor(() => Game.ScrollInstance.IsIdle());
+        }
+
+        private static void TurnHelpPage(GameRun run, float x)
+        {
+            var helpScreen = (Kraken.Core.GameLogic.Scene)typeof(HelpState).GetField("_CurrentHelpScreen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.GsHelp);
+            var next = ((CS.Core.GameClasses.Scenes.HelpScreen)helpScreen).NextBtn;
+            run.WaitFor(() => next.InputEnabled);
+            run.Host.Tap(x, 1025);
+            run.Host.Wait(100);
+            run.WaitFor(() => next.InputEnabled);
+        }
+
+        #endregion
+    }
+}
