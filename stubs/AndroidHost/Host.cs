@@ -128,6 +128,25 @@ namespace AndroidHost
 			Wait(50);
 		}
 
+		/// <summary>
+		/// A touch held still at X,Y for the time given, then lifted.
+		/// </summary>
+		public void Hold(float x, float y, int milliseconds)
+		{
+			Touch(MotionEventActions.Down, x, y);
+			Wait(milliseconds);
+			Touch(MotionEventActions.Up, x, y);
+			Wait(50);
+		}
+
+		/// <summary>
+		/// A reading of the accelerometer (the phone's tilt), as the sensor would deliver it.
+		/// </summary>
+		public void Tilt(float x, float y, float z)
+		{
+			((Android.Hardware.SensorManager)Activity.ApplicationContext.GetSystemService(Android.Content.Context.SensorService)).Push(Android.Hardware.SensorType.Accelerometer, x, y, z);
+		}
+
 		public void Back()
 		{
 			Activity.OnBackPressed();

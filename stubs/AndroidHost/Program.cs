@@ -39,6 +39,8 @@ namespace AndroidHost
 				{
 					case "tap": host.Tap(F(1), F(2)); break;
 					case "drag": host.Drag(F(1), F(2), F(3), F(4)); break;
+					case "hold": host.Hold(F(1), F(2), int.Parse(words[3], CultureInfo.InvariantCulture)); break;
+					case "tilt": host.Tilt(F(1), F(2), F(3)); break;
 					case "back": host.Back(); break;
 					case "wait": host.Wait(int.Parse(words[1], CultureInfo.InvariantCulture)); break;
 					case "shot": Console.WriteLine(host.Shot(words[1]) ? "saved " + words[1] : "no frame"); break;

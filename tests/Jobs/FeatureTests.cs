@@ -1,7 +1,10 @@
 using System;
+using System.Linq;
 using System.Reflection;
+using CS.Core.GameClasses.Objects;
 using CS.Core.GameClasses.States;
 using Kraken.Core.GameLogic.States;
+using Kraken.Core.Input;
 using Kraken.Core.Platform;
 using Xunit;
 
@@ -17,10 +20,19 @@ namespace Tests.Jobs
     {
         private const int FEATURE = 10;
 
-        private static void ChooseFirstFruit()
+        private static readonly int[] Win = { 6, 6, 1 }, A = { 1, 2, 3 }, B = { 4, 5, 6 }, C = { 7, 8, 9 };
+
+        /// <summary>
+        /// Set 0 makes two melon rows and a cherry row, 140 points, twice the stake; the rest win
+        /// nothing.
+        /// </summary>
+        private static readonly (int, int[])[] WinningRound =
+            { (0, Win), (0, Win), (0, Win), (1, A), (1, B), (1, C), (2, A), (2, B), (2, C), (3, A), (3, B), (3, C) };
+
+        private static void ChooseFirstFruit(string setup = nameof(FirstFruit))
         {
             GameRun.ClearSave();
-            GameRun.Launch(typeof(FeatureTests), nameof(FirstFruit));
+            GameRun.Launch(typeof(FeatureTests), setup);
         }
 
         private static void FirstFruit()
@@ -31,9 +43,26 @@ namespace Tests.Jobs
             }
         }
 
+        private static void FirstFruitAndGambleOn()
+        {
+            using (new GameRun())
+            {
+                PalGateway.ActivePal.SetSavedSetting("PlayerCharacter", 2);
+                // As the Options toggle saves it.
+                PalGateway.ActivePal.SetSavedSetting("Gamble", true);
+            }
+        }
+
         private static object Field(object owner, string name)
         {
             return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        private static bool Until(GameRun run, Func<bool> condition, int timeoutMs)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            while (!condition() && DateTime.UtcNow < end) run.Host.Wait(20);
+            return condition();
         }
 
         private static bool Active(GameState state)
@@ -42,21 +71,25 @@ namespace Tests.Jobs
         }
 
         /// <summary>
-        /// Start, then deal the bands given (the forcer's way of choosing the next band) into the
-        /// reel sets given, tapping each set.
+        /// Start, then deal each band given into its reel set by tapping the set; the band is chosen
+        /// the forcer's way.
         /// </summary>
-        private static void Deal(GameRun run, int[] band, params int[] sets)
+        private static void Deal(GameRun run, params (int set, int[] band)[] deals)
         {
-            try { run.WaitFor(() => Active(Game.GsIdle) && Game.MainSceneInstance.StartBtn.Visible); }
-            catch { run.Host.Shot("/tmp/fail.png"); System.IO.File.WriteAllText("/tmp/fail.txt", Active(Game.GsIdle) + " scroll " + Game.ScrollInstance.GetCurrentType() + " idle " + Game.ScrollInstance.IsIdle() + " shown " + Game.MainSceneInstance.CashBox.GetShownCredit() + " stake " + Game.GameModel.GetCurrentStake() + " idx " + Game.GameModel.CurrentStakeIndex + " max " + Game.GameModel.CurrentMaxStakeIndex); throw; }
+            run.WaitFor(() => Active(Game.GsIdle) && Game.MainSceneInstance.StartBtn.Visible);
             run.Host.Tap(1240, 1000);
-            foreach (int set in sets)
+            foreach (var deal in deals)
             {
                 run.WaitFor(() => Active(Game.GsPlacingReel));
-                Game.GameModel.ForceNextReelBand((int[])band.Clone());
+                Game.GameModel.ForceNextReelBand((int[])deal.band.Clone());
                 run.Host.Wait(100);
-                run.Host.Tap(253 + 473 * set, 700);
-                run.WaitFor(() => !Active(Game.GsPlacingReel));
+                // An achievement popup over the sets takes the first tap; a player taps again.
+                for (int i = 0; i < 5 && Active(Game.GsPlacingReel); i++)
+                {
+                    run.Host.Tap(253 + 473 * deal.set, 700);
+                    Until(run, () => !Active(Game.GsPlacingReel), 2000);
+                }
+                Assert.False(Active(Game.GsPlacingReel));
             }
         }
 
@@ -71,7 +104,8 @@ namespace Tests.Jobs
         {
             using (var run = new GameRun())
             {
-                Deal(run, new[] { FEATURE, FEATURE, FEATURE }, 1, 1, 1);
+                var features = (1, new[] { FEATURE, FEATURE, FEATURE });
+                Deal(run, features, features, features);
                 run.WaitFor(() => Active(Game.GsStreakFeature) && Field(Game.GsStreakFeature, "_CurrentState").Equals(StreakFeature.AnimState.IDLE));
                 int total = Game.GameModel.GetFeatureModel().TotalFeatureWin;
                 Func<StreakFeature.AnimState> state = () => (StreakFeature.AnimState)Field(Game.GsStreakFeature, "_CurrentState");
@@ -89,6 +123,87 @@ namespace Tests.Jobs
                 run.WaitFor(() => Active(Game.GsPlacingReel));
                 Assert.Equal(new[] { 0, total, 0, 0 }, Game.GameModel.GetReelSetsWins());
                 Assert.False(Game.GameModel.FeatureDetected(1));
+            }
+        }
+    
+        [Fact]
+        public void AWinIsOfferedThePieGambleAndItsMoneyIsSettledAtRoundEnd()
+        {
+            ChooseFirstFruit(nameof(FirstFruitAndGambleOn));
+            GameRun.Launch(typeof(FeatureTests), nameof(Gamble));
+        }
+
+        private static void Gamble()
+        {
+            using (var run = new GameRun())
+            {
+                long credit = (long)PalGateway.ActivePal.GetCreditBank(true);
+                Deal(run, WinningRound);
+                int stake = Game.GameModel.GetCurrentStake();
+                run.WaitFor(() => Active(Game.GsGamble) && Game.GambleScene != null && !InputManager.GetInputLock());
+                var scene = Game.GambleScene;
+                Assert.Equal(2 * stake, (long)scene.GetCurrentStake());
+                Assert.Equal(4 * stake, (long)scene.GetCurrentGambleAmount());
+                run.Host.Tap(600, 950); // plus: gamble to three times
+                run.Host.Tap(360, 950); // minus: back to twice
+                run.Host.Tap(600, 950);
+                Assert.Equal(6 * stake, (long)scene.GetCurrentGambleAmount());
+                run.Host.Tap(1320, 950); // save half
+                Assert.Equal(stake, (long)scene.GetSaveAmount());
+                Assert.Equal(3 * stake, (long)scene.GetCurrentGambleAmount());
+                var colour = scene.SwapButton.State;
+                run.Host.Tap(840, 950); // swap the colour bet on
+                Assert.NotEqual(colour, scene.SwapButton.State);
+                run.Host.Tap(1080, 950); // gamble: wins a third of the time
+                run.WaitFor(() => !scene.IsSpinning && Game.GambleScene != null);
+                long gambleWin = (long)PalGateway.ActivePal.GetGambleBank();
+                Assert.Equal(stake, (long)PalGateway.ActivePal.GetGambleStake());
+                Assert.Contains(gambleWin, new long[] { 0, 3 * stake });
+                if (gambleWin > 0) run.Host.Tap(1560, 950); // collect
+                run.WaitFor(() => Active(Game.GsIdle), 30000);
+                Assert.Equal(credit - stake + 2 * stake - stake + gambleWin, (long)PalGateway.ActivePal.GetCreditBank(true));
+            }
+        }
+    
+        /// <summary>
+        /// The phone tipped towards the box on the right, and back for any that roll past, until
+        /// every coin has landed and the credit shown is the credit banked.
+        /// </summary>
+        private static void TipIn(GameRun run, CashBox box, int credit)
+        {
+            for (int i = 0; i < 8 && box.GetShownCredit() < credit; i++)
+            {
+                run.Host.Tilt(0, i % 2 == 0 ? 9 : -4, 3);
+                Until(run, () => box.GetShownCredit() == credit, 5000);
+            }
+            Assert.Equal(credit, box.GetShownCredit());
+        }
+
+        [Fact]
+        public void ACreditAwardDropsCoinsThatTiltingOrHoldingTheBoxBringsIn()
+        {
+            ChooseFirstFruit();
+            GameRun.Launch(typeof(FeatureTests), nameof(Coins));
+        }
+
+        private static void Coins()
+        {
+            using (var run = new GameRun())
+            {
+                Deal(run, WinningRound);
+                run.WaitFor(() => Active(Game.GsIdle));
+                var box = Game.MainSceneInstance.CashBox;
+                int credit = (int)(long)PalGateway.ActivePal.GetCreditBank(true);
+                // The win is banked, and shown once its coins land.
+                Assert.Equal(credit - 2 * Game.GameModel.GetCurrentStake(), box.GetShownCredit());
+                TipIn(run, box, credit);
+                run.Host.Tilt(0, 0, 9.8f);
+                // Held with no coins out, the box turns the credit into coins.
+                run.Host.Hold(1744, 996, 5500);
+                Assert.True(box.GetShownCredit() < credit / 2);
+                run.Host.Hold(1744, 996, 3000); // holding it pushes the coins towards it
+                TipIn(run, box, credit);
+                Assert.Equal(credit, (int)(long)PalGateway.ActivePal.GetCreditBank(true));
             }
         }
     }

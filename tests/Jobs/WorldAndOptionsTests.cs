@@ -88,7 +88,7 @@ namespace Tests.Jobs
         public void WorldsGetTheLevelsInOrderTheFirstFromTheStartTheExtrasLast()
         {
             MemoryIo.Storage.Clear();
-            SystemTypes.IO = typeof(MemoryIo);
+            Kraken.Core.SystemTypes.IO = typeof(MemoryIo);
 
             var maps = UnlockedMapManager.GetMapList();
 
@@ -143,16 +143,17 @@ namespace Tests.Jobs
                 run.Host.Wait(1000);
                 // Level 5 unlocks the worlds of levels 0, 2 and 5; the view rests on the level 5 one.
                 var world = UnlockedMapManager.GetMapList().Single(m => m.Level == 5).Type;
+                var pack = Map.GetFruitAssetPrefix(world).Split('/')[1];
                 run.Host.Tap(960, 400);
-                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle) && Game.MapType == world);
+                run.WaitFor(() => AssetPack.IsAssetPackLoaded(pack) && !AssetPack.IsAssetPackLoaded("MapOriginal"));
+                WaitForIdle(run);
 
+                Assert.Equal(world, Game.MapType);
                 Assert.Equal((int)world, PalGateway.ActivePal.GetSavedSetting("PlayerMap"));
                 Assert.Equal(world, Game.MainSceneInstance.MapInstance.Type);
-                Assert.False(AssetPack.IsAssetPackLoaded("MapOriginal"));
-                Assert.True(AssetPack.IsAssetPackLoaded(Map.GetFruitAssetPrefix(world).Split('/')[1]));
                 Assert.NotEqual(original, Game.GameModel.GetScoreThresholds());
                 Game.MainSceneInstance.StartMapMusic();
-                Assert.StartsWith(Map.GetFruitAssetPrefix(world).Split('/')[1].Substring(3).ToLower(), Game.MainSceneInstance.MapMusic.SoundRefName);
+                Assert.Equal(pack.Substring(3).ToLower() + "-Music", Game.MainSceneInstance.MapMusic.SoundRefName);
                 AppContext.SetData("WorldAndOptionsTests.World", world.ToString());
             }
         }
@@ -241,12 +242,17 @@ namespace Tests.Jobs
                 run.Host.Wait(300);
                 Assert.Equal(credit, PalGateway.ActivePal.GetCreditBank());
 
-                foreach (var (x, y, state) in new[] { (1180f, 335f, (GameState)Game.GsHelp), (1420f, 335f, Game.GsStore), (460f, 555f, Game.GsAchievement), (700f, 555f, Game.GsLeaderboard) })
+                run.Host.Tap(1180, 335);
+                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsHelp));
+                run.Host.Wait(500);
+                run.Host.Tap(110, 65);
+                foreach (var (x, y, state) in new[] { (1420f, 335f, (GameState)Game.GsStore), (460f, 555f, Game.GsAchievement), (700f, 555f, Game.GsLeaderboard) })
                 {
                     run.WaitFor(() => Game.ScrollInstance.IsHolding() && !GameStateService.IsGameStateActive("Fader"));
+                    run.Host.Wait(300);
                     run.Host.Tap(x, y);
-                    run.WaitFor(() => GameStateService.IsGameStateActive(state));
-                    run.Host.Wait(500);
+                    run.WaitFor(() => GameStateService.IsGameStateActive(state) && !GameStateService.IsGameStateActive("Fader"));
+                    run.Host.Wait(300);
                     run.Host.Back();
                     run.WaitFor(() => !GameStateService.IsGameStateActive(state));
                 }
@@ -262,8 +268,11 @@ namespace Tests.Jobs
                 Assert.True(Game.GambleActive);
                 Assert.Equal(VolumeControl.VolumeLevel.FULL, Game.VolLevel);
                 OpenOptions(run);
+                // Quit ends the game loop; the process exit it posts to the UI thread is left unrun.
                 run.Host.Tap(1420, 555);
-                run.WaitFor(() => run.Host.Activity.IsFinishing || GameCore.GetInstance() == null);
+                var end = DateTime.UtcNow.AddSeconds(20);
+                while (GameCore.GetInstance() != null && DateTime.UtcNow < end) System.Threading.Thread.Sleep(20);
+                Assert.Null(GameCore.GetInstance());
             }
         }
 
@@ -309,13 +318,10 @@ namespace Tests.Jobs
                 run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsHelp) && !GameStateService.IsGameStateActive("Fader"));
                 var page = typeof(HelpState).GetField("_CurrentPage", BindingFlags.NonPublic | BindingFlags.Instance);
                 Assert.Equal(1, page.GetValue(Game.GsHelp));
-                for (var expected = 2; expected <= 11; expected++)
-                {
-                    TurnHelpPage(run, 1270);
-                    Assert.Equal(expected == 11 ? 1 : expected, page.GetValue(Game.GsHelp));
-                }
-                TurnHelpPage(run, 690);
-                Assert.Equal(10, page.GetValue(Game.GsHelp));
+                // Next turns pages 2 to 10 and then round to 1; previous goes back round to 10.
+                foreach (var expected in Enumerable.Range(2, 9).Append(1))
+                    TurnHelpPage(run, page, 1270, expected);
+                TurnHelpPage(run, page, 690, 10);
                 run.Host.Tap(110, 65);
                 run.WaitFor(() => !GameStateService.IsGameStateActive(Game.GsHelp));
                 Assert.Equal(Scroll.ScrollType.OPTIONS, Game.ScrollInstance.GetCurrentType());
@@ -354,14 +360,12 @@ namespace Tests.Jobs
             run.WaitFor(() => Game.ScrollInstance.IsIdle());
         }
 
-        private static void TurnHelpPage(GameRun run, float x)
+        private static void TurnHelpPage(GameRun run, FieldInfo page, float x, int expected)
         {
-            var helpScreen = (Kraken.Core.GameLogic.Scene)typeof(HelpState).GetField("_CurrentHelpScreen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.GsHelp);
-            var next = ((CS.Core.GameClasses.Scenes.HelpScreen)helpScreen).NextBtn;
+            var next = ((CS.Core.GameClasses.Scenes.HelpScreen)typeof(HelpState).GetField("_CurrentHelpScreen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.GsHelp)).NextBtn;
             run.WaitFor(() => next.InputEnabled);
             run.Host.Tap(x, 1025);
-            run.Host.Wait(100);
-            run.WaitFor(() => next.InputEnabled);
+            run.WaitFor(() => (int)page.GetValue(Game.GsHelp) == expected && next.InputEnabled);
         }
 
         #endregion

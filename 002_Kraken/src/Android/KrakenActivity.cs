@@ -176,9 +176,7 @@ namespace Kraken.Android
 				PalGateway.ActivePal.SetBlocked(false);
 			}
 
-			// Counted only once the game has set the engine's types up, or the rating manager is
-			// made without its handler; the launch itself is counted by the pal's GameLoadComplete.
-			if (GameCore.IsInit()) RatingManager.Instance.IncrementLaunches(true);
+			RatingManager.Instance.IncrementLaunches(true);
 
 			// Reapplied on every resume because the system UI flags can be cleared while the
 			// activity is in the background.
