@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using CS.Core.GameClasses.Objects.Scroll;
 using CS.Core.Global;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
@@ -21,20 +20,26 @@ namespace Tests.Jobs
         public void ARoundTakesTheStakePaysWhatTheModelScoredAndIsRebuiltAfterARestart()
         {
             GameRun.ClearSave();
+            GameRun.Launch(typeof(RoundTests), nameof(ChooseAFirstFruit));
             GameRun.Launch(typeof(RoundTests), nameof(StakeStartAndPlaceHalfTheStrips));
             GameRun.Launch(typeof(RoundTests), nameof(FinishTheRebuiltRound));
+        }
+
+        /// <summary>
+        /// The fruit picker has its own test; here the first fruit is saved as the picker saves it.
+        /// </summary>
+        private static void ChooseAFirstFruit()
+        {
+            using (new GameRun())
+            {
+                PalGateway.ActivePal.SetSavedSetting("PlayerCharacter", 0);
+            }
         }
 
         private static void StakeStartAndPlaceHalfTheStrips()
         {
             using (var run = new GameRun())
             {
-                if (Game.ScrollInstance.GetCurrentType() == Scroll.ScrollType.FRUIT_SELECT)
-                {
-                    run.WaitFor(() => Game.ScrollInstance.IsHolding());
-                    run.Host.Tap(668, 352);
-                    run.WaitFor(() => { run.Host.Tap(1680, 105); return Game.ScrollInstance.IsIdle(); }, 30000);
-                }
                 run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle) && Game.MainSceneInstance.StartBtn.Visible);
                 run.Host.Wait(1000);
                 Assert.Equal(3, Game.GameModel.CurrentMaxStakeIndex);

@@ -185,7 +185,14 @@ namespace Tests.Jobs
             {
                 run.WaitFor(() => Game.ScrollInstance.IsHolding());
                 Assert.Equal(Scroll.ScrollType.FRUIT_SELECT, Game.ScrollInstance.GetCurrentType());
-                run.Host.Tap(1252, 352);
+                // A tap that lands before the picker takes input is tapped again.
+                run.WaitFor(() =>
+                {
+                    run.Host.Tap(1252, 352);
+                    run.Host.Wait(300);
+                    var content = typeof(Scroll).GetField("_CurrentContent", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.ScrollInstance);
+                    return typeof(FruitSelectContent).GetField("_ChosenFruitButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(content) != null;
+                });
                 // The back arrow comes once the other two starters have locked.
                 CloseScroll(run, 1680, 105);
 
