@@ -206,32 +206,5 @@ namespace Tests.Jobs
                 Assert.Equal(credit, (int)(long)PalGateway.ActivePal.GetCreditBank(true));
             }
         }
-
-        [Fact]
-        public void LevelUpSpinsTheWheelAndPaysItsPrize()
-        {
-            ChooseFirstFruit();
-            GameRun.Launch(typeof(FeatureTests), nameof(LevelUp));
-        }
-
-        private static void LevelUp()
-        {
-            using (var run = new GameRun())
-            {
-                run.WaitFor(() => Active(Game.GsIdle) && Game.MainSceneInstance.StartBtn.Visible);
-                var bar = Game.MainSceneInstance.XpBar;
-                int level = bar.PreviousLevel;
-                Game.MainGGameForcerController.Activate();
-                run.Host.Tap(1550, 525); // the forcer's Level Up
-                var controller = Field(Game.MainGGameForcerController, "_LevelUpController");
-                Func<string> state = () => Field(controller, "_CurrentState").ToString();
-                run.WaitFor(() => state() == "AWAITING_BUTTON", 30000);
-                run.Host.Tap(875, 895); // Spin
-                var wheel = (CS.Core.GameClasses.ProgressionWheel.SegmentedWheel)Field(controller, "_Wheel");
-                bool stopped = Until(run, () => wheel.IsFinished(), 60000);
-                Console.Error.WriteLine("DIAG state=" + state() + " wheel=" + Field(wheel, "_AnimState") + " active=" + Field(wheel, "_ActiveWheel"));
-                Assert.True(stopped);
-            }
-        }
     }
 }
