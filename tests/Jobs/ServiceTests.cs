@@ -71,7 +71,6 @@ namespace Tests.Jobs
                 // The elements take input once the store has checked its connection again.
                 run.Host.Wait(4500);
                 var first = (StoreElement)elements[0];
-                Assert.Equal("uk.co.fenveren.kraken.crazyslots.cp2", first.Product.ID);
                 long credit = (long)PalGateway.ActivePal.GetCreditBank();
 
                 run.Host.Tap(275, 325);

@@ -96,7 +96,7 @@ namespace IxdeLia.Apis.Crazyslots.v1
 		public override IList<string> Features { get { return new string[] {  }; } }
 
 		/// <summary>Gets the service base URI.</summary>
-		public override string BaseUri { get { return BaseUriOverride ?? "https://stats-service.example/" + "_ah/api/" + Name + "/" + Version + "/"; } }
+		public override string BaseUri { get { return (BaseUriOverride ?? "https://stats-service.example/") + "_ah/api/" + Name + "/" + Version + "/"; } }
 
 		/// <summary>Gets the service base path.</summary>
 		public override string BasePath { get { return Name + "/" + Version + "/"; } }
