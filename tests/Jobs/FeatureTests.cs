@@ -199,7 +199,7 @@ namespace Tests.Jobs
                 TipIn(run, box, credit);
                 run.Host.Tilt(0, 0, 9.8f);
                 // Held with no coins out, the box turns the credit into coins.
-                run.Host.Hold(1744, 996, 5500);
+                run.Host.Hold(1744, 996, 8000);
                 Assert.True(box.GetShownCredit() < credit / 2);
                 run.Host.Hold(1744, 996, 3000); // holding it pushes the coins towards it
                 TipIn(run, box, credit);

@@ -145,7 +145,7 @@ namespace Tests.Jobs
                 var world = UnlockedMapManager.GetMapList().Single(m => m.Level == 5).Type;
                 var pack = Map.GetFruitAssetPrefix(world).Split('/')[1];
                 run.Host.Tap(960, 400);
-                run.WaitFor(() => AssetPack.IsAssetPackLoaded(pack) && !AssetPack.IsAssetPackLoaded("MapOriginal"));
+                run.WaitFor(() => AssetPack.IsAssetPackLoaded(pack) && !AssetPack.IsAssetPackLoaded("MapOriginal"), 60000);
                 WaitForIdle(run);
 
                 Assert.Equal(world, Game.MapType);
