@@ -187,7 +187,7 @@ namespace Tests.Jobs
             using (var run = new GameRun())
             {
                 run.WaitFor(() => AlertDialog.Current != null && AlertDialog.Current.IsShowing);
-                Assert.Equal("Crazy Slots Adventure", AlertDialog.Current.Title);
+                Assert.Equal(PalGateway.ActivePal.RateApplicationName, AlertDialog.Current.Title);
                 run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle));
                 long credit = (long)PalGateway.ActivePal.GetCreditBank();
                 AlertDialog.Current.Click(AlertDialog.ButtonPositive);
