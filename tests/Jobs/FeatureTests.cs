@@ -53,11 +53,6 @@ namespace Tests.Jobs
             }
         }
 
-        private static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         private static bool Until(GameRun run, Func<bool> condition, int timeoutMs)
         {
             var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
@@ -106,20 +101,20 @@ namespace Tests.Jobs
             {
                 var features = (1, new[] { FEATURE, FEATURE, FEATURE });
                 Deal(run, features, features, features);
-                run.WaitFor(() => Active(Game.GsStreakFeature) && Field(Game.GsStreakFeature, "_CurrentState").Equals(StreakFeature.AnimState.IDLE));
+                run.WaitFor(() => Active(Game.GsStreakFeature) && GameRun.Field(Game.GsStreakFeature, "_CurrentState").Equals(StreakFeature.AnimState.IDLE));
                 int total = Game.GameModel.GetFeatureModel().TotalFeatureWin;
-                Func<StreakFeature.AnimState> state = () => (StreakFeature.AnimState)Field(Game.GsStreakFeature, "_CurrentState");
+                Func<StreakFeature.AnimState> state = () => (StreakFeature.AnimState)GameRun.Field(Game.GsStreakFeature, "_CurrentState");
                 while (state() != StreakFeature.AnimState.END_TRANSITION)
                 {
                     // The crank: pull its ball down from the top of the shaft, until a spin starts.
-                    int spin = (int)Field(Game.GsStreakFeature, "_CurrentSpin");
+                    int spin = (int)GameRun.Field(Game.GsStreakFeature, "_CurrentSpin");
                     run.Host.Drag(1620, 360, 1620, 900);
                     run.Host.Wait(1500);
                     run.WaitFor(() => state() == StreakFeature.AnimState.IDLE || state() == StreakFeature.AnimState.END_TRANSITION, 30000);
                 }
                 // Each lit row paid into the bank shown, up to the total drawn; the tomato ended it.
-                Assert.Equal(total, (int)Field(Game.GsStreakFeature, "_CurrentBank"));
-                Assert.Equal('7', (char)Field(Game.GsStreakFeature, "_LastSymbolChar"));
+                Assert.Equal(total, (int)GameRun.Field(Game.GsStreakFeature, "_CurrentBank"));
+                Assert.Equal('7', (char)GameRun.Field(Game.GsStreakFeature, "_LastSymbolChar"));
                 run.WaitFor(() => Active(Game.GsPlacingReel));
                 Assert.Equal(new[] { 0, total, 0, 0 }, Game.GameModel.GetReelSetsWins());
                 Assert.False(Game.GameModel.FeatureDetected(1));

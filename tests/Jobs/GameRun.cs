@@ -39,6 +39,14 @@ namespace Tests.Jobs
             }
         }
 
+        /// <summary>
+        /// A private field of the game's, for the state a test checks that the game keeps to itself.
+        /// </summary>
+        public static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
         public static void ClearSave()
         {
             using (var store = IsolatedStorageFile.GetUserStoreForAssembly())

@@ -66,7 +66,7 @@ namespace Tests.Jobs
             {
                 OpenFromOptions(run, 1420, 335, "StoreState");
                 var screen = Game.GsStore.StoreScene;
-                var elements = (IList)Field(screen, "_Elements");
+                var elements = (IList)GameRun.Field(screen, "_Elements");
                 run.WaitFor(() => elements.Count == 8);
                 // The elements take input once the store has checked its connection again.
                 run.Host.Wait(4500);
@@ -74,8 +74,8 @@ namespace Tests.Jobs
                 long credit = (long)PalGateway.ActivePal.GetCreditBank();
 
                 run.Host.Tap(275, 325);
-                run.WaitFor(() => Field(screen, "_Popup") is StorePopup popup && ((TextPrinter)Field(popup, "_PurchasingText")).Text == LanguageManager.GetString("PurchaseFailed"));
-                run.WaitFor(() => Field(screen, "_Popup") == null);
+                run.WaitFor(() => GameRun.Field(screen, "_Popup") is StorePopup popup && ((TextPrinter)GameRun.Field(popup, "_PurchasingText")).Text == LanguageManager.GetString("PurchaseFailed"));
+                run.WaitFor(() => GameRun.Field(screen, "_Popup") == null);
                 Assert.Equal(credit, (long)PalGateway.ActivePal.GetCreditBank());
 
                 InAppBillingServiceConnection.PurchaseSucceeds = true;
@@ -135,8 +135,8 @@ namespace Tests.Jobs
 
                 long totalWins = (long)PalGateway.ActivePal.GetSavedSetting("TotalWins");
                 OpenFromOptions(run, 600 + 100, 470 + 85, "LeaderboardState");
-                var screen = Field(Game.GsLeaderboard, "_LeaderboardScreen");
-                run.WaitFor(() => Field(screen, "_LeaderboardList") != null);
+                var screen = GameRun.Field(Game.GsLeaderboard, "_LeaderboardScreen");
+                run.WaitFor(() => GameRun.Field(screen, "_LeaderboardList") != null);
                 Assert.Equal(totalWins, GamesClass.Leaderboards.LoadTopScoresAsync(client, "GOOGLE_PLAY_LEADERBOARD_ID", 2, 0, 25, true).Result.Scores.Single().RawScore);
             }
         }
@@ -239,11 +239,6 @@ namespace Tests.Jobs
             }
             run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle), 90000);
             return stake;
-        }
-
-        private static object Field(object target, string name)
-        {
-            return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
     }
 }

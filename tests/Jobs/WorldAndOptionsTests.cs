@@ -190,8 +190,7 @@ namespace Tests.Jobs
                 {
                     run.Host.Tap(1252, 352);
                     run.Host.Wait(300);
-                    var content = typeof(Scroll).GetField("_CurrentContent", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.ScrollInstance);
-                    return typeof(FruitSelectContent).GetField("_ChosenFruitButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(content) != null;
+                    return GameRun.Field(GameRun.Field(Game.ScrollInstance, "_CurrentContent"), "_ChosenFruitButton") != null;
                 });
                 // The back arrow comes once the other two starters have locked.
                 CloseScroll(run, 1680, 105);

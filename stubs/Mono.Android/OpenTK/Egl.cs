@@ -29,8 +29,6 @@ namespace OpenTK.Platform.Android
 		[DllImport(Lib, EntryPoint = "eglGetProcAddress")] public static extern IntPtr GetProcAddress(string name);
 		[DllImport(Lib, EntryPoint = "eglGetError")] public static extern int GetError();
 
-		[DllImport("libc", EntryPoint = "setenv")] static extern int SetEnv(string name, string value, int overwrite);
-
 		static IntPtr _Display;
 
 		/// <summary>The one display of the process, on Mesa's surfaceless platform unless EGL_PLATFORM says otherwise.</summary>
@@ -39,7 +37,6 @@ namespace OpenTK.Platform.Android
 			get
 			{
 				if (_Display != IntPtr.Zero) return _Display;
-				SetEnv("EGL_PLATFORM", "surfaceless", 0);
 				var dpy = GetDisplay(IntPtr.Zero);
 				if (dpy == IntPtr.Zero || !Initialize(dpy, out _, out _))
 					throw new InvalidOperationException("EGL display not available (0x" + GetError().ToString("x") + ")");

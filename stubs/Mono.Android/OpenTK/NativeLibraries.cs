@@ -13,8 +13,9 @@ namespace OpenTK.Platform.Android
 		[ModuleInitializer]
 		internal static void Map()
 		{
-			// There is no sound card or screen: OpenAL plays to its null output and SDL2 has its dummy
-			// display, unless the environment says otherwise.
+			// There is no sound card or screen: EGL uses Mesa's surfaceless platform, OpenAL plays to
+			// its null output and SDL2 has its dummy display, unless the environment says otherwise.
+			SetEnv("EGL_PLATFORM", "surfaceless", 0);
 			SetEnv("ALSOFT_DRIVERS", "null", 0);
 			SetEnv("SDL_VIDEODRIVER", "dummy", 0);
 			try
