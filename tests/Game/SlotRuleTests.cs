@@ -98,6 +98,7 @@ namespace Tests.Game
         public void EachWorldPaysItsOwnScoreTable()
         {
             DataManager.StaticInit();
+            DataManager.StaticInit();
             var model = new CS.Core.Stats.GameModel();
             Assert.Equal(25, model.GetCurrentStake());
 
@@ -108,6 +109,20 @@ namespace Tests.Game
             CS.Core.Game.MapType = Map.MapType.DESERT;
             Assert.Equal(2 * 25, model.GetPotentialWinnings(155));
             Assert.Equal(100 * 25, model.GetPotentialWinnings(950));
+        }
+
+        [Fact]
+        public void EachLevelNeedsItsXpAndTheStakesUnlockOnTheirLevelsUpToTheLast()
+        {
+            DataManager.StaticInit();
+            var model = new CS.Core.Stats.GameModel();
+            Assert.Equal(new[] { 70, 70, 120, 120, 180, 240, 260 }, new[] { 0, 3, 4, 45, 46, 61, 76 }.Select(model.GetPointsForLevel));
+            // The first stake unlocks at level 2, the next ones every three levels, every six past 41.
+            Assert.False(model.HasReachedStakeLevel(1));
+            Assert.True(model.HasReachedStakeLevel(2));
+            Assert.Equal(new[] { 3, 6 }, new[] { 41, 42 }.Select(model.GetNextStakeLevel));
+            model.CurrentMaxStakeIndex = model.GetMaxStakeIndex();
+            Assert.False(model.HasReachedStakeLevel(80));
         }
 
         [Fact]

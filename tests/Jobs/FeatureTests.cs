@@ -1,11 +1,16 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using CS.Core.GameClasses.Controller;
 using CS.Core.GameClasses.Objects;
+using CS.Core.GameClasses.Objects.Map;
+using CS.Core.GameClasses.Objects.Scroll;
+using CS.Core.GameClasses.ProgressionWheel;
 using CS.Core.GameClasses.States;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Input;
 using Kraken.Core.Platform;
+using Kraken.Core.Sys;
 using Xunit;
 
 namespace Tests.Jobs
@@ -35,11 +40,16 @@ namespace Tests.Jobs
             GameRun.Launch(typeof(FeatureTests), setup);
         }
 
+        /// <summary>
+        /// Orange, as the picker leaves it: the other two starters locked.
+        /// </summary>
         private static void FirstFruit()
         {
             using (new GameRun())
             {
                 PalGateway.ActivePal.SetSavedSetting("PlayerCharacter", 2);
+                UnlockedFruitManager.LockFruit(Map.SymbolType.CHERRY);
+                UnlockedFruitManager.LockFruit(Map.SymbolType.LEMON);
             }
         }
 
@@ -199,6 +209,92 @@ namespace Tests.Jobs
                 run.Host.Hold(1744, 996, 3000); // holding it pushes the coins towards it
                 TipIn(run, box, credit);
                 Assert.Equal(credit, (int)(long)PalGateway.ActivePal.GetCreditBank(true));
+            }
+        }
+
+        [Fact]
+        public void ALevelUpSpinsThePrizeWheelPaysItsPrizeUnlocksAStakeAndAnnouncesAWorld()
+        {
+            ChooseFirstFruit();
+            GameRun.Launch(typeof(FeatureTests), nameof(LevelUp));
+        }
+
+        /// <summary>
+        /// The forcer's Level Up, the forcer closed, then Spin once the wheel is down; gives the
+        /// prize it stopped on.
+        /// </summary>
+        private static Tuple<WheelTypes.SegmentType, int> SpinTheWheel(GameRun run, out LevelUpController controller)
+        {
+            var forcer = Game.MainGGameForcerController;
+            forcer.Activate();
+            run.WaitFor(() => GameRun.Field(forcer, "_LevelUpController") == null); // the last one finished
+            run.Host.Wait(200);
+            run.Host.Tap(1550, 525);
+            run.WaitFor(() => GameRun.Field(forcer, "_LevelUpController") != null);
+            forcer.Deactivate();
+            var levelUp = controller = (LevelUpController)GameRun.Field(forcer, "_LevelUpController");
+            Func<string> state = () => GameRun.Field(levelUp, "_CurrentState").ToString();
+            run.WaitFor(() => state() == "AWAITING_BUTTON", 30000);
+            run.Host.Tap(875, 895);
+            run.WaitFor(() => state() == "SHOWING_MESSAGE", 60000);
+            return ((SegmentedWheel)GameRun.Field(levelUp, "_Wheel")).WinningSegment;
+        }
+
+        private static void LevelUp()
+        {
+            using (var run = new GameRun())
+            {
+                run.WaitFor(() => Active(Game.GsIdle));
+                var xpBar = Game.MainSceneInstance.XpBar;
+
+                // Level 1 always unlocks one of the two starters not chosen, then offers the picker.
+                var prize = SpinTheWheel(run, out var controller);
+                Assert.Equal(WheelTypes.SegmentType.UNLOCK_FRUIT, prize.Item1);
+                Assert.Contains((Map.SymbolType)prize.Item2, new[] { Map.SymbolType.CHERRY, Map.SymbolType.LEMON });
+                run.WaitFor(() => Game.ScrollInstance.GetCurrentType() == Scroll.ScrollType.FRUIT_SELECT && Game.ScrollInstance.IsHolding(), 30000);
+                Assert.True(UnlockedFruitManager.IsFruitUnlocked((Map.SymbolType)prize.Item2));
+                run.WaitFor(() =>
+                {
+                    run.Host.Tap(240, 105);
+                    run.Host.Wait(200);
+                    return !Game.ScrollInstance.IsHolding();
+                }, 40000);
+                run.WaitFor(controller.IsComplete, 30000);
+                Assert.Equal(1, BitConverter.ToInt32(Io.ReadFromUserStorage("LevelProgress", 0, 4, false), 0));
+
+                // Level 2: any prize, paid as shown; the next stake unlocks and the level-2 world is announced.
+                long credit = (long)PalGateway.ActivePal.GetCreditBank(true);
+                int maxStake = Game.GameModel.GetCurrentMaxStake(), maxStakeIndex = Game.GameModel.CurrentMaxStakeIndex;
+                prize = SpinTheWheel(run, out controller);
+                double xp = (double)GameRun.Field(xpBar, "_TotalXp");
+                run.WaitFor(() => GameRun.Field(controller, "_WorldMapAnimator") != null, 30000);
+                Assert.Equal(maxStakeIndex + 1, Game.GameModel.CurrentMaxStakeIndex);
+                Assert.True(UnlockedMapManager.GetMapList().Single(m => m.Level == 2).IsUnlocked);
+                // The new world is shown on the map until the player goes back.
+                run.WaitFor(() => GameRun.Field(GameRun.Field(controller, "_WorldMapAnimator"), "_CurrentState").ToString() == "WAITING_BACK_PRESS", 30000);
+                run.Host.Tap(240, 95);
+                run.WaitFor(controller.IsComplete, 30000);
+                Assert.Equal(2, BitConverter.ToInt32(Io.ReadFromUserStorage("LevelProgress", 0, 4, false), 0));
+                int tier = prize.Item2;
+                switch (prize.Item1)
+                {
+                    case WheelTypes.SegmentType.CREDIT:
+                        Assert.Equal(credit + maxStake * new[] { 1, 2, 3, 5 }[tier - 1], (long)PalGateway.ActivePal.GetCreditBank(true));
+                        break;
+                    case WheelTypes.SegmentType.MORE_XP: // a share of the level's XP, scaled by the max stake
+                        double levelXp = Game.GameModel.GetPointsForLevel(2);
+                        Assert.Equal(xp + (int)(levelXp / (levelXp / new[] { 7.5, 15, 25, 70 }[tier - 1]) * Math.Round(maxStake * 0.1f)), (double)GameRun.Field(xpBar, "_TotalXp"));
+                        break;
+                    case WheelTypes.SegmentType.ARROW: // three arrows in a row: the Bell
+                        Assert.True(UnlockedFruitManager.IsFruitUnlocked(Map.SymbolType.BELL));
+                        break;
+                    default:
+                        Assert.True(UnlockedFruitManager.IsFruitUnlocked((Map.SymbolType)tier));
+                        break;
+                }
+                // No XP takes the level past 80.
+                xpBar.AddXp(1000000, true);
+                Assert.Equal(80, xpBar.GetCurrentLevel());
             }
         }
     }
