@@ -253,12 +253,7 @@ namespace Tests.Jobs
                 Assert.Contains((Map.SymbolType)prize.Item2, new[] { Map.SymbolType.CHERRY, Map.SymbolType.LEMON });
                 run.WaitFor(() => Game.ScrollInstance.GetCurrentType() == Scroll.ScrollType.FRUIT_SELECT && Game.ScrollInstance.IsHolding(), 30000);
                 Assert.True(UnlockedFruitManager.IsFruitUnlocked((Map.SymbolType)prize.Item2));
-                run.WaitFor(() =>
-                {
-                    run.Host.Tap(240, 105);
-                    run.Host.Wait(200);
-                    return !Game.ScrollInstance.IsHolding();
-                }, 40000);
+                run.CloseScroll(240, 105);
                 run.WaitFor(controller.IsComplete, 30000);
                 Assert.Equal(1, BitConverter.ToInt32(Io.ReadFromUserStorage("LevelProgress", 0, 4, false), 0));
 

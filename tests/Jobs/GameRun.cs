@@ -79,6 +79,20 @@ namespace Tests.Jobs
         }
 
         /// <summary>
+        /// Taps the scroll's back button until the scroll lets go, then waits for it to roll away.
+        /// </summary>
+        public void CloseScroll(float backX, float backY)
+        {
+            WaitFor(() =>
+            {
+                Host.Tap(backX, backY);
+                Host.Wait(200);
+                return !CS.Core.Game.ScrollInstance.IsHolding();
+            }, 40000);
+            WaitFor(() => CS.Core.Game.ScrollInstance.IsIdle());
+        }
+
+        /// <summary>
         /// Stops the app as Android does. The process exit it then posts to the UI thread is left
         /// unrun, so the tests go on.
         /// </summary>

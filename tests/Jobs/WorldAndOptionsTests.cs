@@ -193,7 +193,7 @@ namespace Tests.Jobs
                     return GameRun.Field(GameRun.Field(Game.ScrollInstance, "_CurrentContent"), "_ChosenFruitButton") != null;
                 });
                 // The back arrow comes once the other two starters have locked.
-                CloseScroll(run, 1680, 105);
+                run.CloseScroll(1680, 105);
 
                 Assert.Equal(Map.SymbolType.ORANGE, Game.FruitType);
                 Assert.Equal((int)Map.SymbolType.ORANGE, PalGateway.ActivePal.GetSavedSetting("PlayerCharacter"));
@@ -216,7 +216,7 @@ namespace Tests.Jobs
                 run.Host.Tap(668, 352);
                 run.Host.Wait(300);
                 run.Host.Tap(1252, 602);
-                CloseScroll(run, 240, 105);
+                run.CloseScroll(240, 105);
 
                 Assert.Equal(Map.SymbolType.MELON, Game.FruitType);
                 Assert.Equal((int)Map.SymbolType.MELON, PalGateway.ActivePal.GetSavedSetting("PlayerCharacter"));
@@ -353,17 +353,6 @@ namespace Tests.Jobs
             });
             run.WaitFor(() => Game.ScrollInstance.IsHolding());
             run.Host.Wait(300);
-        }
-
-        private static void CloseScroll(GameRun run, float backX, float backY)
-        {
-            run.WaitFor(() =>
-            {
-                run.Host.Tap(backX, backY);
-                run.Host.Wait(200);
-                return !Game.ScrollInstance.IsHolding();
-            }, 40000);
-            run.WaitFor(() => Game.ScrollInstance.IsIdle());
         }
 
         private static void TurnHelpPage(GameRun run, FieldInfo page, float x, int expected)
