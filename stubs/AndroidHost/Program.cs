@@ -1,9 +1,12 @@
 // Stand-in for the Android device: starts the app through the host and reads commands from standard
-// input, one a line: tap X Y, drag X1 Y1 X2 Y2, back, wait MS, shot FILE.png, pause, resume, quit.
+// input, one a line: tap X Y, drag X1 Y1 X2 Y2, back, wait MS, shot FILE.png, pause, resume, quit,
+// dialog positive|negative|neutral, install PACKAGE, result ok|canceled. What the phone shows outside the
+// game view (dialogs, toasts, notifications, other apps' screens) is printed a line each.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Threading;
+using Android.App;
 
 namespace AndroidHost
 {
@@ -19,6 +22,7 @@ namespace AndroidHost
 				lines.CompleteAdding();
 			}) { IsBackground = true }.Start();
 
+			Activity.Shown += Console.WriteLine;
 			var host = Host.Start();
 			Console.WriteLine("started");
 			while (true)
@@ -44,6 +48,15 @@ namespace AndroidHost
 					case "back": host.Back(); break;
 					case "wait": host.Wait(int.Parse(words[1], CultureInfo.InvariantCulture)); break;
 					case "shot": Console.WriteLine(host.Shot(words[1]) ? "saved " + words[1] : "no frame"); break;
+					case "dialog":
+						var dialog = AlertDialog.Current;
+						Console.WriteLine(dialog == null ? "no dialog" : dialog.Title);
+						dialog?.Click(words[1] == "positive" ? AlertDialog.ButtonPositive : words[1] == "negative" ? AlertDialog.ButtonNegative : AlertDialog.ButtonNeutral);
+						break;
+					case "install": Android.Content.PM.PackageManager.Installed.Add(words[1]); break;
+					case "result":
+						if (!host.Activity.SetResult(words[1] == "ok" ? Result.Ok : Result.Canceled)) Console.WriteLine("no app open");
+						break;
 					case "pause": host.Pause(); break;
 					case "resume": host.Resume(); break;
 					case "quit":

@@ -20,6 +20,9 @@ namespace StatsServer
 		/// <summary>The round messages posted so far, as the JSON members the client sent.</summary>
 		public readonly List<Dictionary<string, JsonElement>> Rounds = new List<Dictionary<string, JsonElement>>();
 
+		/// <summary>Raised with each round message as it is kept.</summary>
+		public event Action<Dictionary<string, JsonElement>> RoundPosted;
+
 		public StatsServer(string baseUri)
 		{
 			var uri = new Uri(baseUri);
@@ -52,7 +55,11 @@ namespace StatsServer
 				{
 					var round = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(json);
 					success = round != null && round.ContainsKey("UserGuid");
-					if (success) lock (Rounds) Rounds.Add(round);
+					if (success)
+					{
+						lock (Rounds) Rounds.Add(round);
+						RoundPosted?.Invoke(round);
+					}
 				}
 				catch (JsonException)
 				{

@@ -37,6 +37,9 @@ namespace Android.App
 
 		readonly Dictionary<int, View> _Views = new Dictionary<int, View>();
 
+		/// <summary>The request code of the installed app's screen that is open, if one is.</summary>
+		int? _OpenRequestCode;
+
 		/// <summary>Intents this activity started that something on the device handled (a browser, the games app).</summary>
 		public readonly List<Intent> StartedIntents = new List<Intent>();
 
@@ -107,17 +110,38 @@ namespace Android.App
 
 		public override void StartActivity(Intent intent)
 		{
-			// No other app is installed: intents for a named package, a share or an e-mail find nothing.
-			if (intent.Package != null || intent.Action == Intent.ActionSend || intent.Action == Intent.ActionSendto)
+			// Only the apps the host installed are here: an intent for another package, or a share or
+			// an e-mail that names none, finds nothing.
+			if (intent.Package != null ? !Content.PM.PackageManager.Installed.Contains(intent.Package) : intent.Action == Intent.ActionSend || intent.Action == Intent.ActionSendto)
 				throw new ActivityNotFoundException("No activity found to handle " + intent);
 			lock (StartedIntents) StartedIntents.Add(intent);
+			Show("opened: " + intent.Action + " " + (intent.Data?.ToString() ?? intent.Package));
 		}
 
-		/// <summary>A handled intent's screen is closed at once: the result arrives as Canceled on the UI thread.</summary>
+		/// <summary>
+		/// An installed app's screen stays open until the host gives its result (SetResult); any other
+		/// handled intent's screen is closed at once: the result arrives as Canceled on the UI thread.
+		/// </summary>
 		public void StartActivityForResult(Intent intent, int requestCode)
 		{
 			StartActivity(intent);
-			RunOnUiThread(() => OnActivityResult(requestCode, Result.Canceled, null));
+			if (intent.Package != null) _OpenRequestCode = requestCode;
+			else RunOnUiThread(() => OnActivityResult(requestCode, Result.Canceled, null));
+		}
+
+		/// <summary>Host side: what the phone shows outside the game view (dialogs, toasts, notifications, other apps' screens), one line each.</summary>
+		public static event Action<string> Shown;
+
+		internal static void Show(string line) { Shown?.Invoke(line); }
+
+		/// <summary>Host side: the open app's screen closes with this result, which goes back to the activity with its request code; false when none is open.</summary>
+		public bool SetResult(Result resultCode)
+		{
+			if (_OpenRequestCode == null) return false;
+			int requestCode = _OpenRequestCode.Value;
+			_OpenRequestCode = null;
+			OnActivityResult(requestCode, resultCode, null);
+			return true;
 		}
 
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
@@ -200,7 +224,7 @@ namespace Android.App
 			{
 				var dialog = new AlertDialog(this) { IsShowing = true };
 				Current = dialog;
-				Console.Error.WriteLine("Dialog: " + Title + " - " + Message);
+				Activity.Show("dialog: " + Title + " - " + Message);
 				return dialog;
 			}
 		}
@@ -367,6 +391,7 @@ namespace Android.App
 		public void Notify(int id, Notification notification)
 		{
 			lock (Shown) Shown[id] = notification;
+			Activity.Show("notification: " + notification.Title + " - " + notification.Text);
 		}
 
 		public void CancelAll()

@@ -201,9 +201,12 @@ namespace Android.Content.PM
 		public string PackageName;
 	}
 
-	/// <summary>No other package is installed next to the app.</summary>
+	/// <summary>No other package is installed next to the app until the host installs one.</summary>
 	public class PackageManager : Java.Lang.Object
 	{
+		/// <summary>Host side: the packages installed next to the app.</summary>
+		public static readonly HashSet<string> Installed = new HashSet<string>();
+
 		public class NameNotFoundException : Exception
 		{
 			public NameNotFoundException(string name) : base(name) { }
@@ -211,7 +214,8 @@ namespace Android.Content.PM
 
 		public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
-			throw new NameNotFoundException(packageName);
+			if (!Installed.Contains(packageName)) throw new NameNotFoundException(packageName);
+			return new PackageInfo { PackageName = packageName };
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Android.Widget.Toast of Xamarin's Mono.Android: a shown toast is written to standard error.
+// Stand-in for Android.Widget.Toast of Xamarin's Mono.Android: a shown toast goes to the host as a line of text.
 using System;
 using Android.Content;
 
@@ -18,6 +18,6 @@ namespace Android.Widget
 
 		public static Toast MakeText(Context context, string text, ToastLength duration) { return new Toast(text); }
 
-		public void Show() { Console.Error.WriteLine("Toast: " + _Text); }
+		public void Show() { App.Activity.Show("toast: " + _Text); }
 	}
 }
