@@ -81,17 +81,17 @@ namespace Tests.Jobs
         /// </summary>
         private static void Deal(GameRun run, params (int set, int[] band)[] deals)
         {
-            run.WaitFor(() => Active(Game.GsIdle) && Game.MainSceneInstance.StartBtn.Visible);
-            run.Host.Tap(1240, 1000);
+            // The main screen takes input once the fade into it has ended.
+            run.WaitFor(() => Active(Game.GsIdle) && Game.MainSceneInstance.StartBtn.Visible && !InputManager.GetInputLock());
+            run.Tap(1240, 1000);
             foreach (var deal in deals)
             {
                 run.WaitFor(() => Active(Game.GsPlacingReel));
                 Game.GameModel.ForceNextReelBand((int[])deal.band.Clone());
-                run.Host.Wait(100);
                 // An achievement popup over the sets takes the first tap; a player taps again.
                 for (int i = 0; i < 5 && Active(Game.GsPlacingReel); i++)
                 {
-                    run.Host.Tap(253 + 473 * deal.set, 700);
+                    run.Tap(253 + 473 * deal.set, 700);
                     Until(run, () => !Active(Game.GsPlacingReel), 2000);
                 }
                 Assert.False(Active(Game.GsPlacingReel));
@@ -118,8 +118,7 @@ namespace Tests.Jobs
                 {
                     // The crank: pull its ball down from the top of the shaft, until a spin starts.
                     int spin = (int)GameRun.Field(Game.GsStreakFeature, "_CurrentSpin");
-                    run.Host.Drag(1620, 360, 1620, 900);
-                    run.Host.Wait(1500);
+                    run.Drag(1620, 360, 1620, 900);
                     run.WaitFor(() => state() == StreakFeature.AnimState.IDLE || state() == StreakFeature.AnimState.END_TRANSITION, 30000);
                 }
                 // Each lit row paid into the bank shown, up to the total drawn; the tomato ended it.
@@ -149,22 +148,22 @@ namespace Tests.Jobs
                 var scene = Game.GambleScene;
                 Assert.Equal(2 * stake, (long)scene.GetCurrentStake());
                 Assert.Equal(4 * stake, (long)scene.GetCurrentGambleAmount());
-                run.Host.Tap(600, 950); // plus: gamble to three times
-                run.Host.Tap(360, 950); // minus: back to twice
-                run.Host.Tap(600, 950);
+                run.Tap(600, 950); // plus: gamble to three times
+                run.Tap(360, 950); // minus: back to twice
+                run.Tap(600, 950);
                 Assert.Equal(6 * stake, (long)scene.GetCurrentGambleAmount());
-                run.Host.Tap(1320, 950); // save half
+                run.Tap(1320, 950); // save half
                 Assert.Equal(stake, (long)scene.GetSaveAmount());
                 Assert.Equal(3 * stake, (long)scene.GetCurrentGambleAmount());
                 var colour = scene.SwapButton.State;
-                run.Host.Tap(840, 950); // swap the colour bet on
+                run.Tap(840, 950); // swap the colour bet on
                 Assert.NotEqual(colour, scene.SwapButton.State);
-                run.Host.Tap(1080, 950); // gamble: wins a third of the time
+                run.Tap(1080, 950); // gamble: wins a third of the time
                 run.WaitFor(() => !scene.IsSpinning && Game.GambleScene != null);
                 long gambleWin = (long)PalGateway.ActivePal.GetGambleBank();
                 Assert.Equal(stake, (long)PalGateway.ActivePal.GetGambleStake());
                 Assert.Contains(gambleWin, new long[] { 0, 3 * stake });
-                if (gambleWin > 0) run.Host.Tap(1560, 950); // collect
+                if (gambleWin > 0) run.Tap(1560, 950); // collect
                 run.WaitFor(() => Active(Game.GsIdle), 30000);
                 Assert.Equal(credit - stake + 2 * stake - stake + gambleWin, (long)PalGateway.ActivePal.GetCreditBank(true));
             }
@@ -226,16 +225,15 @@ namespace Tests.Jobs
         private static Tuple<WheelTypes.SegmentType, int> SpinTheWheel(GameRun run, out LevelUpController controller)
         {
             var forcer = Game.MainGGameForcerController;
-            forcer.Activate();
+            GameRun.Locked(forcer.Activate);
             run.WaitFor(() => GameRun.Field(forcer, "_LevelUpController") == null); // the last one finished
-            run.Host.Wait(200);
-            run.Host.Tap(1550, 525);
+            run.Tap(1550, 525);
             run.WaitFor(() => GameRun.Field(forcer, "_LevelUpController") != null);
-            forcer.Deactivate();
+            GameRun.Locked(forcer.Deactivate);
             var levelUp = controller = (LevelUpController)GameRun.Field(forcer, "_LevelUpController");
             Func<string> state = () => GameRun.Field(levelUp, "_CurrentState").ToString();
             run.WaitFor(() => state() == "AWAITING_BUTTON", 30000);
-            run.Host.Tap(875, 895);
+            run.Tap(875, 895);
             run.WaitFor(() => state() == "SHOWING_MESSAGE", 60000);
             return ((SegmentedWheel)GameRun.Field(levelUp, "_Wheel")).WinningSegment;
         }
@@ -267,7 +265,7 @@ namespace Tests.Jobs
                 Assert.True(UnlockedMapManager.GetMapList().Single(m => m.Level == 2).IsUnlocked);
                 // The new world is shown on the map until the player goes back.
                 run.WaitFor(() => GameRun.Field(GameRun.Field(controller, "_WorldMapAnimator"), "_CurrentState").ToString() == "WAITING_BACK_PRESS", 30000);
-                run.Host.Tap(240, 95);
+                run.Tap(240, 95);
                 run.WaitFor(controller.IsComplete, 30000);
                 Assert.Equal(2, BitConverter.ToInt32(Io.ReadFromUserStorage("LevelProgress", 0, 4, false), 0));
                 int tier = prize.Item2;
@@ -288,7 +286,7 @@ namespace Tests.Jobs
                         break;
                 }
                 // No XP takes the level past 80.
-                xpBar.AddXp(1000000, true);
+                GameRun.Locked(() => xpBar.AddXp(1000000, true));
                 Assert.Equal(80, xpBar.GetCurrentLevel());
             }
         }

@@ -6,7 +6,9 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
 using System.Threading;
 using AndroidHost;
+using CS.Core.GameClasses.Objects.Scroll;
 using Kraken.Core.GameLogic;
+using Kraken.Core.Input;
 using Xunit;
 
 namespace Tests.Jobs
@@ -21,6 +23,8 @@ namespace Tests.Jobs
         private const string SAVE_FOLDER = "5347aa60-d057-4d9c-b6b7-39fe02ea5bdb";
 
         public Host Host { get; }
+
+        private readonly GameClock _Clock = new GameClock();
 
         /// <summary>
         /// Runs the named static method of the test class in a new launch of the app.
@@ -47,6 +51,23 @@ namespace Tests.Jobs
             return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
+        /// <summary>
+        /// A call into the game's objects from the test's thread, made as the engine asks of other
+        /// threads: under GameCore's lock, between two frames.
+        /// </summary>
+        public static void Locked(Action call)
+        {
+            GameCore.Lock();
+            try
+            {
+                call();
+            }
+            finally
+            {
+                GameCore.UnLock();
+            }
+        }
+
         public static void ClearSave()
         {
             using (var store = IsolatedStorageFile.GetUserStoreForAssembly())
@@ -62,6 +83,7 @@ namespace Tests.Jobs
         public GameRun()
         {
             Host = Host.Start();
+            UpdateService.RegisterUpdateableObject(_Clock);
             Host.Wait(500);
         }
 
@@ -79,17 +101,68 @@ namespace Tests.Jobs
         }
 
         /// <summary>
+        /// Taps as the host does, then waits until the game has handled the touch. A button refuses
+        /// a press within a tenth of a second of game time from its last release or its making, so
+        /// the tap waits that long first, as a player's taps come no closer.
+        /// </summary>
+        public void Tap(float x, float y)
+        {
+            long from = _Clock.Ticks;
+            WaitFor(() => _Clock.Ticks - from >= TimeSpan.TicksPerSecond / 10);
+            Host.Tap(x, y);
+            Settle();
+        }
+
+        /// <summary>
+        /// Drags as the host does, then waits until the game has handled the touch.
+        /// </summary>
+        public void Drag(float x1, float y1, float x2, float y2)
+        {
+            Host.Drag(x1, y1, x2, y2);
+            Settle();
+        }
+
+        /// <summary>
+        /// Waits until the game's input queue has drained and the frame that took the last touch
+        /// has ended (the game thread holds GameCore's lock for a whole frame).
+        /// </summary>
+        private void Settle()
+        {
+            WaitFor(() => InputManager.DelayedEvents.IsEmpty);
+            GameCore.Lock();
+            GameCore.UnLock();
+        }
+
+        /// <summary>
         /// Taps the scroll's back button until the scroll lets go, then waits for it to roll away.
         /// </summary>
         public void CloseScroll(float backX, float backY)
         {
             WaitFor(() =>
             {
-                Host.Tap(backX, backY);
-                Host.Wait(200);
+                Tap(backX, backY);
                 return !CS.Core.Game.ScrollInstance.IsHolding();
             }, 40000);
             WaitFor(() => CS.Core.Game.ScrollInstance.IsIdle());
+        }
+
+        /// <summary>
+        /// Taps the bottom bar's Options until the scroll starts to open (a popup or the end of a
+        /// round may take the touch), then waits until the scroll is open and its buttons take
+        /// input, which OptionsScreen switches on once the scroll holds, and no achievement popup
+        /// is left to take the next touch.
+        /// </summary>
+        public void OpenOptions()
+        {
+            var scroll = CS.Core.Game.ScrollInstance;
+            var popups = CS.Core.Game.PopupController;
+            WaitFor(() =>
+            {
+                if (scroll.IsIdle() && !InputManager.GetInputLock()) Tap(120, 995);
+                return !scroll.IsIdle();
+            }, 30000);
+            WaitFor(() => scroll.IsHolding() && ((OptionsContent)Field(CS.Core.Game.MainSceneInstance.OptionsScreenInstance, "_OptionsContent")).TurboBtn.InputEnabled
+                && Field(popups, "_CurrentPopup") == null && popups.AchievementsToAnimate.Count == 0, 30000);
         }
 
         /// <summary>
@@ -101,6 +174,25 @@ namespace Tests.Jobs
             Host.Quit();
             var end = DateTime.UtcNow.AddSeconds(10);
             while (GameCore.GetInstance() != null && DateTime.UtcNow < end) Thread.Sleep(20);
+        }
+
+        /// <summary>
+        /// The game's time: the steps its updates are given, which fall behind the clock when
+        /// frames are slow.
+        /// </summary>
+        private sealed class GameClock : Kraken.Core.Interfaces.IUpdateable
+        {
+            public long Ticks;
+
+            public bool CanUpdate()
+            {
+                return true;
+            }
+
+            public void Update(TimeSpan timeSinceLastUpdate)
+            {
+                Ticks += timeSinceLastUpdate.Ticks;
+            }
         }
 
         private sealed class AppLoadContext : AssemblyLoadContext

@@ -3,6 +3,7 @@ using System.Linq;
 using CS.Core.Global;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
+using Kraken.Core.Input;
 using Kraken.Core.Platform;
 using Sbatman.Serialize;
 using Xunit;
@@ -40,8 +41,7 @@ namespace Tests.Jobs
         {
             using (var run = new GameRun())
             {
-                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle) && Game.MainSceneInstance.StartBtn.Visible);
-                run.Host.Wait(1000);
+                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle) && Game.MainSceneInstance.StartBtn.Visible && !InputManager.GetInputLock());
                 Assert.Equal(3, Game.GameModel.CurrentMaxStakeIndex);
                 Assert.Equal(3, Game.GameModel.CurrentStakeIndex);
 
@@ -108,8 +108,7 @@ namespace Tests.Jobs
         {
             run.WaitFor(() =>
             {
-                run.Host.Tap(x, BAR_Y);
-                run.Host.Wait(200);
+                run.Tap(x, BAR_Y);
                 return until?.Invoke() ?? true;
             });
         }
@@ -123,9 +122,8 @@ namespace Tests.Jobs
             var clipper = GlobalGameElements.Reelsets[set].GetClipper();
             run.WaitFor(() =>
             {
-                if (drag) run.Host.Drag(250, 250, clipper.X + 100, clipper.Y + 100);
-                else run.Host.Tap(clipper.X + 100, clipper.Y + 100);
-                run.Host.Wait(500);
+                if (drag) run.Drag(250, 250, clipper.X + 100, clipper.Y + 100);
+                else run.Tap(clipper.X + 100, clipper.Y + 100);
                 return Game.GameModel.CurrentReelsPlaced == placed + 1;
             });
         }

@@ -12,6 +12,7 @@ using Kraken.Android;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.States;
 using Kraken.Core.Graphics.Sprites;
+using Kraken.Core.Input;
 using Kraken.Core.Language;
 using Shared.GameClasses.Objects.Store;
 using Kraken.Core.Platform;
@@ -48,15 +49,8 @@ namespace Tests.Jobs
         private static void OpenFromOptions(GameRun run, float x, float y, string state)
         {
             run.WaitFor(() => GameStateService.IsGameStateActive("Idle") && !GameStateService.IsGameStateActive("Fader"));
-            // After a round the options button takes input once the round end has settled.
-            run.WaitFor(() =>
-            {
-                if (Game.ScrollInstance.IsIdle()) run.Host.Tap(120, 995);
-                run.Host.Wait(1000);
-                return Game.ScrollInstance.IsHolding();
-            }, 30000);
-            run.Host.Wait(300);
-            run.Host.Tap(x, y);
+            run.OpenOptions();
+            run.Tap(x, y);
             run.WaitFor(() => GameStateService.IsGameStateActive(state) && !GameStateService.IsGameStateActive("Fader"));
         }
 
@@ -68,18 +62,17 @@ namespace Tests.Jobs
                 var screen = Game.GsStore.StoreScene;
                 var elements = (IList)GameRun.Field(screen, "_Elements");
                 run.WaitFor(() => elements.Count == 8);
-                // The elements take input once the store has checked its connection again.
-                run.Host.Wait(4500);
                 var first = (StoreElement)elements[0];
                 long credit = (long)PalGateway.ActivePal.GetCreditBank();
 
-                run.Host.Tap(275, 325);
+                run.Tap(275, 325);
                 run.WaitFor(() => GameRun.Field(screen, "_Popup") is StorePopup popup && ((TextPrinter)GameRun.Field(popup, "_PurchasingText")).Text == LanguageManager.GetString("PurchaseFailed"));
                 run.WaitFor(() => GameRun.Field(screen, "_Popup") == null);
                 Assert.Equal(credit, (long)PalGateway.ActivePal.GetCreditBank());
 
                 InAppBillingServiceConnection.PurchaseSucceeds = true;
-                run.Host.Tap(275, 325);
+                run.WaitFor(() => first.PurchaseBtn.InputEnabled);
+                run.Tap(275, 325);
                 run.WaitFor(() => (long)PalGateway.ActivePal.GetCreditBank() == credit + first.Credit);
             }
         }
@@ -125,13 +118,14 @@ namespace Tests.Jobs
 
                 // The Play Games button signs in, which pushes the awards, then opens its list.
                 OpenFromOptions(run, 360 + 100, 470 + 85, "AchievementListState");
-                run.Host.Tap(1760 + 40, 5 + 40);
+                run.Tap(1760 + 40, 5 + 40);
                 var started = KrakenActivity.GetSingleton().StartedIntents;
                 run.WaitFor(() => started.Any(i => i.Action == "com.google.android.gms.games.VIEW_ACHIEVEMENTS"));
                 var client = KrakenActivity.GetSingleton().Client;
                 Assert.Contains(GamesClass.Achievements.LoadAsync(client, true).Result.Achievements,
                     a => a.AchievementId == Achievements.PlayedAGame.AndroidId && a.State == IAchievement.StateUnlocked);
                 run.Host.Back();
+                run.WaitFor(() => !GameStateService.IsGameStateActive("AchievementListState"));
 
                 long totalWins = (long)PalGateway.ActivePal.GetSavedSetting("TotalWins");
                 OpenFromOptions(run, 600 + 100, 470 + 85, "LeaderboardState");
@@ -224,7 +218,8 @@ namespace Tests.Jobs
         {
             run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle) && !GameStateService.IsGameStateActive("Fader"));
             long stake = Game.GameModel.GetCurrentStake();
-            run.Host.Tap(1240, 997);
+            run.WaitFor(() => !InputManager.GetInputLock());
+            run.Tap(1240, 997);
             for (int i = 0; i < 12; i++)
             {
                 var clip = GlobalGameElements.Reelsets[i / 3].GetClipper();
@@ -232,8 +227,7 @@ namespace Tests.Jobs
                 run.WaitFor(() =>
                 {
                     if (Game.GameModel.CurrentReelsPlaced > i) return true;
-                    if (GameStateService.IsGameStateActive(Game.GsPlacingReel)) run.Host.Tap(clip.X + 100, clip.Y + 100);
-                    run.Host.Wait(500);
+                    if (GameStateService.IsGameStateActive(Game.GsPlacingReel)) run.Tap(clip.X + 100, clip.Y + 100);
                     return false;
                 }, 30000);
             }

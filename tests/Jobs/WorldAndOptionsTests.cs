@@ -6,11 +6,13 @@ using CS.Core.GameClasses.Controller;
 using CS.Core.GameClasses.Objects;
 using CS.Core.GameClasses.Objects.Map;
 using CS.Core.GameClasses.Objects.Scroll;
+using CS.Core.GameClasses.Scenes;
 using CS.Core.GameClasses.States;
 using Kraken.Core.Assets;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.Misc;
 using Kraken.Core.GameLogic.States;
+using Kraken.Core.Input;
 using Kraken.Core.Platform;
 using Kraken.Core.Sys;
 using Tests.Engine;
@@ -26,7 +28,7 @@ namespace Tests.Jobs
     /// </summary>
     public class WorldAndOptionsTests : IDisposable
     {
-        private const float OPTIONS_X = 120, OPTIONS_Y = 995, MAP_X = 1000, MAP_Y = 200;
+        private const float MAP_X = 1000, MAP_Y = 200;
 
         public WorldAndOptionsTests()
         {
@@ -138,13 +140,12 @@ namespace Tests.Jobs
             {
                 WaitForIdle(run);
                 var original = Game.GameModel.GetScoreThresholds();
-                run.Host.Tap(1807, 118);
-                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsWorldMap));
-                run.Host.Wait(1000);
+                run.Tap(1807, 118);
+                WaitForWorldMap(run);
                 // Level 5 unlocks the worlds of levels 0, 2 and 5; the view rests on the level 5 one.
                 var world = UnlockedMapManager.GetMapList().Single(m => m.Level == 5).Type;
                 var pack = Map.GetFruitAssetPrefix(world).Split('/')[1];
-                run.Host.Tap(960, 400);
+                run.Tap(960, 400);
                 run.WaitFor(() => AssetPack.IsAssetPackLoaded(pack) && !AssetPack.IsAssetPackLoaded("MapOriginal"), 60000);
                 WaitForIdle(run);
 
@@ -167,13 +168,12 @@ namespace Tests.Jobs
                 Assert.Equal(world, Game.MapType);
                 Assert.Equal(world, UnlockedMapManager.GetMapList().Single(m => m.Level == 5).Type);
 
-                run.Host.Tap(MAP_X, MAP_Y);
+                run.Tap(MAP_X, MAP_Y);
                 run.WaitFor(() => Game.ScrollInstance.IsHolding());
                 Assert.Equal(Scroll.ScrollType.MAP, Game.ScrollInstance.GetCurrentType());
-                run.Host.Tap(1620, 955);
-                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsWorldMap));
-                run.Host.Wait(1000);
-                run.Host.Tap(240, 95);
+                run.Tap(1620, 955);
+                WaitForWorldMap(run);
+                run.Tap(240, 95);
                 run.WaitFor(() => !GameStateService.IsGameStateActive(Game.GsWorldMap));
                 Assert.Equal(world, Game.MapType);
             }
@@ -188,8 +188,7 @@ namespace Tests.Jobs
                 // A tap that lands before the picker takes input is tapped again.
                 run.WaitFor(() =>
                 {
-                    run.Host.Tap(1252, 352);
-                    run.Host.Wait(300);
+                    run.Tap(1252, 352);
                     return GameRun.Field(GameRun.Field(Game.ScrollInstance, "_CurrentContent"), "_ChosenFruitButton") != null;
                 });
                 // The back arrow comes once the other two starters have locked.
@@ -209,20 +208,19 @@ namespace Tests.Jobs
             {
                 WaitForIdle(run);
                 Assert.Equal(Map.SymbolType.ORANGE, Game.FruitType);
-                run.Host.Tap(MAP_X, MAP_Y);
+                run.Tap(MAP_X, MAP_Y);
                 run.WaitFor(() => Game.ScrollInstance.IsHolding());
-                run.Host.Tap(300, 955);
+                run.Tap(300, 955);
                 run.WaitFor(() => Game.ScrollInstance.GetCurrentType() == Scroll.ScrollType.FRUIT_SELECT && Game.ScrollInstance.IsHolding());
-                run.Host.Tap(668, 352);
-                run.Host.Wait(300);
-                run.Host.Tap(1252, 602);
+                run.Tap(668, 352);
+                run.Tap(1252, 602);
                 run.CloseScroll(240, 105);
 
                 Assert.Equal(Map.SymbolType.MELON, Game.FruitType);
                 Assert.Equal((int)Map.SymbolType.MELON, PalGateway.ActivePal.GetSavedSetting("PlayerCharacter"));
                 var fruit = Game.MainSceneInstance.MapInstance.PlayerFruit;
                 var start = fruit.XOffset;
-                Game.MainSceneInstance.MapInstance.IncreaseScore(40);
+                GameRun.Locked(() => Game.MainSceneInstance.MapInstance.IncreaseScore(40));
                 run.WaitFor(() => fruit.XOffset > start + 50);
             }
         }
@@ -233,32 +231,28 @@ namespace Tests.Jobs
             {
                 WaitForIdle(run);
                 var credit = PalGateway.ActivePal.GetCreditBank();
-                OpenOptions(run);
-                run.Host.Tap(460, 335);
-                run.Host.Tap(700, 335);
-                run.Host.Tap(940, 335);
-                run.Host.Wait(300);
+                run.OpenOptions();
+                run.Tap(460, 335);
+                run.Tap(700, 335);
+                run.Tap(940, 335);
                 Assert.Equal(true, PalGateway.ActivePal.GetSavedSetting("Turbo"));
                 Assert.Equal(true, PalGateway.ActivePal.GetSavedSetting("Gamble"));
                 Assert.Equal((int)VolumeControl.VolumeLevel.FULL, PalGateway.ActivePal.GetSavedSetting("Volume"));
 
                 // Facebook and Twitter go out through the pal; no such app is on the stand-in phone.
-                run.Host.Tap(940, 555);
-                run.Host.Tap(1180, 555);
-                run.Host.Wait(300);
+                run.Tap(940, 555);
+                run.Tap(1180, 555);
                 Assert.Equal(credit, PalGateway.ActivePal.GetCreditBank());
 
-                run.Host.Tap(1180, 335);
-                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsHelp));
-                run.Host.Wait(500);
-                run.Host.Tap(110, 65);
+                run.Tap(1180, 335);
+                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsHelp) && !InputManager.GetInputLock());
+                run.Tap(110, 65);
                 foreach (var (x, y, state) in new[] { (1420f, 335f, (GameState)Game.GsStore), (460f, 555f, Game.GsAchievement), (700f, 555f, Game.GsLeaderboard) })
                 {
-                    run.WaitFor(() => Game.ScrollInstance.IsHolding() && !GameStateService.IsGameStateActive("Fader"));
-                    run.Host.Wait(300);
-                    run.Host.Tap(x, y);
-                    run.WaitFor(() => GameStateService.IsGameStateActive(state) && !GameStateService.IsGameStateActive("Fader"));
-                    run.Host.Wait(300);
+                    // Back on the options, whose buttons the closing screen switches on again.
+                    run.WaitFor(() => Game.ScrollInstance.IsHolding() && !InputManager.GetInputLock() && OptionsTakeInput());
+                    run.Tap(x, y);
+                    run.WaitFor(() => GameStateService.IsGameStateActive(state) && !InputManager.GetInputLock());
                     run.Host.Back();
                     run.WaitFor(() => !GameStateService.IsGameStateActive(state));
                 }
@@ -273,9 +267,9 @@ namespace Tests.Jobs
                 Assert.True(Game.TurboActive);
                 Assert.True(Game.GambleActive);
                 Assert.Equal(VolumeControl.VolumeLevel.FULL, Game.VolLevel);
-                OpenOptions(run);
+                run.OpenOptions();
                 // Quit ends the game loop; the process exit it posts to the UI thread is left unrun.
-                run.Host.Tap(1420, 555);
+                run.Tap(1420, 555);
                 var end = DateTime.UtcNow.AddSeconds(20);
                 while (GameCore.GetInstance() != null && DateTime.UtcNow < end) System.Threading.Thread.Sleep(20);
                 Assert.Null(GameCore.GetInstance());
@@ -292,20 +286,28 @@ namespace Tests.Jobs
                 var rating = AlertDialog.Current;
                 Assert.True(rating.IsShowing);
 
-                OpenOptions(run);
-                run.Host.Wait(1000);
-                run.Host.Tap(960, 820);
+                run.OpenOptions();
+                // The melon takes a tap once its scroll has faded in and its button is made.
+                var melon = ((OptionsContent)GameRun.Field(Game.MainSceneInstance.OptionsScreenInstance, "_OptionsContent")).CreditBtn;
+                run.WaitFor(() => (bool)GameRun.Field(melon, "_ButtonEnabled"));
+                run.Tap(960, 820);
                 run.WaitFor(() => PalGateway.ActivePal.GetCreditBank() == credit + max);
                 Assert.NotNull(DataManager.GetGameValue("FreeCreditTime"));
-                run.Host.Tap(960, 820);
-                run.Host.Wait(500);
+                run.Tap(960, 820);
                 Assert.Equal(credit + max, PalGateway.ActivePal.GetCreditBank());
 
-                // A completed share, as the pal reports it, pays once a day for each network.
-                var options = Game.MainSceneInstance.OptionsScreenInstance;
-                options.OnFacebookComplete(true);
-                options.OnFacebookComplete(true);
-                options.OnTwitterComplete(true);
+                // A completed share pays once a day for each network: with the apps on the phone,
+                // their share screens open and give their result back.
+                Android.Content.PM.PackageManager.Installed.Add("com.facebook.katana");
+                Android.Content.PM.PackageManager.Installed.Add("com.twitter.android");
+                foreach (var (x, result) in new[] { (940f, Result.Ok), (940f, Result.Ok), (1180f, Result.Canceled) })
+                {
+                    run.Tap(x, 555);
+                    Assert.True(run.Host.Activity.SetResult(result));
+                }
+                Assert.Equal(credit + 2 * max, PalGateway.ActivePal.GetCreditBank());
+                run.Tap(1180, 555);
+                Assert.True(run.Host.Activity.SetResult(Result.Ok));
                 Assert.Equal(credit + 3 * max, PalGateway.ActivePal.GetCreditBank());
 
                 rating.Click(AlertDialog.ButtonPositive);
@@ -319,8 +321,8 @@ namespace Tests.Jobs
             using (var run = new GameRun())
             {
                 WaitForIdle(run);
-                OpenOptions(run);
-                run.Host.Tap(1180, 335);
+                run.OpenOptions();
+                run.Tap(1180, 335);
                 run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsHelp) && !GameStateService.IsGameStateActive("Fader"));
                 var page = typeof(HelpState).GetField("_CurrentPage", BindingFlags.NonPublic | BindingFlags.Instance);
                 Assert.Equal(1, page.GetValue(Game.GsHelp));
@@ -328,7 +330,7 @@ namespace Tests.Jobs
                 foreach (var expected in Enumerable.Range(2, 9).Append(1))
                     TurnHelpPage(run, page, 1270, expected);
                 TurnHelpPage(run, page, 690, 10);
-                run.Host.Tap(110, 65);
+                run.Tap(110, 65);
                 run.WaitFor(() => !GameStateService.IsGameStateActive(Game.GsHelp));
                 Assert.Equal(Scroll.ScrollType.OPTIONS, Game.ScrollInstance.GetCurrentType());
             }
@@ -343,23 +345,24 @@ namespace Tests.Jobs
             run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle) && !GameStateService.IsGameStateActive("Fader"));
         }
 
-        private static void OpenOptions(GameRun run)
+        /// <summary>
+        /// The world map once it has faded in and its worlds have stopped moving.
+        /// </summary>
+        private static void WaitForWorldMap(GameRun run)
         {
-            run.WaitFor(() =>
-            {
-                run.Host.Tap(OPTIONS_X, OPTIONS_Y);
-                run.Host.Wait(200);
-                return !Game.ScrollInstance.IsIdle();
-            });
-            run.WaitFor(() => Game.ScrollInstance.IsHolding());
-            run.Host.Wait(300);
+            run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsWorldMap) && !InputManager.GetInputLock() && !((WorldMap)GameRun.Field(Game.GsWorldMap, "_WorldMapScene")).IsAnimating);
+        }
+
+        private static bool OptionsTakeInput()
+        {
+            return ((OptionsContent)GameRun.Field(Game.MainSceneInstance.OptionsScreenInstance, "_OptionsContent")).TurboBtn.InputEnabled;
         }
 
         private static void TurnHelpPage(GameRun run, FieldInfo page, float x, int expected)
         {
             var next = ((CS.Core.GameClasses.Scenes.HelpScreen)typeof(HelpState).GetField("_CurrentHelpScreen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.GsHelp)).NextBtn;
             run.WaitFor(() => next.InputEnabled);
-            run.Host.Tap(x, 1025);
+            run.Tap(x, 1025);
             run.WaitFor(() => (int)page.GetValue(Game.GsHelp) == expected && next.InputEnabled);
         }
 
