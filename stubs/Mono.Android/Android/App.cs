@@ -1,4 +1,4 @@
-// Stand-in for Android.App of Xamarin's Mono.Android: the activity lifecycle as plain calls from the host, a UI-thread queue, dialogs, alarms and notifications kept in memory.
+// Stand-in for Android.App of Xamarin's Mono.Android: the activity lifecycle as plain calls from the host, a UI-thread queue, dialogs, alarms and notifications kept in memory, other apps' screens that the host answers, and what the phone shows outside the game view passed to the host as lines of text.
 using System;
 using System.Linq;
 using System.Collections.Concurrent;

@@ -1,4 +1,4 @@
-// Stand-in for Android.Content (Context, Intent, receivers, assets, package manager) of Xamarin's Mono.Android.
+// Stand-in for Android.Content (Context, Intent, receivers, assets, a package manager that finds the apps the host installed) of Xamarin's Mono.Android.
 using System;
 using System.Collections.Generic;
 using System.IO;
