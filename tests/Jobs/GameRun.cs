@@ -52,6 +52,11 @@ namespace Tests.Jobs
         }
 
         /// <summary>
+        /// The open options scroll's page, which the game keeps to its OptionsScreen.
+        /// </summary>
+        public static OptionsContent Options => (OptionsContent)Field(CS.Core.Game.MainSceneInstance.OptionsScreenInstance, "_OptionsContent");
+
+        /// <summary>
         /// A call into the game's objects from the test's thread, made as the engine asks of other
         /// threads: under GameCore's lock, between two frames.
         /// </summary>
@@ -161,7 +166,7 @@ namespace Tests.Jobs
                 if (scroll.IsIdle() && !InputManager.GetInputLock()) Tap(120, 995);
                 return !scroll.IsIdle();
             }, 30000);
-            WaitFor(() => scroll.IsHolding() && ((OptionsContent)Field(CS.Core.Game.MainSceneInstance.OptionsScreenInstance, "_OptionsContent")).TurboBtn.InputEnabled
+            WaitFor(() => scroll.IsHolding() && Options.TurboBtn.InputEnabled
                 && Field(popups, "_CurrentPopup") == null && popups.AchievementsToAnimate.Count == 0, 30000);
         }
 

@@ -250,7 +250,7 @@ namespace Tests.Jobs
                 foreach (var (x, y, state) in new[] { (1420f, 335f, (GameState)Game.GsStore), (460f, 555f, Game.GsAchievement), (700f, 555f, Game.GsLeaderboard) })
                 {
                     // Back on the options, whose buttons the closing screen switches on again.
-                    run.WaitFor(() => Game.ScrollInstance.IsHolding() && !InputManager.GetInputLock() && OptionsTakeInput());
+                    run.WaitFor(() => Game.ScrollInstance.IsHolding() && !InputManager.GetInputLock() && GameRun.Options.TurboBtn.InputEnabled);
                     run.Tap(x, y);
                     run.WaitFor(() => GameStateService.IsGameStateActive(state) && !InputManager.GetInputLock());
                     run.Host.Back();
@@ -288,7 +288,7 @@ namespace Tests.Jobs
 
                 run.OpenOptions();
                 // The melon takes a tap once its scroll has faded in and its button is made.
-                var melon = ((OptionsContent)GameRun.Field(Game.MainSceneInstance.OptionsScreenInstance, "_OptionsContent")).CreditBtn;
+                var melon = GameRun.Options.CreditBtn;
                 run.WaitFor(() => (bool)GameRun.Field(melon, "_ButtonEnabled"));
                 run.Tap(960, 820);
                 run.WaitFor(() => PalGateway.ActivePal.GetCreditBank() == credit + max);
@@ -351,11 +351,6 @@ namespace Tests.Jobs
         private static void WaitForWorldMap(GameRun run)
         {
             run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsWorldMap) && !InputManager.GetInputLock() && !((WorldMap)GameRun.Field(Game.GsWorldMap, "_WorldMapScene")).IsAnimating);
-        }
-
-        private static bool OptionsTakeInput()
-        {
-            return ((OptionsContent)GameRun.Field(Game.MainSceneInstance.OptionsScreenInstance, "_OptionsContent")).TurboBtn.InputEnabled;
         }
 
         private static void TurnHelpPage(GameRun run, FieldInfo page, float x, int expected)
