@@ -185,6 +185,9 @@ namespace Tests.Jobs
             {
                 run.WaitFor(() => Game.ScrollInstance.IsHolding());
                 Assert.Equal(Scroll.ScrollType.FRUIT_SELECT, Game.ScrollInstance.GetCurrentType());
+                // Options can't leave the picker before a first fruit is chosen.
+                run.Tap(120, 995);
+                Assert.Null(Game.MainSceneInstance.OptionsScreenInstance);
                 // A tap that lands before the picker takes input is tapped again.
                 run.WaitFor(() =>
                 {
@@ -256,6 +259,10 @@ namespace Tests.Jobs
                     run.Host.Back();
                     run.WaitFor(() => !GameStateService.IsGameStateActive(state));
                 }
+                // Options closes the options it opened.
+                run.WaitFor(() => Game.ScrollInstance.IsHolding() && !InputManager.GetInputLock() && GameRun.Options.TurboBtn.InputEnabled);
+                run.Tap(120, 995);
+                run.WaitFor(() => Game.ScrollInstance.IsIdle());
             }
         }
 
@@ -267,7 +274,12 @@ namespace Tests.Jobs
                 Assert.True(Game.TurboActive);
                 Assert.True(Game.GambleActive);
                 Assert.Equal(VolumeControl.VolumeLevel.FULL, Game.VolLevel);
-                run.OpenOptions();
+                // Options opens over the map scroll in its place.
+                run.Tap(MAP_X, MAP_Y);
+                run.WaitFor(() => Game.ScrollInstance.IsHolding());
+                run.Tap(120, 995);
+                run.WaitFor(() => Game.ScrollInstance.GetCurrentType() == Scroll.ScrollType.OPTIONS
+                    && Game.ScrollInstance.IsHolding() && GameRun.Options.TurboBtn.InputEnabled);
                 // Quit ends the game loop; the process exit it posts to the UI thread is left unrun.
                 run.Tap(1420, 555);
                 var end = DateTime.UtcNow.AddSeconds(20);
