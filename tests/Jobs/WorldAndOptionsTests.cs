@@ -250,17 +250,18 @@ namespace Tests.Jobs
                 run.Tap(1180, 335);
                 run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsHelp) && !InputManager.GetInputLock());
                 run.Tap(110, 65);
+                // Back on the options, whose buttons the closing screen switches on again.
+                void BackOnOptions() => run.WaitFor(() => Game.ScrollInstance.IsHolding() && !InputManager.GetInputLock() && GameRun.Options.TurboBtn.InputEnabled);
                 foreach (var (x, y, state) in new[] { (1420f, 335f, (GameState)Game.GsStore), (460f, 555f, Game.GsAchievement), (700f, 555f, Game.GsLeaderboard) })
                 {
-                    // Back on the options, whose buttons the closing screen switches on again.
-                    run.WaitFor(() => Game.ScrollInstance.IsHolding() && !InputManager.GetInputLock() && GameRun.Options.TurboBtn.InputEnabled);
+                    BackOnOptions();
                     run.Tap(x, y);
                     run.WaitFor(() => GameStateService.IsGameStateActive(state) && !InputManager.GetInputLock());
                     run.Host.Back();
                     run.WaitFor(() => !GameStateService.IsGameStateActive(state));
                 }
                 // Options closes the options it opened.
-                run.WaitFor(() => Game.ScrollInstance.IsHolding() && !InputManager.GetInputLock() && GameRun.Options.TurboBtn.InputEnabled);
+                BackOnOptions();
                 run.Tap(120, 995);
                 run.WaitFor(() => Game.ScrollInstance.IsIdle());
             }
