@@ -12,6 +12,9 @@ namespace AndroidHost
 {
 	public static class Program
 	{
+		/// <summary>How long quit goes on running posted UI work before the runner returns.</summary>
+		const int QuitWaitMs = 10000;
+
 		public static int Main(string[] args)
 		{
 			var lines = new BlockingCollection<string>();
@@ -61,6 +64,9 @@ namespace AndroidHost
 					case "resume": host.Resume(); break;
 					case "quit":
 						host.Quit();
+						// Android's UI thread goes on running posted work after OnDestroy, and so does the
+						// runner, so the exit that the game thread posts once the game has ended runs.
+						host.Wait(QuitWaitMs);
 						return 0;
 					default: Console.WriteLine("unknown command: " + line); break;
 				}
