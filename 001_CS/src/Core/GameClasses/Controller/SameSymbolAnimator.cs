@@ -188,7 +188,7 @@ namespace CS.Core.GameClasses.Controller
             UpdateService.UnRegisterUpdateableObject(this);
 
             _SymbolsToAnimate.Clear();
-            _RotateActions.Clear();
+            if (_RotateActions != null) _RotateActions.Clear();
         }
 
         public bool IsComplete()
