@@ -80,7 +80,7 @@ namespace CS.Core.GameClasses.Objects.Areas
                 _Sprite1.SetClipperBounds((int)window.GetCanvasOffset().X, (int)_ScreenOffset.Y, (int)window.GetWidth(), (int)window.GetHeight());
                 _Sprite1.SetClipperState(true);
 
-                _StartingY = REEL_TOP - _Height;
+                _StartingY = REEL_TOP + _ScreenOffset.Y - _Height;
             }
 
             public Vector2 Position
