@@ -117,7 +117,7 @@ namespace CS.Core.GameClasses.Objects
             {
                 // Breaks the value into coins from 100000 downward, dropping a power of ten
                 // whenever the value is not more than twice the current one.
-                if ((value / ceiling > 1) || (value == 1))
+                if ((value / ceiling > 1) || (value == 1 && ceiling == 1))
                 {
                     value = value - ceiling;
                     var coin = new Coin(ceiling, new Vector2(_RND.Next(-20, 20), 0),
