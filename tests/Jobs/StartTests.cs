@@ -1,6 +1,7 @@
 using System.IO;
 using CS.Core.GameClasses.Objects.Scroll;
 using Kraken.Core.GameLogic;
+using Kraken.Core.GameLogic.States;
 using Kraken.Core.Platform;
 using Xunit;
 
@@ -30,6 +31,7 @@ namespace Tests.Jobs
                 Assert.True(run.Host.Shot(Shot));
                 // The chosen fruit is what makes the next launch a later one.
                 PalGateway.ActivePal.SetSavedSetting("PlayerCharacter", 2);
+                DataManager.SetEngineValue("Credit", 60L);
             }
         }
 
@@ -39,6 +41,9 @@ namespace Tests.Jobs
             {
                 Assert.NotEqual(Scroll.ScrollType.FRUIT_SELECT, Game.ScrollInstance.GetCurrentType());
                 Assert.Equal(2, (int)Game.FruitType);
+                // The start picks the highest stake within half the credit: of 60, the lowest.
+                run.WaitFor(() => GameStateService.IsGameStateActive(Game.GsIdle));
+                Assert.Equal(25, Game.GameModel.GetCurrentStake());
             }
         }
     }

@@ -544,10 +544,9 @@ namespace CS.Core
             // Starts from the highest unlocked stake. The loop below can only lower it.
             GameModel.CurrentStakeIndex = GameModel.CurrentMaxStakeIndex;
 
-            // The loop stops at index 1, so index 0 is never tested. If no higher stake passes,
-            // the index stays at CurrentMaxStakeIndex rather than falling to 0. This happens
-            // because the assignment above has already run.
-            for (var a = GameModel.CurrentStakeIndex; a > 0; a--)
+            // Every index down to 0 is tested. If no stake passes, the index stays at
+            // CurrentMaxStakeIndex, because the assignment above has already run.
+            for (var a = GameModel.CurrentStakeIndex; a >= 0; a--)
             {
                 // Scans down from the highest unlocked stake for the first one that is at most
                 // half the current credit. Example: with 100 credit, the stake must be 50 or less.

@@ -148,8 +148,8 @@ namespace CS.Core.GameClasses.Objects
 			
 			// Walks down from the maximum stake and picks the highest one at most half the current
 			// credit. For example, with 100 credit and stakes 10, 20, 50, 100 it settles on 50.
-			// Index 0 is never tested, so it stays at the maximum if none fits.
-			for (int i = Game.GameModel.CurrentStakeIndex; i > 0 ; --i) 
+			// Every index down to 0 is tested; it stays at the maximum only if none fits.
+			for (int i = Game.GameModel.CurrentStakeIndex; i >= 0 ; --i) 
 			{
 				if (((int)(long)Game.GameModel.GetCurrentCredit() * 0.5f) >= Game.GameModel.StakeArray[i]) 
 				{
