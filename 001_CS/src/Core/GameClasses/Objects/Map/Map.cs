@@ -185,6 +185,7 @@ namespace CS.Core.GameClasses.Objects.Map
 
 			Type = type;
 			_MapArea = Container.GetContainerByName("MapAreaContainer");
+			_FruitType = Game.FruitType;
 			LoadAssets();
 
 			_CurrentFruitVelocity = _JumpVelocity;
