@@ -78,6 +78,7 @@ namespace CS.Core.GameClasses.Objects
                 else
                 {
                     _XAccel = 0;
+                    _XVelocity = 0;
                 }
                 if (CurrentLocation.Y != _TargetLocation.Y)
                 {
@@ -87,6 +88,7 @@ namespace CS.Core.GameClasses.Objects
                 else
                 {
                     _YAccel = 0;
+                    _YVelocity = 0;
                 }
             }
         }
