@@ -66,10 +66,12 @@ namespace CS.Core.GameClasses.Objects
 
         public void SetText(string text)
         {
-            // This overload only replaces the list; the shown text changes at the next cycle, when
-            // the list index wraps back to 0.
+            // This overload replaces the list and fades to the new text straight away.
             _DisplayedText.Clear();
             _DisplayedText.Add(text);
+            _DisplayedTextID = 0;
+            _TimeSinceLastChange = TimeSpan.Zero;
+            _CurrentDisplayState = DisplayStates.FADEOUT;
         }
 
         public void SetText(List<string> text, Colour newColour, bool setToFirst = false, bool updateInstantly = true)
