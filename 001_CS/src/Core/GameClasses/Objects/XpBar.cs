@@ -199,7 +199,7 @@ namespace CS.Core.GameClasses.Objects
 
             // One add can cross several levels. The next requirement scales with the current max
             // stake, so a change of stake changes later thresholds. If the requirement is zero,
-            // the loop runs until the level caps at 80.
+            // the loop runs up to the cap at 80 and stops there.
             while (_CurrentXp >= XpToNextLevel)
             {
                 _NewLevel++;
@@ -210,6 +210,8 @@ namespace CS.Core.GameClasses.Objects
                 {
                     _NewLevel--;
                     PreviousLevel--;
+                    if (XpToNextLevel <= 0)
+                        break;
                 }
                 _CurrentXp -= XpToNextLevel;
                 XpToNextLevel = Game.GameModel.GetPointsForLevel(_NewLevel)*Math.Round(Game.GameModel.GetCurrentMaxStake()*0.1f);
