@@ -119,6 +119,7 @@ namespace CS.Core.GameClasses.Scenes
 				if(_LeaderboardList != null)
 					_LeaderboardList.Dispose();
 				_LeaderboardList = null;
+				_Disposed = true;
 				base.Dispose();
 			}
 		}
@@ -146,6 +147,11 @@ namespace CS.Core.GameClasses.Scenes
 			GameCore.Lock();
 			lock(_LockingObject)
 			{
+				if(_Disposed)
+				{
+					GameCore.UnLock();
+					return;
+				}
 				int count = entries == null ? 0 : entries.Length;
 				_LeaderboardStatus.Visible = false;
 				
@@ -237,6 +243,7 @@ namespace CS.Core.GameClasses.Scenes
 		private readonly TextPrinter _LeaderboardStatus;
 		private Button _GameCenterButton = null;
 		private ContainerList _LeaderboardList = null;
+		private bool _Disposed = false;
 
 		/// <summary>
 		/// Static, so the lock is shared by every LeaderboardScreen instance rather than held per
