@@ -729,7 +729,7 @@ namespace CS.Core.GameClasses.Scenes
             // Returning false from a Farseer collision handler cancels the contact. So the ceiling
             // only blocks a body that is moving upward (negative Y velocity) and is still below
             // the canvas top. Anything else passes through it.
-            return f2.Body.LinearVelocity.Y < 0 && f2.Body.Position.Y > GraphicsManager.GetWindow(0).GetCanvasOffset().Y;
+            return f2.Body.LinearVelocity.Y < 0 && f2.Body.Position.Y > ConvertUnits.ToSimUnits(GraphicsManager.GetWindow(0).GetCanvasOffset().Y);
         }
 
         public bool IsMapMusicActive()
