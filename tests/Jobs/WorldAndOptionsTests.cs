@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Android.App;
@@ -9,6 +11,7 @@ using CS.Core.GameClasses.Objects.Scroll;
 using CS.Core.GameClasses.Scenes;
 using CS.Core.GameClasses.States;
 using Kraken.Core.Assets;
+using Kraken.Core.Events;
 using Kraken.Core.GameLogic;
 using Kraken.Core.GameLogic.Misc;
 using Kraken.Core.GameLogic.States;
@@ -151,6 +154,13 @@ namespace Tests.Jobs
 
                 Assert.Equal(world, Game.MapType);
                 Assert.Equal((int)world, PalGateway.ActivePal.GetSavedSetting("PlayerMap"));
+                GameRun.Locked(() =>
+                {
+                    // The closed world map no longer takes touches.
+                    var events = (IDictionary)typeof(EventsService).GetField("_InternalEventsDb", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                    var pressed = events[Defined.Input.MousePressed.Name.ToLowerInvariant()];
+                    Assert.DoesNotContain((List<EventsService.Event>)pressed.GetType().GetField("Events").GetValue(pressed), e => e.Target is WorldMap);
+                });
                 Assert.Equal(world, Game.MainSceneInstance.MapInstance.Type);
                 Assert.NotEqual(original, Game.GameModel.GetScoreThresholds());
                 Game.MainSceneInstance.StartMapMusic();

@@ -264,6 +264,9 @@ namespace CS.Core.GameClasses.Scenes
 
         public override void Dispose()
         {
+            EventsService.UnHookEvent(Defined.Input.MousePressed, OnMousePressed);
+            EventsService.UnHookEvent(Defined.Input.MouseMoved, OnMouseMoved);
+            EventsService.UnHookEvent(Defined.Input.MouseReleased, OnMouseReleased);
             // Stops each track started in the constructor, so none keeps playing after the scene
             // closes.
             AudioManager.StopAudio("Music");
@@ -595,13 +598,13 @@ namespace CS.Core.GameClasses.Scenes
                     return;
                 }
             }
-            // Un-squash phase. ScaleY is clamped at 1, but ScaleX is not clamped and relies on the
-            // matching rate to come back.
+            // Un-squash phase. ScaleY is clamped so it does not rise above 1, and ScaleX is clamped
+            // so it does not fall below 1.
             if (_ChosenSprite.ScaleY < 1)
             {
                 _ChosenSprite.ScaleY += (float) timeSinceLastUpdate.TotalSeconds*SCALE_Y_FACTOR;
                 _ChosenSprite.ScaleY = Math.Min(_ChosenSprite.ScaleY, 1);
-                _ChosenSprite.ScaleX -= (float) timeSinceLastUpdate.TotalSeconds*SCALE_X_FACTOR;
+                _ChosenSprite.ScaleX = Math.Max(_ChosenSprite.ScaleX - (float) timeSinceLastUpdate.TotalSeconds*SCALE_X_FACTOR, 1);
                 _ChosenSprite.YOffset = _MaxY;
                 _IsBouncing = false;
                 return;
