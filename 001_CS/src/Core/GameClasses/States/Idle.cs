@@ -323,14 +323,14 @@ namespace CS.Core.GameClasses.States
 			Game.MainSceneInstance.StakePlusBtn.Visible = btnAct;
 			if (btnAct)
 			{
-				if (Game.MainSceneInstance.CashBox.GetShownCredit() >= Game.GameModel.GetCurrentStake())
+				if (Game.MainSceneInstance.CashBox.GetShownCredit() >= Game.GameModel.GetCurrentStake() && Game.GameModel.CurrentStakeIndex <= Game.GameModel.CurrentMaxStakeIndex)
 				{
 					Game.MainSceneInstance.StartBtn.State = Button.ButtonState.ON;
 				}
 				else
 				{
                     // Visibility was set above; Start is hidden again when credit cannot cover the
-                    // stake.
+                    // stake or the stake is above the experience limit.
                     Game.MainSceneInstance.StartBtn.Visible = false;
 				}
 				// Runs after the + and - buttons were made visible so it can hide whichever one
