@@ -477,7 +477,13 @@ namespace Kraken.Android.Audio
 				// Mute is stored as a volume multiplier: 0 when muted, 1 otherwise.
 				Mute = mute ? 0 : 1;
 			}
-			
+			lock (_AudioChannels)
+			{
+				foreach (var e in _AudioChannels)
+				{
+					(e.Value as IAudioPlayerInternal)?.SetRequireUpdate();
+				}
+			}
 		}
 
     }
