@@ -114,6 +114,8 @@ namespace Kraken.Android.Audio
             //Register with the audio sources
             if((AudioService.Instance as IAudioManagerInternal).RegisterAudioPlayer(this))
             {
+                _TimeoutCallback?.CancelTimer();
+                _TimeoutCallback = null;
                 // Looping sounds get no timeout callback, because they never reach a natural end.
                 if (!Looping)
                 {
@@ -169,6 +171,8 @@ namespace Kraken.Android.Audio
 
             Playing = false;
             _Fading = false;
+            _TimeoutCallback?.CancelTimer();
+            _TimeoutCallback = null;
 
             //Get information about the source that is about to be stopped
             lock (AudioService.LockingObject) //Not sure what threads this will be called on, so use locking object, probably not necessary though
