@@ -68,7 +68,10 @@ namespace Kraken.Android.Graphics
                 _FpsHistory[i] = '0';
             }
 
-            _InternalWindow.Closing += WindowClosingCatch;
+            if (_InternalWindow != null)
+            {
+                _InternalWindow.Closing += WindowClosingCatch;
+            }
         }
 
 		internal AndroidGameView GetInternalWindow()
