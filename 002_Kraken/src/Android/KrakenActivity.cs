@@ -222,7 +222,7 @@ namespace Kraken.Android
 
 			// Ask the game to exit, then poll every 10 ms for its instance to clear; after 250 ms
 			// the game is disposed instead of waiting longer.
-			_TheGame.Exit();
+			_TheGame?.Exit();
 
 			var s = Stopwatch.StartNew();
 			while (GameCore.GetInstance() != null)
@@ -230,7 +230,7 @@ namespace Kraken.Android
 				Thread.Sleep(10);
 				if (s.ElapsedMilliseconds > 250)
 				{
-					_TheGame.Dispose();
+					_TheGame?.Dispose();
 					break;
 				}
 			}
