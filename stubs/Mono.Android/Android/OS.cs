@@ -11,6 +11,8 @@ namespace Android.OS
 
 		public void PutString(string key, string value) { _Values[key] = value; }
 
+		public void PutDouble(string key, double value) { _Values[key] = value; }
+
 		public string GetString(string key) { return _Values.TryGetValue(key, out var v) ? v as string : null; }
 
 		public void PutStringArrayList(string key, IList<string> value) { _Values[key] = value == null ? null : new List<string>(value); }

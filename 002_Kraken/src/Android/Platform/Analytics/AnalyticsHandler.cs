@@ -85,7 +85,7 @@ namespace Kraken.Android.Platform.Analytics
             bundle.PutString(FirebaseAnalytics.Param.ItemName, name);
             bundle.PutString(FirebaseAnalytics.Param.Currency, currencyCode);
             // Micros to whole units, for example 1990000 becomes 1.99.
-            bundle.PutString(FirebaseAnalytics.Param.Value, $"{(microsPrice / 1000000.0)}");
+            bundle.PutDouble(FirebaseAnalytics.Param.Value, microsPrice / 1000000.0);
             
             _FirebaseInstance.LogEvent("ecommerce_purchase", bundle);
         }
