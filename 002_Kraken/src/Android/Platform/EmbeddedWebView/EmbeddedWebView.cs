@@ -13,6 +13,7 @@ namespace Kraken.Android.Platform.EmbeddedWebView
     public class EmbeddedWebView : Kraken.Core.Platform.Objects.EmbeddedWebView
     {
         private WebView _View;
+        private Vector2 _Scale;
         
         /// <inheritdoc />
         public override Vector2 Position
@@ -23,8 +24,16 @@ namespace Kraken.Android.Platform.EmbeddedWebView
                 _Position.X = value.X;
                 _Position.Y = value.Y;
 
-                _View.TranslationX = _Position.X;
-                _View.TranslationY = _Position.Y;
+                KrakenActivity.GetSingleton().RunOnUiThread(() =>
+                {
+                    lock (this)
+                    {
+                        if (_View == null)
+                            return;
+                        _View.TranslationX = _Position.X * _Scale.X;
+                        _View.TranslationY = _Position.Y * _Scale.Y;
+                    }
+                });
             }
         }
 
@@ -50,11 +59,12 @@ namespace Kraken.Android.Platform.EmbeddedWebView
             // view and a 540-wide target, X scale is 2.
             var scale = new Vector2((float) (KrakenActivity.GameView.Width * KrakenActivity.GameView.ScaleX / GraphicsManager.GetWindow(0).GetTargetSize().Width),
                 (float) (KrakenActivity.GameView.Height * KrakenActivity.GameView.ScaleY / GraphicsManager.GetWindow(0).GetTargetSize().Height));
+            _Scale = scale;
             
             var act = KrakenActivity.GetSingleton();
             
             // The view is created later on the UI thread, so _View stays null for a while and
-            // Show, Hide and LoadUrl do nothing until then.
+            // Show and Hide do nothing until then.
             act.RunOnUiThread(() =>
             {
                 lock (this)
@@ -64,11 +74,10 @@ namespace Kraken.Android.Platform.EmbeddedWebView
                     act.FindViewById<global::Android.Views.ViewGroup>(act.GetMainContentViewId())
                         .AddView(_View);
 
-                    _View.TranslationX = position.X;
-                    _View.TranslationY = position.Y;
+                    _View.TranslationX = _Position.X * scale.X;
+                    _View.TranslationY = _Position.Y * scale.Y;
 
-                    // Size is scaled into screen pixels, but the translation above is applied
-                    // unscaled.
+                    // Size is scaled into screen pixels, like the translation above.
                     _View.LayoutParameters.Width = (int) (position.Width * scale.X);
                     _View.LayoutParameters.Height = (int) (position.Height * scale.Y);
                     // Assigning the parameters back is what makes the new size take effect.
@@ -147,9 +156,14 @@ namespace Kraken.Android.Platform.EmbeddedWebView
         /// <inheritdoc />
         public override void LoadUrl(Uri newUrl)
         {
-            // Called from the caller's thread, not marshalled to the UI thread like the other view
-            // changes.
-            _View?.LoadUrl(newUrl.OriginalString);
+            // Marshalled to the UI thread like the other view changes.
+            KrakenActivity.GetSingleton().RunOnUiThread(() =>
+            {
+                lock (this)
+                {
+                    _View?.LoadUrl(newUrl.OriginalString);
+                }
+            });
         }
     }
 }
