@@ -28,9 +28,9 @@ namespace Kraken.Android.Platform.Notifications
             intent.PutExtra("iconid", KrakenActivity.GetSingleton().GetNotificationIcon());
             intent.PutExtra("activitylauncher", KrakenActivity.GetSingleton().GetActivityStartAction());
 
-            // Request code 0 with UpdateCurrent is used for every id, so all notifications share
-            // one pending intent. A new one replaces the extras and the alarm of the one before.
-            PendingIntent pendingIntent = PendingIntent.GetBroadcast(KrakenActivity.GetSingleton(), 0, intent, PendingIntentFlags.UpdateCurrent);
+            // The request code is derived from the id, so each id has its own pending intent and a
+            // new one replaces only the extras and the alarm of the same id.
+            PendingIntent pendingIntent = PendingIntent.GetBroadcast(KrakenActivity.GetSingleton(), RequestCode(id), intent, PendingIntentFlags.UpdateCurrent);
             AlarmManager alarmManager = (AlarmManager)KrakenActivity.GetSingleton().GetSystemService(Context.AlarmService);
             // The time is relative to elapsed realtime since boot, so wall-clock changes do not
             // move it; the alarm does not wake the device.
@@ -56,9 +56,9 @@ namespace Kraken.Android.Platform.Notifications
             // This clears every notification the app is showing, not just the one with this id.
             notificationManager.CancelAll();
 
-            // Matching the same request-code-0 broadcast cancels whichever alarm is pending,
-            // whatever id was asked for.
-            PendingIntent pendingIntent = PendingIntent.GetBroadcast(KrakenActivity.GetSingleton(), 0, intent, PendingIntentFlags.UpdateCurrent);
+            // Matching the broadcast with the request code of this id cancels the alarm pending
+            // for that id.
+            PendingIntent pendingIntent = PendingIntent.GetBroadcast(KrakenActivity.GetSingleton(), RequestCode(id), intent, PendingIntentFlags.UpdateCurrent);
             pendingIntent.Cancel();
 
             AlarmManager alarmManager = (AlarmManager)KrakenActivity.GetSingleton().GetSystemService(Context.AlarmService);
@@ -72,6 +72,20 @@ namespace Kraken.Android.Platform.Notifications
             {
                 _ActiveNotifications.Remove(toRemove);
             }
+        }
+
+        // Stable across process restarts, unlike string.GetHashCode.
+        private static int RequestCode(string id)
+        {
+            int hash = 17;
+            unchecked
+            {
+                foreach (char c in id)
+                {
+                    hash = hash * 31 + c;
+                }
+            }
+            return hash;
         }
     }
 }
