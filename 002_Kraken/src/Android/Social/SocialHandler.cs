@@ -302,9 +302,11 @@ namespace Kraken.Android.Social
 				_LeaderboardEntries.Remove(entry);
 			}
 
-			// Runs after achievements and leaderboards have been synced, and is not cleared, so a
-			// later sign-in runs it again.
-			OnSignIn?.Invoke();
+			// Runs after achievements and leaderboards have been synced, and is cleared first, so it
+			// runs only once.
+			Action onSignIn = OnSignIn;
+			OnSignIn = null;
+			onSignIn?.Invoke();
 		}
 
 		private async Task< IAchievementsLoadAchievementsResult > LoadAchievements()
