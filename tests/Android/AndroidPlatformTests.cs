@@ -153,6 +153,7 @@ namespace Tests.AndroidPlatform
             using (var reader = new StreamReader(Io.Open("Content/XML/Z_Orders.xml"))) Assert.Equal("<Layers />", reader.ReadToEnd());
             Assert.Equal(Encoding.UTF8.GetBytes("<Layers />"), Io.ReadAllBytes("Content/XML/Z_Orders.xml"));
             Assert.Equal("Volume=0.5\n", Io.ReadAllText("Engine.ini"));
+            Assert.True(Io.Exists("Engine.ini"));
             Assert.Throws<ArgumentException>(() => Io.Open("Content/XML/Missing.xml"));
         }
     }

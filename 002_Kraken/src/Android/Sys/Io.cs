@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.IO.IsolatedStorage;
 using System.Linq;
+using Kraken.Core.ErrorManagement;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Sys;
 
@@ -22,9 +23,10 @@ namespace Kraken.Android.Sys
 			// Splits the path into folder and leaf so the asset folder listing can be searched for
 			// the leaf, e.g. "data/level1.bin" lists "data" and looks for "level1.bin".
 			String FileName = Path.GetFileName( filename );
-			// Replace removes every occurrence of "/"+leaf, so a folder segment equal to the leaf
-			// name is stripped too; a bare name with no slash lists the asset root.
-			String AssetsOnlyFilename = filename.Replace( "/" + FileName, "" );
+			// Everything before the last "/" is the folder; a bare name with no slash lists the
+			// asset root.
+			Int32 slashIndex = filename.LastIndexOf( '/' );
+			String AssetsOnlyFilename = slashIndex >= 0 ? filename.Substring( 0 , slashIndex ) : "";
 			return KrakenActivity.GetAssetManager().List( AssetsOnlyFilename ).Contains( FileName );
 		}
 
@@ -116,8 +118,11 @@ namespace Kraken.Android.Sys
 						stream.Position = filePosition;
 						stream.Write( data , 0 , data.Length );
 					}
-					catch
+					catch( Exception e )
 					{
+						// A failed write (for example storage full) is logged; the callers save
+						// from the game and UI threads and expect no exception.
+						Logger.Log( Logger.LogType.ERROR , e );
 					}
 					finally
 					{
@@ -144,13 +149,13 @@ namespace Kraken.Android.Sys
 					_IsolatedStorage.CreateDirectory( folder );
 				}
 
-				// Lists only the store root, not the GUID folder that the save methods write into.
-				String[] fileNames = _IsolatedStorage.GetFileNames();
+				// Lists the GUID folder that the save methods write into.
+				String[] fileNames = _IsolatedStorage.GetFileNames( Path.Combine( folder , "*" ) );
 				foreach( String fileName in fileNames )
 				{
 					if( fileName.StartsWith( fileStart ) )
 					{
-						_IsolatedStorage.DeleteFile( fileName );
+						_IsolatedStorage.DeleteFile( Path.Combine( folder , fileName ) );
 					}
 				}
 			}
