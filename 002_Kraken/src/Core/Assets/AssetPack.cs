@@ -191,6 +191,15 @@ namespace Kraken.Core.Assets
                     case "Anchor":
                         new Anchor(pa);
                         break;
+                    case "Scene":
+                        LayoutIo.RegisterLoadedPackage(
+                            (string)(from b in pa.Values
+                             where b.Item1.Equals("N")
+                             select b).FirstOrDefault().Item2, pa);
+                        break;
+                    case "Language":
+                        LanguageManager.LoadLanguage(pa);
+                        break;
                 }
             }
             for (int l = 0; l < rnl; l++)
@@ -232,10 +241,16 @@ namespace Kraken.Core.Assets
             }
             Task.Run(() =>
                 {
-                    InternalLoadAssetPack(filename, referenceName);
-                    lock (_StaticLock)
+                    try
                     {
-                        _PreloadingPacks.Remove(referenceName);
+                        InternalLoadAssetPack(filename, referenceName);
+                    }
+                    finally
+                    {
+                        lock (_StaticLock)
+                        {
+                            _PreloadingPacks.Remove(referenceName);
+                        }
                     }
                 });
         }
