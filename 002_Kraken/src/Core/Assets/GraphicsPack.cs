@@ -16,7 +16,9 @@ namespace Kraken.Core.Assets
         public static void LoadPackIntoTextureManager(string name, bool failSilently)
         {
             if (name == null) throw new ArgumentNullException("name");
-            LoadPackIntoTextureManager(ContentManager.GetAllData(name + ".PackDat"), name, false);
+            byte[] data = ContentManager.GetAllData(name + ".PackDat");
+            if (data == null && failSilently) return;
+            LoadPackIntoTextureManager(data, name, false);
         }
 
         public static List<Texture> LoadPackIntoTextureManager(byte[] data, string name, bool dxtCompressed = false)
