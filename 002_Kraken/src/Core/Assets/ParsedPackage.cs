@@ -49,12 +49,12 @@ namespace Kraken.Core.Assets
         }
 
         /// <summary>
-        /// Returns the whole name/value tuple, not just the value, or null when no entry has that
+        /// Returns the value of the entry with that name, or null when no entry has that
         /// name.
         /// </summary>
         public object GetValue(string name)
         {
-            return Values.FirstOrDefault( a => a.Item1.Equals( name ) );
+            return Values.FirstOrDefault( a => a.Item1.Equals( name ) )?.Item2;
         }
 
         public Packet ToPacket()
