@@ -321,9 +321,9 @@ namespace Kraken.Core.Audio
                 {
                     if (_ActiveSounds[i] == null || p != _ActiveSounds[i].SoundObj)
                         continue;
-                    // Direction is judged against the current target, not the active volume; an
+                    // Direction is judged against the active volume; an
                     // equal target counts as fading in.
-                    _ActiveSounds[i].CurrentFadeState = target < _ActiveSounds[i].TargetVolume
+                    _ActiveSounds[i].CurrentFadeState = target < _ActiveSounds[i].ActiveVolume
                         ? AudioManager.FadeState.FADING_OUT
                         : AudioManager.FadeState.FADING_IN;
 
@@ -365,16 +365,22 @@ namespace Kraken.Core.Audio
             lock (_LoadingSounds) _LoadingSounds.Add(fileLocation);
             Task.Run(() =>
             {
-                SoundObject obj = (SoundObject) Activator.CreateInstance(GetSoundObjectType(), new object[] {fileLocation});
-                lock (_LockingObject)
+                try
                 {
-                    // Dictionary.Add throws on a duplicate name; that exception happens inside the
-                    // task, so the location would then stay in the loading list.
-                    _AudioDb.Add(name, obj);
+                    SoundObject obj = (SoundObject) Activator.CreateInstance(GetSoundObjectType(), new object[] {fileLocation});
+                    lock (_LockingObject)
+                    {
+                        // Dictionary.Add throws on a duplicate name; the location is still
+                        // removed from the loading list below.
+                        _AudioDb.Add(name, obj);
+                    }
                 }
-                lock (_LoadingSounds)
+                finally
                 {
-                    _LoadingSounds.Remove(fileLocation);
+                    lock (_LoadingSounds)
+                    {
+                        _LoadingSounds.Remove(fileLocation);
+                    }
                 }
             });
         }
