@@ -36,7 +36,7 @@ namespace Kraken.Core.Debugging
         private readonly TextPrinter _TitlePrinter;
         private readonly Container _MenuContainer;
         private readonly List<GameObject> _GameObjects = new List<GameObject>();
-        private bool _Visible;
+        private bool _Visible = true;
         #endregion
 
         #region Constructor
@@ -101,7 +101,7 @@ namespace Kraken.Core.Debugging
             HeightCheck(_TitlePrinter.Height);
 
             // Every part is built visible, so this hides them all; the setter only acts on a
-            // change, which is why the backing field starts false.
+            // change, which is why the backing field starts true.
             Visible = false;
         }
         #endregion
