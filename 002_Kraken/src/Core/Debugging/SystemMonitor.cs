@@ -190,9 +190,8 @@ namespace Kraken.Core.Debugging
                 return;
             lock (_LockingObject)
             {
-                // Milliseconds are divided by 10000, not 1000, so this stored value is not in
-                // milliseconds; a 20 ms render gives 0.002.
-                _ScreenFrameTimeMs[screenID] = (_RenderTimers[screenID].ElapsedMilliseconds - _RenderFrameStart) / 10000.0;
+                // The stored value is in milliseconds; a 20 ms render gives 20.
+                _ScreenFrameTimeMs[screenID] = _RenderTimers[screenID].ElapsedMilliseconds - _RenderFrameStart;
                 // Exponential moving average weighted 80/20; one 10-unit sample moves an average
                 // of 0 to 2.
                 _ScreenAverageFrameTimeMs[screenID] = _ScreenAverageFrameTimeMs[screenID] * .8f + _ScreenFrameTimeMs[screenID] * .2f;
