@@ -666,6 +666,8 @@ namespace Kraken.Core.GameLogic
                     // Dispose below.
                     if (_IsDisposed)
                     {
+                        UnLock();
+                        Logger.Deinit();
                         return;
                     }
                     if (!_IsRunning)
@@ -694,6 +696,10 @@ namespace Kraken.Core.GameLogic
             }
             catch (Exception ex)
             {
+                while (_ClassLock.IsWriteLockHeld)
+                {
+                    UnLock();
+                }
                 // In debug mode the exception is logged and rethrown, so the Dispose and
                 // Logger.Deinit below are skipped.
                 if (Debug)
