@@ -238,20 +238,18 @@ namespace Kraken.Core.GameLogic
 				switch (element.Name.ToString().ToLowerInvariant())
 				{
 					case "position":
-						// The threshold test parses with the current culture while the stored
-						// value uses the invariant culture, so a value like "1.5" under a
-						// comma-decimal culture can throw or be read differently here. Values
-						// within 0.001 of zero are left out and default to 0.
-						if (Math.Abs(float.Parse(element.Attribute("X").Value)) > 0.001f)
+						// The threshold test and the stored value both parse with the invariant
+						// culture. Values within 0.001 of zero are left out and default to 0.
+						if (Math.Abs(float.Parse(element.Attribute("X").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)) > 0.001f)
 							newProps.Add(new Tuple<string, object>("X",  float.Parse(element.Attribute("X").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)));
-						if (Math.Abs(float.Parse(element.Attribute("Y").Value)) > 0.001f)
+						if (Math.Abs(float.Parse(element.Attribute("Y").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)) > 0.001f)
 							newProps.Add(new Tuple<string, object>("Y", float.Parse(element.Attribute("Y").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)));
 						
 						break;
 					case "offset":
-						if (Math.Abs(float.Parse(element.Attribute("X").Value)) > 0.001f)
+						if (Math.Abs(float.Parse(element.Attribute("X").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)) > 0.001f)
 							newProps.Add(new Tuple<string, object>("XOf", float.Parse(element.Attribute("X").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)));
-						if (Math.Abs(float.Parse(element.Attribute("Y").Value)) > 0.001f)
+						if (Math.Abs(float.Parse(element.Attribute("Y").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)) > 0.001f)
 							newProps.Add(new Tuple<string, object>("YOf", float.Parse(element.Attribute("Y").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat)));
 						break;
 					case "parentanchor":

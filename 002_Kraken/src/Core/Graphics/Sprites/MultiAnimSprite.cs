@@ -109,7 +109,7 @@ namespace Kraken.Core.Graphics.Sprites
 						keys.Add(ParsedObject.GetAttribute("AnimKey", childNode, PARSEDPACKAGENAME));
 						names.Add(ParsedObject.GetAttribute("PackName", childNode, PARSEDPACKAGENAME));
 						frameCounts.Add(int.Parse(ParsedObject.GetAttribute("NumFrames", childNode, PARSEDPACKAGENAME)));
-						fpses.Add(double.Parse(ParsedObject.GetAttribute("Fps", childNode, PARSEDPACKAGENAME)));
+						fpses.Add(double.Parse(ParsedObject.GetAttribute("Fps", childNode, PARSEDPACKAGENAME), System.Globalization.CultureInfo.InvariantCulture.NumberFormat));
 						// Format defaults to "{0}" and FormatStartFrame to 0, the same defaults as
 						// the code constructors.
 						formats.Add(childNode.Attribute("Format") != null ? childNode.Attribute("Format").Value : "{0}");
