@@ -63,9 +63,9 @@ namespace Kraken.Core.GameLogic
                     }
                 }
 
-                // Descendants() searches the whole subtree, so an AdditionalData element nested at
-                // any depth is read, and more than one of them can add keys.
-                foreach (var element in node.Descendants())
+                // Elements() searches only the direct children, so only this node's own
+                // AdditionalData element is read.
+                foreach (var element in node.Elements())
                 {
                     nodeName = element.Name.ToString().ToLowerInvariant();
 
@@ -250,12 +250,10 @@ namespace Kraken.Core.GameLogic
                 return;
 
             //Get all the additional data and store it
-            foreach (var element in node.Descendants())
+            foreach (var element in node.Elements())
             {
-                // Each child's value is the text of its first descendant, or null when it has
-                // none. Add throws on a duplicate name, and with Descendants() deeper nodes also
-                // become keys of their own.
-                _AdditionalData.Add(element.Name.ToString(), element.Descendants().FirstOrDefault() != null ? element.Descendants().FirstOrDefault().Value : null);
+                // Each direct child's value is its text content. Add throws on a duplicate name.
+                _AdditionalData.Add(element.Name.ToString(), element.Value);
             }
         }
 
