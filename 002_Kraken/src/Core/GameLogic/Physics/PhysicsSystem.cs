@@ -104,11 +104,10 @@ namespace Kraken.Core.GameLogic.Physics
         /// <returns>A fixture object from Farseer for more specialised tweaking.</returns>
         public Fixture CreateRectangle(Rect size)
         {
-            // Farseer creates the rectangle centred on the body origin. Setting Position to
-            // TopLeft therefore puts the shape's centre at the rect's top-left corner, half a size
-            // away from the rect.
+            // Farseer creates the rectangle centred on the body origin, so the body is placed
+            // at the centre of the rect.
             var body = BodyFactory.CreateRectangle(_World, size.Width, size.Height, 10, null);
-            body.Position = size.TopLeft();
+            body.Position = new Vector2(size.TopLeft().X + size.Width * 0.5f, size.TopLeft().Y + size.Height * 0.5f);
             // Each factory body carries a single fixture, so index 0 is the shape just created.
             return (body.FixtureList[0]);
         }
@@ -174,11 +173,9 @@ namespace Kraken.Core.GameLogic.Physics
             verts.Add(new Vector2(-1 * halfSize.X, -1 * halfSize.Y));
             verts.Add(new Vector2(1 * halfSize.X, 1 * halfSize.Y));
             verts.Add(new Vector2(-1 * halfSize.X, 1 * halfSize.Y));
-            // CreatePolygon already attaches one fixture from verts, and AttachPolygon adds a
-            // second identical one, so the body holds two fixtures and double the mass. The second
-            // one is returned.
+            // CreatePolygon attaches one fixture from verts, and that fixture is returned.
             var body = BodyFactory.CreatePolygon(_World, verts, 1);
-            var f = FixtureFactory.AttachPolygon(verts, 1, body, null);
+            var f = body.FixtureList[0];
             body.Position = position;
             return f;
         }
