@@ -170,9 +170,9 @@ namespace Kraken.Core.GameLogic.Reels
 						_SpinSpeedDecceleration = double.Parse ( element.Value, CultureInfo.InvariantCulture.NumberFormat );
 						break;
 					case "SymbolHeight":
-						// SymbolHeight is parsed with the current culture, unlike the other
-						// decimal settings, which use the invariant culture.
-						_SymbolHeight = double.Parse ( element.Value );
+						// SymbolHeight is parsed with the invariant culture, like the other
+						// decimal settings.
+						_SymbolHeight = double.Parse ( element.Value, CultureInfo.InvariantCulture.NumberFormat );
 						break;
 					case "ReelsetPositionID":
 						_ReelsetPositionID = int.Parse ( element.Value );
@@ -222,7 +222,7 @@ namespace Kraken.Core.GameLogic.Reels
 			// These values must be derived after the loop, because XML may set TotalSymbols,
 			// WindowHeight and SymbolHeight in any order.
 			_TopSymbolsOffset = (int)((_TotalSymbols - _WindowHeight) * 0.5f);
-			_ComputedSymbolYOffset = -(_TopSymbolsOffset * _SymbolHeight) + _TopSymbolPadding;
+			_ComputedSymbolYOffset = -(_TopSymbolsOffset * _SymbolHeight);
 
 			_PostSpinStartEvent = default(ReelEvent);
 			_PreSpinEndEvent = default(ReelEvent);
@@ -361,6 +361,12 @@ namespace Kraken.Core.GameLogic.Reels
 
 						_ReelOffset = 0.0f; // Jump directly to the position
 
+						PostSpinEnd ();
+						for ( int i = _TopSymbolsOffset; i < _WindowHeight + _TopSymbolsOffset; i++ )
+						{
+							_Symbols[i].FireLandedOnReel ( this );
+						}
+
 						_CurrentSpinState = SpinState.STOPPED;
 					}
 					else
@@ -428,14 +434,15 @@ namespace Kraken.Core.GameLogic.Reels
 						// Only the passes that fall inside the visible window take target symbols.
 						// The passes before and after them take ordinary band symbols, so the
 						// window lines up once _TotalSymbols passes have run.
-						if ( _TargetWindowOffset >= _TopSymbolsOffset &&
-							_TargetWindowOffset - _TopSymbolsOffset < _WindowHeight )
+						int bottomSymbolsOffset = _TotalSymbols - _WindowHeight - _TopSymbolsOffset;
+						if ( _TargetWindowOffset >= bottomSymbolsOffset &&
+							_TargetWindowOffset - bottomSymbolsOffset < _WindowHeight )
 						{
 							// Target symbols are fed in from the bottom of the window upward
 							// because new symbols enter at index 0 and push the rest down. The
 							// first pass writes the last target entry, the next pass the one above
 							// it, and so on.
-							char nextSymbol = _TargetWindow[_WindowHeight - 1 - ( _TargetWindowOffset - _TopSymbolsOffset )];
+							char nextSymbol = _TargetWindow[_WindowHeight - 1 - ( _TargetWindowOffset - bottomSymbolsOffset )];
 							if ( !_SymbolDefinitions.ContainsKey ( nextSymbol ) )
 							{
 								throw new KeyNotFoundException ( "The symbol " + nextSymbol + " has not been defined in the reelband." );

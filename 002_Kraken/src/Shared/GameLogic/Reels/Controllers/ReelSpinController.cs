@@ -260,10 +260,11 @@ namespace Kraken.Shared.GameLogic.Reels.Controllers
                 if (reelIndex.GetCurrentSpinState() == Kraken.Core.GameLogic.Reels.Reel.SpinState.SPINEND)
                 {
                     var reelSymbolIndex = spinReelDatumRow.TargetWindowOffset;
-                    if (reelSymbolIndex >= reelIndex.TopSymbolsOffset &&
-                        reelSymbolIndex - reelIndex.TopSymbolsOffset < reelIndex.WindowHeight)
+                    var bottomSymbolsOffset = reelIndex.TotalSymbols - reelIndex.WindowHeight - reelIndex.TopSymbolsOffset;
+                    if (reelSymbolIndex >= bottomSymbolsOffset &&
+                        reelSymbolIndex - bottomSymbolsOffset < reelIndex.WindowHeight)
                     {
-                        allReelSymbols[0] = GetOffsetSymbolDefinition(reelIndex, reelSymbolIndex).Copy(reelIndex);
+                        allReelSymbols[0] = GetOffsetSymbolDefinition(reelIndex, reelSymbolIndex - bottomSymbolsOffset + reelIndex.TopSymbolsOffset).Copy(reelIndex);
                     }
                     else
                     {
