@@ -215,7 +215,7 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
                     l.Visible = true;
                 }
 
-                if (numSymbols == 0)
+                if (numSymbols <= 0)
                 {
                     foreach (var line in _SymbolWinlines)
                     {
@@ -225,7 +225,7 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
                 else
                 {
                     // With numSymbols 0 or less, the branch above shows every segment.
-                    for (var i = _SymbolWinlines.Count - 1; i > numSymbols - 1; i--)
+                    for (var i = 0; i < numSymbols && i < _SymbolWinlines.Count; i++)
                     {
                         _SymbolWinlines[i].Visible = true;
                     }
