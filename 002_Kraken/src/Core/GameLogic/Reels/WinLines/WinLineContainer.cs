@@ -132,12 +132,11 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
 
 		public virtual void StartHighlightWinLine(Pip p)
 		{
-			// The dictionary indexer below throws for a line that has no pip, so this only guards
-			// against the case where none were mapped at all.
+			// Lines without a pip are skipped below; this returns early when none were mapped at all.
 			if (_WinlinePipAssociations.Count == 0) return;
 			lock (this)
 			{
-				foreach (var pair in _Winlines.Where(line => _WinlinePipAssociations[line] == p))
+				foreach (var pair in _Winlines.Where(line => _WinlinePipAssociations.ContainsKey(line) && _WinlinePipAssociations[line] == p))
 				{
 					StartHighlightWinLine(pair.ID, true);
 				}
@@ -149,7 +148,7 @@ namespace Kraken.Core.GameLogic.Reels.WinLines
 			if (_WinlinePipAssociations.Count == 0) return;
 			lock (this)
 			{
-				foreach (var pair in _Winlines.Where(line => _WinlinePipAssociations[line] == p))
+				foreach (var pair in _Winlines.Where(line => _WinlinePipAssociations.ContainsKey(line) && _WinlinePipAssociations[line] == p))
 				{
 					StopHighlightWinLine(pair.ID, true);
 				}
