@@ -44,7 +44,7 @@ namespace Kraken.Core.GameLogic.States
                 // InternalStartState ignores null and skips the single-state checks. This check is
                 // done after the swap, so with no next state the list ends up empty before the
                 // exception is thrown.
-                if (_LockedToSingleState && state.GetNextGameState() == null)
+                if (_LockedToSingleState && nextState == null)
                     throw new ErrorManagement.Exceptions.LoggedException("When the GSS is locked to single state mode, having no states active is not supported");
             }
         }
