@@ -261,6 +261,7 @@ namespace Kraken.Core.GameLogic.Wheel
         {
             // Snaps exactly onto the target so that any remaining error or overshoot is removed.
             _CurrentRotation = _TargetRotation;
+            _CurrentVelocity = 0;
             _TargetSegment.StartAnimating();
             _CurrentState = RingState.PRECOMPLETE;
         }
