@@ -104,9 +104,9 @@ namespace Kraken.Core.GameLogic.Wheel
 
         public override float XOffset
         {
-            // These getters include _CenterOffset while Offset's getter does not. Reading XOffset
-            // and writing it straight back therefore shifts the sprite by the centre offset again.
-            get { return base.XOffset + _CenterOffset.X; }
+            // Like Offset's getter, these getters exclude _CenterOffset, so reading XOffset and
+            // writing it straight back leaves the sprite where it is.
+            get { return base.XOffset; }
             set
             {
                 base.XOffset = value;
@@ -119,7 +119,7 @@ namespace Kraken.Core.GameLogic.Wheel
 
         public override float YOffset
         {
-            get { return base.YOffset + _CenterOffset.Y; }
+            get { return base.YOffset; }
             set
             {
                 base.YOffset = value;
