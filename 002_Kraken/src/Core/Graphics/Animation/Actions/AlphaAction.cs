@@ -93,6 +93,8 @@ namespace Kraken.Core.Graphics.Animation.Actions
                             throw new BadLayoutXML("AnimType should not have extra attributes");
                         _AnimType = GetAnimTypeFromString(element.Value);
                         break;
+                    case "type":
+                        break;
                     default:
                         throw new BadLayoutXML("Unknown node found - " + element.Name.ToString().ToLowerInvariant());
                 }
