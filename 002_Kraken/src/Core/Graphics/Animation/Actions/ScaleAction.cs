@@ -195,7 +195,7 @@ namespace Kraken.Core.Graphics.Animation.Actions
         {
             var element = new XElement("ScaleAction");
 
-            element.Add(new XElement("ReferenceName", Name));
+            element.Add(new XAttribute("ReferenceName", Name));
             element.Add(new XElement("StartScale", new XAttribute("X", StartScale.X), new XAttribute("Y", StartScale.Y)));
             element.Add(new XElement("FinalScale", new XAttribute("X", FinalScale.X), new XAttribute("Y", FinalScale.Y)));
             element.Add(new XElement("Duration", Duration));
