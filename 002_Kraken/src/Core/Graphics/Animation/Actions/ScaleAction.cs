@@ -199,9 +199,8 @@ namespace Kraken.Core.Graphics.Animation.Actions
             element.Add(new XElement("StartScale", new XAttribute("X", StartScale.X), new XAttribute("Y", StartScale.Y)));
             element.Add(new XElement("FinalScale", new XAttribute("X", FinalScale.X), new XAttribute("Y", FinalScale.Y)));
             element.Add(new XElement("Duration", Duration));
-            // The enum name is written here (for example REVERSE_LOOP), not the text from
-            // ConvertEndBehaviourToString, so not every value reads back through
-            // GetEndTypeFromString.
+            // The enum name is written here (for example REVERSE_LOOP); GetEndTypeFromString
+            // accepts it.
             element.Add(new XElement("EndBehaviour", EndBehave));
             element.Add(new XElement("XAnimType", ConvertAnimTypeToString(_XAnimType)));
             element.Add(new XElement("YAnimType", ConvertAnimTypeToString(_YAnimType)));

@@ -137,7 +137,10 @@ namespace Kraken.Core.Graphics.Animation.Actions
                     return EndBehaviour.STOP;
                 case "reverse":
                     return EndBehaviour.REVERSE;
-                // The text "reversestop" reads as REVERSE_LOOP, and "reverseloop" is not accepted.
+                // "reverseloop", the enum name "reverse_loop" that most ToXML methods write, and
+                // "reversestop" all read as REVERSE_LOOP.
+                case "reverseloop":
+                case "reverse_loop":
                 case "reversestop":
                     return EndBehaviour.REVERSE_LOOP;
                 default:
