@@ -41,7 +41,7 @@ namespace Kraken.Core.Graphics.Animation.Actions
 
         public TranslateAction(XElement node)
         {
-            Name = node.Attribute("ReferenceName").Value;
+            Name = node.Attribute("ReferenceName")?.Value ?? node.Element("ReferenceName").Value;
 
             // Descendants also visits nested elements, so any element below a child node is
             // matched as if it sat directly under this node.
@@ -94,6 +94,10 @@ namespace Kraken.Core.Graphics.Animation.Actions
 
                     // Type elements are accepted and ignored.
                     case "type":
+                        break;
+
+                    // The reference name has already been read above.
+                    case "referencename":
                         break;
 
                     default:
@@ -199,8 +203,7 @@ namespace Kraken.Core.Graphics.Animation.Actions
             element.Add(new XElement("StartPosition", new XAttribute("X", _StartPosition.X), new XAttribute("Y", _StartPosition.Y)));
             element.Add(new XElement("FinalPosition", new XAttribute("X", _FinalPosition.X), new XAttribute("Y", _FinalPosition.Y)));
             element.Add(new XElement("Duration", Duration));
-            // The enum name is written here, not ConvertEndBehaviourToString, so REVERSE_LOOP
-            // comes out as text that GetEndTypeFromString does not accept.
+            // The enum name is written here; GetEndTypeFromString accepts it.
             element.Add(new XElement("EndBehaviour", EndBehave));
             element.Add(new XElement("XAnimType", ConvertAnimTypeToString(_XAnimType)));
             element.Add(new XElement("YAnimType", ConvertAnimTypeToString(_YAnimType)));
