@@ -196,9 +196,9 @@ namespace Kraken.Core.Graphics.Animation.Actions
 
         public override TAction Copy()
         {
-            // The copy gets the same settings, but the null object list passed here reaches
-            // AddRange in the constructor. OnComplete is also not carried over to the copy.
-            return new TranslateOffsetAction(null, _StartOffset, _FinalOffset, Duration, _XAnimType, _YAnimType, null, EndBehave, Name);
+            // The copy gets the same settings, but starts with an empty object list.
+            // OnComplete is also not carried over to the copy.
+            return new TranslateOffsetAction(new List<ILayoutUpdateable>(), _StartOffset, _FinalOffset, Duration, _XAnimType, _YAnimType, null, EndBehave, Name);
         }
 
         /// <summary>
