@@ -124,9 +124,9 @@ namespace Kraken.Core.Graphics.Animation.Actions
 
         public override TAction Copy()
         {
-            // The null list passed here reaches AddRange in the constructor. The callback is not
+            // An empty list is passed here, so no objects are copied. The callback is not
             // copied.
-            return new UniformScaleAction(null, StartScale, FinalScale, Duration, _AnimType, null, EndBehave, Name);
+            return new UniformScaleAction(new List<IScalable>(), StartScale, FinalScale, Duration, _AnimType, null, EndBehave, Name);
         }
 
         public override void Update(TimeSpan timeSinceUpdate)
