@@ -19,6 +19,7 @@ namespace Kraken.Core.Graphics.Animation
         private TAction _AnimatedAction;
         private bool    _IsPlaying;
         private int     _NumPlays;
+        private bool    _IsStopped = true;
 
         private AnimationSequence _ParentSequence;
         private TimeSpan          _TimeTilAnimationStart;
@@ -66,7 +67,7 @@ namespace Kraken.Core.Graphics.Animation
 
             // Child names are matched case-insensitively; Action must appear once, TimeDelay is
             // optional and stays zero if absent, and any other element fails the load.
-            foreach (XElement eNode in node.Nodes())
+            foreach (XElement eNode in node.Elements())
             {
                 switch (eNode.Name.ToString().ToLowerInvariant())
                 {
@@ -246,6 +247,12 @@ namespace Kraken.Core.Graphics.Animation
         public virtual void PlayAnimation(object obj, bool startImmediately)
         {
             _IsPlaying = false;
+            if (_AnimatedAction != null)
+            {
+                _AnimatedAction.OnComplete -= OnActionComplete;
+                _AnimatedAction.Cancel();
+            }
+            _IsStopped = false;
             // Each play runs on a fresh copy of the template action, so _Action stays in its
             // loaded state and can be copied again by later plays or by Copy.
             _AnimatedAction = _Action.Copy();
@@ -273,7 +280,7 @@ namespace Kraken.Core.Graphics.Animation
         /// <param name="timeSinceUpdate">Timestep</param>
         public virtual void Update(TimeSpan timeSinceUpdate)
         {
-            if (_IsPlaying == false)
+            if (_IsPlaying == false && _IsStopped == false && _AnimatedAction != null)
             {
                 // Time accumulates only while not playing; once the total reaches the delay the
                 // action is handed to the controller once and _IsPlaying stops further counting.
@@ -343,6 +350,7 @@ namespace Kraken.Core.Graphics.Animation
             if (_AnimatedAction != null)
                 _AnimatedAction.Cancel();
             _IsPlaying = false;
+            _IsStopped = true;
             // Clearing the target means a later PlayNextAnimation or StopAnimation passes null to
             // the sequence until the animation is played again.
             ObjectToAnimate = null;
