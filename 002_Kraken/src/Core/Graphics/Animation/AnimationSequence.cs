@@ -53,7 +53,7 @@ namespace Kraken.Core.Graphics.Animation
 			Animations.Clear();
 
 			Name = node.Attribute("ReferenceName").Value;
-			foreach (XElement element in node.Nodes())
+			foreach (XElement element in node.Elements())
 			{
 				switch (element.Name.ToString().ToLowerInvariant())
 				{
