@@ -240,7 +240,7 @@ namespace Kraken.Core.Graphics.Animation
 					_CurrentPanelAnchor = Anchor.GetAnchorByName(_CurrentPanelAnchorName, true);
 
 					_CurrentPanelFinalPosition = new Vector2(_Left, _CurrentPanelAnchor.Y);
-					_NextPanelFinalPosition = new Vector2(_Middle, _CurrentPanelAnchor.Y);
+					_NextPanelFinalPosition = new Vector2(_Middle, nextAnchorName != "" ? _NextPanelAnchor.Y : _CurrentPanelAnchor.Y);
 
 					_ObjectsToFade = _CurrentPanelAnchor.GetAllDependents<GameObject>();					
 					_ButtonsToFade = _ObjectsToFade.OfType<Button>().ToList();
@@ -254,7 +254,7 @@ namespace Kraken.Core.Graphics.Animation
 					// placed at their final spots and the incoming items start transparent.
 					// _CurrentPanelAnchor here is whatever the previous transition left.
 					_CurrentPanelFinalPosition = new Vector2(_Left, _CurrentPanelAnchor.Y);
-					_NextPanelFinalPosition = new Vector2(_Middle, _CurrentPanelAnchor.Y);
+					_NextPanelFinalPosition = new Vector2(_Middle, _NextPanelAnchor.Y);
 
 					_CurrentPanelAnchor.Position = _CurrentPanelFinalPosition;
 					_NextPanelAnchor.Position = _NextPanelFinalPosition;
