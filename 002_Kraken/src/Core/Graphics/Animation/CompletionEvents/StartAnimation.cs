@@ -114,7 +114,9 @@ namespace Kraken.Core.Graphics.Animation.CompletionEvents
         public override OnCompletion Copy()
         {
             // The copy's play count starts again at zero.
-            return new StartAnimation(AnimationName, _BeforePlays, _AfterPlays, _AtPlay, NumberOfPlays, _ParentAnimation);
+            var copy = new StartAnimation(AnimationName, _BeforePlays, _AfterPlays, _AtPlay, NumberOfPlays, _ParentAnimation);
+            copy._StartImmediately = _StartImmediately;
+            return copy;
         }
 
         /// <summary>
