@@ -439,7 +439,7 @@ namespace Kraken.Android.Graphics
                     break;
                 }
 
-                if (currentSprite.InternalShouldDraw((int) targetSize.X, (int) targetSize.Y,
+                if (currentSprite.Texture != null && currentSprite.InternalShouldDraw((int) targetSize.X, (int) targetSize.Y,
                     (int) targetSize.X + (int) targetSize.Width,
                     (int) targetSize.Y + (int) targetSize.Height))
                 {
@@ -447,20 +447,6 @@ namespace Kraken.Android.Graphics
                     if (quads + currentSprite.QuadValue() >= 15000)
                     {
                         break;
-                    }
-
-                    // Sprites without a texture are skipped without adding quads. They move the
-                    // enumerator forward themselves, so the shared advance at the end of the loop
-                    // is not reached for them.
-                    if (currentSprite.Texture == null)
-                    {
-                        if (!enumurator.MoveNext())
-                        {
-                            break;
-                        }
-
-                        currentSprite = enumurator.Current;
-                        continue;
                     }
 
                     var targetShader = currentSprite.GetCustomShader() ?? stockShader;
@@ -491,8 +477,9 @@ namespace Kraken.Android.Graphics
                 {
                     // This closing interval is the end marker that the draw loop reads as the
                     // upper bound of the last run. Only its QuadCount matters; the texture, clip
-                    // and stock shader are recorded but never drawn with.
-                    _RenderIntervals.Add(new RenderInterval(quads, currentSprite.Texture.SourceTextureID,
+                    // and stock shader are recorded but never drawn with. If that sprite has no
+                    // Texture, the last bound texture is used instead.
+                    _RenderIntervals.Add(new RenderInterval(quads, currentSprite.Texture != null ? currentSprite.Texture.SourceTextureID : _LastBoundTexture,
                         GenerateSpritesClippingBox(currentSprite), stockShader));
                     currentSprite = null;
                     break;

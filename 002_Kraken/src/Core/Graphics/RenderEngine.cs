@@ -278,9 +278,9 @@ namespace Kraken.Core.Graphics
             var acquiredTC = 0;
             do
             {
-                // Sprites outside the screen rectangle (x, y, x + width, y + height) are skipped
-                // but still move the enumerator on.
-                if (currentSprite.InternalShouldDraw((int) bounds.X, (int) bounds.Y,
+                // Sprites without a texture or outside the screen rectangle (x, y, x + width,
+                // y + height) are skipped but still move the enumerator on.
+                if (currentSprite.Texture != null && currentSprite.InternalShouldDraw((int) bounds.X, (int) bounds.Y,
                     (int) bounds.X + (int) bounds.Z, (int) bounds.Y + (int) bounds.W))
                 {
                     //Quit loop if we are about to get filled up
@@ -289,13 +289,6 @@ namespace Kraken.Core.Graphics
                         // The sprite that would overflow is not consumed; it comes back as the
                         // return value and starts the next batch.
                         break;
-                    }
-
-                    if (currentSprite.Texture == null)
-                    {
-                        // In a do-while, continue jumps to the loop condition, not to MoveNext, so
-                        // the same sprite is checked again and the enumerator does not move.
-                        continue;
                     }
 
                     var shader = (currentSprite.GetCustomShader() ?? stockShader);
@@ -330,10 +323,10 @@ namespace Kraken.Core.Graphics
                 if (!enumurator.MoveNext())
                 {
                     // A closing interval marks the end of the data, using the last sprite's
-                    // texture and clipper with the stock shader. That sprite's Texture is read
-                    // here even when it was skipped above.
+                    // texture and clipper with the stock shader. If that sprite has no Texture,
+                    // the last bound texture is used instead.
                     _RenderIntervals.Add(new RenderInterval(acquiredQuads,
-                        currentSprite.Texture.SourceTextureID,
+                        currentSprite.Texture != null ? currentSprite.Texture.SourceTextureID : _LastBoundTexture,
                         GenerateSpritesClippingBox(currentSprite), stockShader));
 
                     // Null tells the caller that every sprite has been consumed.
