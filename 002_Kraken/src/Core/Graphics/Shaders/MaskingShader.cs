@@ -120,7 +120,7 @@ void main()
     vec2 texOffset = v_TexCoordinate - originalOffset + maskOffset;
     vec4 mask_color = texture2D(maskingTexture, texOffset);
     vec4 texColor = texture2D(primaryTexture, v_TexCoordinate);
-    vec4 initialColour = vec4(v_Color.x * texColor.x, v_Color.y * texColor.y, v_Color.z * texColor.z, (1.0 - mask_color.w) * v_Color.w); 
+    vec4 initialColour = vec4(v_Color.x * texColor.x, v_Color.y * texColor.y, v_Color.z * texColor.z, (1.0 - mask_color.w) * v_Color.w * texColor.w); 
 
     if(HSVActive)
     {
