@@ -189,6 +189,8 @@ namespace Kraken.Core.Graphics.Sprites
                 {
                     _UpperFrameBound = upperBound;
                 }
+
+                SetFrame((int) _CurrentFrame);
             }
 
             UpdateResume();
@@ -412,9 +414,11 @@ namespace Kraken.Core.Graphics.Sprites
                 if (precise != newFrame)
                 {
                     // Walks the skipped frames between the old and the new one to run their
-                    // actions; the new frame's own actions run in SetFrame. Only SetFrame removes
-                    // one-shot actions, so skipped ones stay.
-                    var prevFrame = precise + 1;
+                    // actions; the new frame's own actions run in SetFrame. One-shot actions are
+                    // removed once they have run.
+                    var prevFrame = Fps > 0 ? precise + 1 : precise - 1;
+                    if (prevFrame > _UpperFrameBound) prevFrame = _LowerFrameBound;
+                    if (prevFrame < _LowerFrameBound) prevFrame = _UpperFrameBound;
                     while (prevFrame != newFrame)
                     {
                         //Check our frame actions
@@ -422,10 +426,10 @@ namespace Kraken.Core.Graphics.Sprites
                         foreach (var action in _FrameActions.Where(a => a.Frame == prevFrame).ToList())
                         {
                             action.OnFrameAction(this);
+                            if (action.ShouldRemove) _FrameActions.Remove(action);
                         }
                         // Moves in the play direction and wraps at the bounds so looping passes
-                        // are covered. On a reverse step the walk begins at precise + 1 and wraps
-                        // around, so it can cover frames beyond the ones actually passed.
+                        // are covered.
                         prevFrame = Fps > 0 ? prevFrame + 1 : prevFrame - 1;
                         if (prevFrame > _UpperFrameBound) prevFrame = _LowerFrameBound;
                         if (prevFrame < _LowerFrameBound) prevFrame = _UpperFrameBound;
@@ -562,7 +566,7 @@ namespace Kraken.Core.Graphics.Sprites
 
         public override void Dispose()
         {
-            for (int i = 0; i < _Frames.Length; i++)
+            for (int i = 0; _Frames != null && i < _Frames.Length; i++)
             {
                 _Frames[i] = null;
             }
