@@ -448,7 +448,14 @@ namespace Kraken.Core.Graphics.Sprites.Effects
 
             // This runs after the loop because the page settings arrive as separate tuples in any
             // order. With no TexturePage in the package, texPage is still null here.
-            SetTexturePage( texPage, spriteHeight, spriteWidth, numColumns, numRows, numSprites );
+            if ( texPage != null )
+            {
+                SetTexturePage( texPage, spriteHeight, spriteWidth, numColumns, numRows, numSprites );
+            }
+            else
+            {
+                SetTexture( Texture ?? TextureManager.GetTexture( "System/WhitePixel", true ) );
+            }
             SetVelocityRange( lowerVelocity.X, upperVelocity.X, lowerVelocity.Y, upperVelocity.Y );
             LinearDrag = linearDrag;
             if ( spawnRangeExists )
@@ -778,7 +785,7 @@ namespace Kraken.Core.Graphics.Sprites.Effects
             //Update frame animation of particles
 
             //System hasn't been disabled so lets do some spawnings
-            if ( _SpawnRate > 0.0f )
+            if ( _SpawnRate > 0.0f && _NumberParticlesToAdd > 0 )
             {
                 // The remainder keeps the fractional time across frames, so low rates still emit
                 // on average at the requested rate.
