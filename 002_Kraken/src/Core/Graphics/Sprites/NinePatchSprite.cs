@@ -372,13 +372,13 @@ namespace Kraken.Core.Graphics.Sprites
 		#region Internal Updaters
 
 		/// <summary>
-		/// Rebuilds the nine drawn polys. It goes past the first check only when both the translate
-		/// and the scale flags are set. Otherwise the polys from the previous build are kept as
+		/// Rebuilds the nine drawn polys. It goes past the first check when either the translate
+		/// or the scale flag is set. Otherwise the polys from the previous build are kept as
 		/// they are.
 		/// </summary>
 		public void UpdateSprite()
 		{
-			if(!_BufferedTranslateMatrixInvalid || !_BufferedScaleMatrixInvalid) { return; }
+			if(!_BufferedTranslateMatrixInvalid && !_BufferedScaleMatrixInvalid) { return; }
 			if (_SpriteContainer == null) { return; }
 				_DrawnPolys.Clear();
 				if (_ContainerChanged)
