@@ -239,9 +239,9 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
             {
                 _LineThickness = value;
                 // The half thickness is cached because every segment uses it as its rotation
-                // pivot. It does not mark the geometry invalid, so it only takes effect after the
-                // next change that does.
+                // pivot. The geometry is marked invalid so the next read rebuilds it.
                 _HalfLineThickness = value * 0.5f;
+                _BufferedTranslateMatrixInvalid = true;
             }
         }
 
@@ -680,6 +680,8 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
             // Bounds are needed here, before the transform, because the scale and rotation origins
             // are stored as fractions of the untransformed width and height.
             CalculateBounds();
+            float untransformedWidth = _LineWidth;
+            float untransformedHeight = _LineHeight;
 
             #region Translate the points
 
@@ -731,8 +733,11 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
             }
             #endregion
 
-            // Recomputed so that culling and bounds checks use the final on-screen extent.
+            // Recomputed so that culling and bounds checks use the final on-screen extent; the
+            // width and height keep the untransformed size.
             CalculateBounds();
+            _LineWidth = untransformedWidth;
+            _LineHeight = untransformedHeight;
 
             // Cleared only at the end, so a throw from GetIntersectionPoint leaves the cache
             // marked invalid and the next read tries again.
@@ -841,6 +846,14 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
             }
             else
             {
+                Vector2 d1 = (line1End - line1Start).Xy.Normalized();
+                Vector2 d2 = (line2End - line2Start).Xy.Normalized();
+                if (Math.Abs(d1.X * d2.Y - d1.Y * d2.X) <= 0.001f)
+                {
+                    // Parallel edges, as at a straight joint; the end of the first edge is used.
+                    return line1End.Xy;
+                }
+
                 float s1 = (line1End.Y - line1Start.Y) / (line1End.X - line1Start.X);
                 float s2 = (line2End.Y - line2Start.Y) / (line2End.X - line2Start.X);
 
