@@ -55,6 +55,7 @@ namespace Kraken.Core.Graphics.Sprites.Primitives
             : base(z, "System/WhitePixel", 0, 0, true)
         {
             _SegmentCount = segments;
+            _Radius = radius;
             Position = center;
 
             // Each point is one rim vertex of a fan around the centre; a segment count of zero
