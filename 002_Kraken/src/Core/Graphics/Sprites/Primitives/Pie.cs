@@ -325,6 +325,7 @@ for (int i = 0; i <= NUM_POINTS; i++)
 
                         _CirclePoints[i] = newPosition;
                     }
+                    CalculateUvs();
                 }
             }
         }
