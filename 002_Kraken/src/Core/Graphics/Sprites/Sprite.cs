@@ -369,9 +369,9 @@ namespace Kraken.Core.Graphics.Sprites
 		/// </summary>
 		public virtual void Clone(Sprite symbolToCloneFrom)
 		{
-			// Copies every runtime field, static ones included, then every read/write property
+			// Copies every instance runtime field, then every read/write property
 			// except Name, so the name stays this sprite's own.
-			foreach (FieldInfo variableInfo in GetType().GetRuntimeFields().ToArray())
+			foreach (FieldInfo variableInfo in GetType().GetRuntimeFields().ToArray().Where((a) => !a.IsStatic))
 			{
 				variableInfo.SetValue(this, variableInfo.GetValue(symbolToCloneFrom));
 			}
