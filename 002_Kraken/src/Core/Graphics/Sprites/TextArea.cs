@@ -371,7 +371,7 @@ namespace Kraken.Core.Graphics.Sprites
                     }
                     // Height is built up without scale and scaled only when it is stored, so the
                     // total printer height includes the vertical scale.
-                    if (_PrinterHeight < height)
+                    if (_PrinterHeight < height * scaleVar.Y)
                     {
                         _PrinterHeight = height * scaleVar.Y;
                     }
