@@ -310,16 +310,18 @@ namespace Kraken.Core.Graphics.Sprites
                     for (int i = 0; i != str.Length; i++)
                     {
                         Texture tex;
+                        // The map is indexed by char code, so anything above 255 is drawn as '?'.
+                        char ch = str[i] > 255 ? '?' : str[i];
                         // When a capital letter has no glyph, the glyph 32 codes higher is used,
                         // which for A to Z is the matching lowercase letter.
-                        if (_CharacterTextureMap?[str[i]] == null && (str[i] >= 'A' && str[i] <= 'Z'))
+                        if (_CharacterTextureMap?[ch] == null && (ch >= 'A' && ch <= 'Z'))
                         {
                             // lowercase for capitals
-                            tex = _CharacterTextureMap?[str[i] + 32];
+                            tex = _CharacterTextureMap?[ch + 32];
                         }
                         else
                         {
-                            tex = _CharacterTextureMap?[str[i]];
+                            tex = _CharacterTextureMap?[ch];
                         }
 
                         // Characters with no glyph add no width and no spacing, so they are

@@ -233,6 +233,7 @@ namespace Kraken.Core.Graphics.Sprites {
 			set {
 				this._HorizontalSpacing = value;
 				this._BufferedTranslateMatrixInvalid = true;
+				this._StringChanged = true;
 			}
 		}
 
@@ -353,6 +354,7 @@ namespace Kraken.Core.Graphics.Sprites {
 					return;
 				this._ShouldWrap = value;
 				this._BufferedTranslateMatrixInvalid = true;
+				this._StringChanged = true;
 			}
 		}
 
@@ -936,6 +938,7 @@ namespace Kraken.Core.Graphics.Sprites {
 			this._FontPackName = fontPackName;
 			this.BaseQuad.Tex = null;
 			this.PrepFont();
+			this._StringChanged = true;
 		}
 
 		#endregion
@@ -1257,12 +1260,16 @@ namespace Kraken.Core.Graphics.Sprites {
 					// Width is estimated with the same upper-to-lower fallback as drawing and
 					// multiplied by the current scale, but horizontal spacing and colour codes are
 					// counted differently from GenerateQuads.
-					if ( this._CharacterTextureMap[splitString[i][j]] == null && splitString[i][j] >= 65 && splitString[i][j] <= 90 ) {
-						xLength += this._CharacterTextureMap[splitString[i][j] + UPPER_TO_LOWER_OFFSET].Width*this._Scale.X;
-					} else if ( this._CharacterTextureMap[splitString[i][j]] != null ) {
-						xLength += this._CharacterTextureMap[splitString[i][j]].Width*this._Scale.X;
+					char c = splitString[i][j];
+					if ( c > 255 ) {
+						c = '?';
 					}
-					if ( xLength > width ) {
+					if ( this._CharacterTextureMap[c] == null && c >= 65 && c <= 90 ) {
+						xLength += this._CharacterTextureMap[c + UPPER_TO_LOWER_OFFSET].Width*this._Scale.X;
+					} else if ( this._CharacterTextureMap[c] != null ) {
+						xLength += this._CharacterTextureMap[c].Width*this._Scale.X;
+					}
+					if ( xLength > width && j > 0 ) {
 						//Found the split point
 						if ( lastSpace > 0 ) {
 							string lineBreak = splitString[i].Remove(lastSpace);
@@ -1271,11 +1278,13 @@ namespace Kraken.Core.Graphics.Sprites {
 							splitString.Insert( i + 1, restOfString );
 						} else {
 							// With no usable space the word is cut one character before the
-							// overflowing one and a hyphen is added; the remainder starts with the
-							// character that was cut, so nothing is lost.
-							string lineBreak = splitString[i].Remove(j - 1);
+							// overflowing one, keeping at least one character, and a hyphen is
+							// added; the remainder starts with the character that was cut, so
+							// nothing is lost.
+							int cut = Math.Max( j - 1, 1 );
+							string lineBreak = splitString[i].Remove(cut);
 							lineBreak += "-";
-							string restOfString = splitString[i].Remove(0, j - 1);
+							string restOfString = splitString[i].Remove(0, cut);
 							splitString[i] = lineBreak;
 							splitString.Insert( i + 1, restOfString );
 						}
