@@ -118,8 +118,9 @@ namespace Kraken.Core.Graphics
 
         public override void Dispose()
         {
-            // Sets _Disposed, while IsDisposed reads _IsDisposed.
+            // Sets _Disposed and _IsDisposed; IsDisposed reads _IsDisposed.
             _Disposed = true;
+            _IsDisposed = true;
 
             // The engine is disposed and the reference cleared, so GetRenderEngine returns null
             // afterwards.
