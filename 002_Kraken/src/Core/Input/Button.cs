@@ -581,6 +581,7 @@ namespace Kraken.Core.Input
                 ParentAnchor = container.TopLeftAnchor;
             }
 
+            _Lit = true;
             // Normalise the buttons
             SetSprite(ButtonSprites.LIT, spriteLit);
             SetSprite(ButtonSprites.OFF, spriteOff);
@@ -674,7 +675,11 @@ namespace Kraken.Core.Input
                 _Sprites[(int) spriteToChange] = sprite;
                 // A null sprite simply empties the slot. UpdateSprites then falls back to LIT for
                 // that appearance.
-                if (sprite == null) return;
+                if (sprite == null)
+                {
+                    UpdateSprites();
+                    return;
+                }
                 sprite.Z = Z;
                 AddSprite(sprite);
                 // Inside a container the sprite is anchored to its top-left and stretched to fill
