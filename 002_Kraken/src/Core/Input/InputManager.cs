@@ -111,7 +111,7 @@ namespace Kraken.Core.Input
             if (!_NativeButtonState.ContainsKey (id))
             {
                 _NativeButtonState.Add (id, state);
-                oldState = state;
+                oldState = false;
             }
             else
             {
