@@ -312,7 +312,7 @@ namespace Kraken.Core.Layout
                 dependent.ParentAnchor = null;
             _Dependents.Clear();
 
-            ParentAnchor = null;
+            base.ParentAnchor = null;
             lock(KnownAnchorList) 
                 KnownAnchorList.Remove(Name);
             base.Dispose();
@@ -468,7 +468,7 @@ namespace Kraken.Core.Layout
         public override void LayoutPositionUpdate(Anchor anchor)
         {
             if (anchor == null) return;
-            SetPosition(XOffset, YOffset);            
+            TriggeredUpdate();
         }
 
         public override Vector2 Position
