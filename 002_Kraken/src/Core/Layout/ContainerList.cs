@@ -75,6 +75,7 @@ namespace Kraken.Core.Layout
 		public ContainerList(ParsedPackage package) : base (package, true, false)
 		{
 			string containerPrefix = "";
+			bool enabled = true;
 			foreach (Tuple<string, object> kvp in package.Values)
 			{
 				switch (kvp.Item1)
@@ -104,7 +105,7 @@ namespace Kraken.Core.Layout
 						_BottomPadding = (float)kvp.Item2;
 						break;
 					case "Enabled":
-						Enabled = (bool)kvp.Item2;
+						enabled = (bool)kvp.Item2;
 						break;
 				}
 			}
@@ -127,8 +128,8 @@ namespace Kraken.Core.Layout
 			CreateContainers(containerPrefix);
 
 			_MouseIsDown = false;
-			// This overrides any "Enabled" value read from the package above.
-			Enabled = true;
+			// Uses any "Enabled" value read from the package above, defaulting to true.
+			Enabled = enabled;
 
 			EventsService.HookEvent(Events.Defined.Input.MousePressed, OnMousePressed);
 			EventsService.HookEvent(Events.Defined.Input.MouseMoved, OnMouseMoved);
@@ -261,8 +262,8 @@ namespace Kraken.Core.Layout
 			_BottomOfList += ELEMENT_PADDING + _ContainerHeight;
 			_BottomOfList += _BottomPadding;
 
-			// Scroll span beyond the visible height; negative or zero when the list fits, which
-			// makes the OnListMove proportion zero, negative or a division by zero.
+			// Scroll span beyond the visible height; negative or zero when the list fits, in
+			// which case no OnListMove proportion is reported.
 			_MoveRange = _BottomOfList - _Height;
 		}
 
@@ -358,34 +359,34 @@ namespace Kraken.Core.Layout
 				float yPos = _ContainerAnchor.Y + newMouse.Y;
 				_ContainerAnchor.SetPosition(_ContainerAnchor.X, yPos);
 
-				if (OnListMove != null)
+				if (OnListMove != null && _MoveRange > 0)
 				{
 					OnListMove((ParentAnchor.Y - _ContainerAnchor.Y) / _MoveRange);
 				}
+			}
 
-				if (!_MouseIsDown)
+			if (!_MouseIsDown)
+			{
+				float dist = _TargetMousePosition.Y - _PreviousMousePosition.Y;
+
+				//if we've gone too far up we gotta set the target to the start of the list
+				if (_ContainerAnchor.Y > ParentAnchor.Y && dist > 0)
 				{
-					float dist = _TargetMousePosition.Y - _PreviousMousePosition.Y;
+					_PreviousMousePosition.Y = _ContainerAnchor.Y;
+					_TargetMousePosition.Y = ParentAnchor.Y;
+				}
+				//if we've went too low we gotta set the target to the other way, more readable then the else in the end
+				else if (_ContainerAnchor.Y + _BottomOfList < ParentAnchor.Y + _Height && dist < 0)
+				{
+					_PreviousMousePosition.Y = _ContainerAnchor.Y;
 
-					//if we've gone too far up we gotta set the target to the start of the list
-					if (_ContainerAnchor.Y > ParentAnchor.Y && dist > 0)
+					if (_BottomOfList >= _Height)
 					{
-						_PreviousMousePosition.Y = _ContainerAnchor.Y;
-						_TargetMousePosition.Y = ParentAnchor.Y;
+						_TargetMousePosition.Y = ParentAnchor.Y - (_BottomOfList - _Height);
 					}
-					//if we've went too low we gotta set the target to the other way, more readable then the else in the end
-					else if (_ContainerAnchor.Y + _BottomOfList < ParentAnchor.Y + _Height && dist < 0)
+					else
 					{
-						_PreviousMousePosition.Y = _ContainerAnchor.Y;
-
-						if (_BottomOfList >= _Height)
-						{
-							_TargetMousePosition.Y = ParentAnchor.Y - (_BottomOfList - _Height);
-						}
-						else
-						{
-							_TargetMousePosition.Y = ParentAnchor.Y;
-						}
+						_TargetMousePosition.Y = ParentAnchor.Y;
 					}
 				}
 			}
