@@ -48,19 +48,28 @@ namespace Kraken.Core.Layout
 				}
 				Task.Run(() =>
 				{
-					using (Stream stream = Core.Sys.Io.Open(filename))
+					try
 					{
-						if (stream == null)
+						using (Stream stream = Core.Sys.Io.Open(filename))
 						{
-							// An exception here leaves the name in the loading list, and
-							// IsLoadingXML stays true.
-							throw new FileNotFoundException("XML File Not Found!! ("+filename+")");
+							if (stream == null)
+							{
+								// The name is still removed from the loading list when this throws.
+								throw new FileNotFoundException("XML File Not Found!! ("+filename+")");
+							}
+							LoadXML(stream);
 						}
-						LoadXML(stream);
 					}
-					lock (_XMLInLoading)
+					catch (Exception ex)
 					{
-						_XMLInLoading.Remove(filename);
+						ErrorManagement.Logger.Log(ErrorManagement.Logger.LogType.ERROR, ex);
+					}
+					finally
+					{
+						lock (_XMLInLoading)
+						{
+							_XMLInLoading.Remove(filename);
+						}
 					}
 				});
 			}
@@ -91,22 +100,32 @@ namespace Kraken.Core.Layout
 				}
 				Task.Run(() =>
 				{
-					foreach (string file in filename)
-					{
-						using (Stream stream = Core.Sys.Io.Open(file))
-						{
-							if (stream == null)
-							{
-								throw new FileNotFoundException("XML File Not Found!! (" + file + ")");
-							}
-							LoadXML(stream);
-						}
-					}
-					lock (_XMLInLoading)
+					try
 					{
 						foreach (string file in filename)
 						{
-							_XMLInLoading.Remove(file);
+							using (Stream stream = Core.Sys.Io.Open(file))
+							{
+								if (stream == null)
+								{
+									throw new FileNotFoundException("XML File Not Found!! (" + file + ")");
+								}
+								LoadXML(stream);
+							}
+						}
+					}
+					catch (Exception ex)
+					{
+						ErrorManagement.Logger.Log(ErrorManagement.Logger.LogType.ERROR, ex);
+					}
+					finally
+					{
+						lock (_XMLInLoading)
+						{
+							foreach (string file in filename)
+							{
+								_XMLInLoading.Remove(file);
+							}
 						}
 					}
 				});
