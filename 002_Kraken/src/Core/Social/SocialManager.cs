@@ -96,11 +96,10 @@ namespace Kraken.Core.Social
                         //If this is a partial progression
                         if (achievement.TargetValues[i] > newValue)
                         {
-                            // The percentage is always taken against the first target, not target
-                            // i, and uses the value before this update: current 5, first target 10
-                            // reports 50.
-                            _SocialHandler.UpdateAchievementProgress(achievement, (float)(achievement.CurrentValue / achievement.TargetValues[0]) * 100f);
-                            continue;
+                            // The percentage is taken against the next unreached target using the
+                            // new value: new value 8, target 10 reports 80.
+                            _SocialHandler.UpdateAchievementProgress(achievement, (float)(newValue / achievement.TargetValues[i]) * 100f);
+                            break;
                         }
                         //Else this is a completion of the achievement
                         if (achievement.GetTargetValues()[i].Item2)
@@ -121,11 +120,14 @@ namespace Kraken.Core.Social
             if (!_Achievements.Contains(achievement))
                 throw new UnknownAchievementException();
 
-            // The value falls back to the target just before the last unreached one, or to the
+            // The value falls back to the target just before the first unreached one, or to the
             // initial value; the reached flags stay set.
             for(int i = 0; i < achievement.InternalTargetValues.Length; i++)
                 if (!achievement.InternalTargetValues[i].Item2)
+                {
                     achievement.CurrentValue = i > 0 ? achievement.InternalTargetValues[i - 1].Item1 : achievement.InitialValue;
+                    break;
+                }
             Save();
         }
 
