@@ -169,7 +169,7 @@ namespace Kraken.GameModel
                             // For each symbol entry, the first child's text is split on commas.
                             // The first character of part one is the symbol, and part two, if
                             // present, is its info string.
-                            var tmpSymArr = (from node in currentNode.Descendants().Cast<XElement>()
+                            var tmpSymArr = (from node in currentNode.Elements().Cast<XElement>()
                                         let cVal = node.Descendants().First()
                                         select cVal.Value.Split(',')).ToArray();
 
