@@ -578,6 +578,7 @@ namespace Kraken.Shared.GameLogic.Reels.Controllers
             if (data[symbolIndex].BouncingDown)
             {
                 data[symbolIndex].Offset = this.GetProportion(data[symbolIndex].TimeTillBounceEnd, true, timeSinceLastUpdate);
+                data[symbolIndex].TimeTillBounceEnd += timeSinceLastUpdate;
 
                 if (data[symbolIndex].TimeTillBounceEnd.TotalSeconds >= this._BounceDuration)
                 {
@@ -588,6 +589,7 @@ namespace Kraken.Shared.GameLogic.Reels.Controllers
             else
             {
                 data[symbolIndex].Offset = this.GetProportion(data[symbolIndex].TimeTillBounceEnd, false, timeSinceLastUpdate);
+                data[symbolIndex].TimeTillBounceEnd -= timeSinceLastUpdate;
 
                 // Clamps the return to zero once the symbol passes its rest slot, for either sign
                 // of bounce strength.
@@ -608,11 +610,11 @@ namespace Kraken.Shared.GameLogic.Reels.Controllers
 
         /// <summary>
         /// Turns time into a bounce offset: half of _BounceDuration gives half of _BounceStrength,
-        /// capped at full strength. Zero time gives zero so the bounce ends.
+        /// capped at full strength. Zero time on the way back gives zero so the bounce ends.
         /// </summary>
         private double GetProportion(TimeSpan timeTillBounceEnd, bool increase, TimeSpan timeSinceLastUpdate)
         {
-            if (timeTillBounceEnd == TimeSpan.Zero)
+            if (!increase && timeTillBounceEnd == TimeSpan.Zero)
             {
                 return 0;
             }
@@ -626,8 +628,8 @@ namespace Kraken.Shared.GameLogic.Reels.Controllers
                 timeTillBounceEnd -= timeSinceLastUpdate;
             }
 
-            // The advanced time is not written back; the caller's TimeTillBounceEnd is left
-            // unchanged.
+            // The advanced time is not written back here; the caller advances its own
+            // TimeTillBounceEnd.
             var value = Math.Min(timeTillBounceEnd.TotalSeconds / this._BounceDuration, 1) * this._BounceStrength;
             return value;
         }
@@ -754,6 +756,7 @@ namespace Kraken.Shared.GameLogic.Reels.Controllers
             this.Landed = false;
             this._Stopped = false;
             this.BouncingDown = true;
+            this.TimeTillBounceEnd = TimeSpan.Zero;
             this.Offset = 0;
             this.Speed = 0;
         }
