@@ -1,5 +1,5 @@
 using Kraken.Core.Platform.IAP;
-using ZalmeLio;
+using Com.Tune;
 
 namespace CS.Android.GameClasses
 {

@@ -40,25 +40,25 @@ namespace Java.Interop {
 			// "java/name:Managed.Name", and $ marks a nested Java class.
 			if (package_com_tune_mappings == null) {
 			package_com_tune_mappings = new string[]{
-					"com/tune/BuildConfig:ZalmeLio.BuildConfig",
-					"com/tune/Tune:ZalmeLio.Tune",
-					"com/tune/TuneConstants:ZalmeLio.TuneConstants",
-					"com/tune/TuneDeferredDplinkr:ZalmeLio.TuneDeferredDplinkr",
-					"com/tune/TuneEncryption:ZalmeLio.TuneEncryption",
-					"com/tune/TuneEvent:ZalmeLio.TuneEvent",
-					"com/tune/TuneEventItem:ZalmeLio.TuneEventItem",
-					"com/tune/TuneEventQueue:ZalmeLio.TuneEventQueue",
-					"com/tune/TuneEventQueue$Add:ZalmeLio.TuneEventQueue/Add",
-					"com/tune/TuneEventQueue$Dump:ZalmeLio.TuneEventQueue/Dump",
-					"com/tune/TuneGender:ZalmeLio.TuneGender",
-					"com/tune/TuneLocation:ZalmeLio.TuneLocation",
-					"com/tune/TuneParameters:ZalmeLio.TuneParameters",
-					"com/tune/TuneParameters$GetGAID:ZalmeLio.TuneParameters/GetGAID",
-					"com/tune/TuneParameters$GetWebViewUserAgent:ZalmeLio.TuneParameters/GetWebViewUserAgent",
-					"com/tune/TunePreloadData:ZalmeLio.TunePreloadData",
-					"com/tune/TuneTracker:ZalmeLio.TuneTracker",
-					"com/tune/TuneUrlKeys:ZalmeLio.TuneUrlKeys",
-					"com/tune/TuneUtils:ZalmeLio.TuneUtils"
+					"com/tune/BuildConfig:Com.Tune.BuildConfig",
+					"com/tune/Tune:Com.Tune.Tune",
+					"com/tune/TuneConstants:Com.Tune.TuneConstants",
+					"com/tune/TuneDeferredDplinkr:Com.Tune.TuneDeferredDplinkr",
+					"com/tune/TuneEncryption:Com.Tune.TuneEncryption",
+					"com/tune/TuneEvent:Com.Tune.TuneEvent",
+					"com/tune/TuneEventItem:Com.Tune.TuneEventItem",
+					"com/tune/TuneEventQueue:Com.Tune.TuneEventQueue",
+					"com/tune/TuneEventQueue$Add:Com.Tune.TuneEventQueue/Add",
+					"com/tune/TuneEventQueue$Dump:Com.Tune.TuneEventQueue/Dump",
+					"com/tune/TuneGender:Com.Tune.TuneGender",
+					"com/tune/TuneLocation:Com.Tune.TuneLocation",
+					"com/tune/TuneParameters:Com.Tune.TuneParameters",
+					"com/tune/TuneParameters$GetGAID:Com.Tune.TuneParameters/GetGAID",
+					"com/tune/TuneParameters$GetWebViewUserAgent:Com.Tune.TuneParameters/GetWebViewUserAgent",
+					"com/tune/TunePreloadData:Com.Tune.TunePreloadData",
+					"com/tune/TuneTracker:Com.Tune.TuneTracker",
+					"com/tune/TuneUrlKeys:Com.Tune.TuneUrlKeys",
+					"com/tune/TuneUtils:Com.Tune.TuneUtils"
 				};
 			}
 			return Lookup (package_com_tune_mappings, klass);

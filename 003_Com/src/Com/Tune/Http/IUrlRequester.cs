@@ -17,7 +17,7 @@ namespace Com.Tune.Http
 		/// requestDeeplink
 		/// </java-name>
 		[Register ("requestDeeplink", "(Lcom/tune/TuneDeferredDplinkr;)V", "GetRequestDeeplink_Lcom_tune_TuneDeferredDplinkr_Handler:Com.Tune.Http.IUrlRequesterInvoker, Tune.Xamarin.Android")]
-		void RequestDeeplink (global::ZalmeLio.TuneDeferredDplinkr p0);
+		void RequestDeeplink (global::Com.Tune.TuneDeferredDplinkr p0);
 
 		/// <summary>
 		///   <para>Request a URL and output a JSON object containing the results.</para>

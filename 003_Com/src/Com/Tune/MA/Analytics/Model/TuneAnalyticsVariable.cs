@@ -487,9 +487,9 @@ namespace Com.Tune.MA.Analytics.Model
 			static IntPtr n_WithValue_Lcom_tune_TuneLocation_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 			{
 				TuneAnalyticsVariableBuilder __this = Java.Lang.Object.GetObject<TuneAnalyticsVariableBuilder> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-				// The location argument is wrapped as ZalmeLio.TuneLocation, although its JNI type
+				// The location argument is wrapped as Com.Tune.TuneLocation, although its JNI type
 				// is com/tune/TuneLocation.
-				ZalmeLio.TuneLocation p0 = Java.Lang.Object.GetObject<ZalmeLio.TuneLocation> (native_p0, JniHandleOwnership.DoNotTransfer);
+				Com.Tune.TuneLocation p0 = Java.Lang.Object.GetObject<Com.Tune.TuneLocation> (native_p0, JniHandleOwnership.DoNotTransfer);
 				IntPtr __ret = JNIEnv.ToLocalJniHandle (__this.WithValue (p0));
 				return __ret;
 			}

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using Android.Runtime;
 
 
-namespace ZalmeLio
+namespace Com.Tune
 {
 	/// <summary>
 	/// The contract fulfilled by anything wanting to listen for TuneRequest responses.
@@ -14,24 +14,24 @@ namespace ZalmeLio
 	/// <java-name>
 	/// com/tune/TuneListener
 	/// </java-name>
-	[global::Android.Runtime.Register ("com/tune/TuneListener", "", "ZalmeLio.ITuneListenerInvoker")]
+	[global::Android.Runtime.Register ("com/tune/TuneListener", "", "Com.Tune.ITuneListenerInvoker")]
 	public partial interface ITuneListener : IJavaObject, IDisposable {
 		/// <java-name>
 		/// didFailWithError
 		/// </java-name>
-		[Register ("didFailWithError", "(Lorg/json/JSONObject;)V", "GetDidFailWithError_Lorg_json_JSONObject_Handler:ZalmeLio.ITuneListenerInvoker, Tune.Xamarin.Android")]
+		[Register ("didFailWithError", "(Lorg/json/JSONObject;)V", "GetDidFailWithError_Lorg_json_JSONObject_Handler:Com.Tune.ITuneListenerInvoker, Tune.Xamarin.Android")]
 		void DidFailWithError (global::Org.Json.JSONObject p0);
 
 		/// <java-name>
 		/// didSucceedWithData
 		/// </java-name>
-		[Register ("didSucceedWithData", "(Lorg/json/JSONObject;)V", "GetDidSucceedWithData_Lorg_json_JSONObject_Handler:ZalmeLio.ITuneListenerInvoker, Tune.Xamarin.Android")]
+		[Register ("didSucceedWithData", "(Lorg/json/JSONObject;)V", "GetDidSucceedWithData_Lorg_json_JSONObject_Handler:Com.Tune.ITuneListenerInvoker, Tune.Xamarin.Android")]
 		void DidSucceedWithData (global::Org.Json.JSONObject p0);
 
 		/// <java-name>
 		/// enqueuedActionWithRefId
 		/// </java-name>
-		[Register ("enqueuedActionWithRefId", "(Ljava/lang/String;)V", "GetEnqueuedActionWithRefId_Ljava_lang_String_Handler:ZalmeLio.ITuneListenerInvoker, Tune.Xamarin.Android")]
+		[Register ("enqueuedActionWithRefId", "(Ljava/lang/String;)V", "GetEnqueuedActionWithRefId_Ljava_lang_String_Handler:Com.Tune.ITuneListenerInvoker, Tune.Xamarin.Android")]
 		void EnqueuedActionWithRefId (string p0);
 
 	}

@@ -2,7 +2,7 @@
 using System;
 using Android.Runtime;
 
-namespace ZalmeLio
+namespace Com.Tune
 {
     [global::Android.Runtime.Register ("com/tune/TuneEvent", DoNotGenerateAcw=true)]
     public partial class TuneEvent : global::Java.Lang.Object {
@@ -53,7 +53,7 @@ namespace ZalmeLio
         static IntPtr id_withAttribute1_Ljava_lang_String_;
         // Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/class[@name='TuneEvent']/method[@name='withAttribute1' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
         [Register ("withAttribute1", "(Ljava/lang/String;)Lcom/tune/TuneEvent;", "")]
-        public unsafe global::ZalmeLio.TuneEvent WithAttribute1 (string p0)
+        public unsafe global::Com.Tune.TuneEvent WithAttribute1 (string p0)
         {
             if (id_withAttribute1_Ljava_lang_String_ == IntPtr.Zero)
                 id_withAttribute1_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "withAttribute1", "(Ljava/lang/String;)Lcom/tune/TuneEvent;");
@@ -61,7 +61,7 @@ namespace ZalmeLio
             try {
                 JValue* __args = stackalloc JValue [1];
                 __args [0] = new JValue (native_p0);
-                return global::Java.Lang.Object.GetObject<global::ZalmeLio.TuneEvent> (JNIEnv.CallObjectMethod (Handle, id_withAttribute1_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+                return global::Java.Lang.Object.GetObject<global::Com.Tune.TuneEvent> (JNIEnv.CallObjectMethod (Handle, id_withAttribute1_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
             } finally {
                 JNIEnv.DeleteLocalRef (native_p0);
             }
@@ -70,7 +70,7 @@ namespace ZalmeLio
         static IntPtr id_withCurrencyCode_Ljava_lang_String_;
         // Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/class[@name='TuneEvent']/method[@name='withCurrencyCode' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
         [Register ("withCurrencyCode", "(Ljava/lang/String;)Lcom/tune/TuneEvent;", "")]
-        public unsafe global::ZalmeLio.TuneEvent WithCurrencyCode (string p0)
+        public unsafe global::Com.Tune.TuneEvent WithCurrencyCode (string p0)
         {
             if (id_withCurrencyCode_Ljava_lang_String_ == IntPtr.Zero)
                 id_withCurrencyCode_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "withCurrencyCode", "(Ljava/lang/String;)Lcom/tune/TuneEvent;");
@@ -78,7 +78,7 @@ namespace ZalmeLio
             try {
                 JValue* __args = stackalloc JValue [1];
                 __args [0] = new JValue (native_p0);
-                return global::Java.Lang.Object.GetObject<global::ZalmeLio.TuneEvent> (JNIEnv.CallObjectMethod (Handle, id_withCurrencyCode_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+                return global::Java.Lang.Object.GetObject<global::Com.Tune.TuneEvent> (JNIEnv.CallObjectMethod (Handle, id_withCurrencyCode_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
             } finally {
                 JNIEnv.DeleteLocalRef (native_p0);
             }

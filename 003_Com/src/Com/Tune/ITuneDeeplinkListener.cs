@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using Android.Runtime;
 
-namespace ZalmeLio {
+namespace Com.Tune {
 	// Metadata.xml XPath interface reference: path="/api/package[@name='com.tune']/interface[@name='TuneDeeplinkListener']"
 	public partial interface ITuneDeeplinkListener : IJavaObject {
 	}
@@ -38,7 +38,7 @@ namespace ZalmeLio {
 
 		public static ITuneDeeplinkListener GetObject (IntPtr handle, JniHandleOwnership transfer)
 		{
-			return global::Java.Lang.Object.GetObject<ZalmeLio.ITuneDeeplinkListener> (handle, transfer);
+			return global::Java.Lang.Object.GetObject<Com.Tune.ITuneDeeplinkListener> (handle, transfer);
 		}
 
 		static IntPtr Validate (IntPtr handle)
@@ -84,7 +84,7 @@ namespace ZalmeLio {
 		/// </summary>
 		static void n_DidFailDeeplink_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			ZalmeLio.ITuneDeeplinkListener __this = global::Java.Lang.Object.GetObject<ZalmeLio.ITuneDeeplinkListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			Com.Tune.ITuneDeeplinkListener __this = global::Java.Lang.Object.GetObject<Com.Tune.ITuneDeeplinkListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidFailDeeplink (p0);
 		}
@@ -95,7 +95,7 @@ namespace ZalmeLio {
 		/// </summary>
 		IntPtr id_didFailDeeplink_Ljava_lang_String_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneDeeplinkListener']/method[@name='didFailDeeplink' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-		[Register ("didFailDeeplink", "(Ljava/lang/String;)V", "GetDidFailDeeplink_Ljava_lang_String_Handler:ZalmeLio.ITuneDeeplinkListenerInvoker, ZalmeLio")]
+		[Register ("didFailDeeplink", "(Ljava/lang/String;)V", "GetDidFailDeeplink_Ljava_lang_String_Handler:Com.Tune.ITuneDeeplinkListenerInvoker, Com.Tune")]
 		public unsafe void DidFailDeeplink (string p0)
 		{
 			if (id_didFailDeeplink_Ljava_lang_String_ == IntPtr.Zero)
@@ -131,7 +131,7 @@ namespace ZalmeLio {
 		/// </summary>
 		static void n_DidReceiveDeeplink_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			ZalmeLio.ITuneDeeplinkListener __this = global::Java.Lang.Object.GetObject<ZalmeLio.ITuneDeeplinkListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			Com.Tune.ITuneDeeplinkListener __this = global::Java.Lang.Object.GetObject<Com.Tune.ITuneDeeplinkListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidReceiveDeeplink (p0);
 		}
@@ -139,7 +139,7 @@ namespace ZalmeLio {
 
 		IntPtr id_didReceiveDeeplink_Ljava_lang_String_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneDeeplinkListener']/method[@name='didReceiveDeeplink' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-		[Register ("didReceiveDeeplink", "(Ljava/lang/String;)V", "GetDidReceiveDeeplink_Ljava_lang_String_Handler:ZalmeLio.ITuneDeeplinkListenerInvoker, ZalmeLio")]
+		[Register ("didReceiveDeeplink", "(Ljava/lang/String;)V", "GetDidReceiveDeeplink_Ljava_lang_String_Handler:Com.Tune.ITuneDeeplinkListenerInvoker, Com.Tune")]
 		public unsafe void DidReceiveDeeplink (string p0)
 		{
 			if (id_didReceiveDeeplink_Ljava_lang_String_ == IntPtr.Zero)

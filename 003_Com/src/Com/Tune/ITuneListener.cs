@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using Android.Runtime;
 
-namespace ZalmeLio {
+namespace Com.Tune {
 	// Metadata.xml XPath interface reference: path="/api/package[@name='com.tune']/interface[@name='TuneListener']"
 	public partial interface ITuneListener : IJavaObject {
 	}
@@ -38,7 +38,7 @@ namespace ZalmeLio {
 
 		public static ITuneListener GetObject (IntPtr handle, JniHandleOwnership transfer)
 		{
-			return global::Java.Lang.Object.GetObject<ZalmeLio.ITuneListener> (handle, transfer);
+			return global::Java.Lang.Object.GetObject<Com.Tune.ITuneListener> (handle, transfer);
 		}
 
 		static IntPtr Validate (IntPtr handle)
@@ -84,7 +84,7 @@ namespace ZalmeLio {
 		/// </summary>
 		static void n_DidFailWithError_Lorg_json_JSONObject_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			ZalmeLio.ITuneListener __this = global::Java.Lang.Object.GetObject<ZalmeLio.ITuneListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			Com.Tune.ITuneListener __this = global::Java.Lang.Object.GetObject<Com.Tune.ITuneListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			global::Org.Json.JSONObject p0 = global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidFailWithError (p0);
 		}
@@ -92,7 +92,7 @@ namespace ZalmeLio {
 
 		IntPtr id_didFailWithError_Lorg_json_JSONObject_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneListener']/method[@name='didFailWithError' and count(parameter)=1 and parameter[1][@type='org.json.JSONObject']]"
-		[Register ("didFailWithError", "(Lorg/json/JSONObject;)V", "GetDidFailWithError_Lorg_json_JSONObject_Handler:ZalmeLio.ITuneListenerInvoker, ZalmeLio")]
+		[Register ("didFailWithError", "(Lorg/json/JSONObject;)V", "GetDidFailWithError_Lorg_json_JSONObject_Handler:Com.Tune.ITuneListenerInvoker, Com.Tune")]
 		public unsafe void DidFailWithError (global::Org.Json.JSONObject p0)
 		{
 			// Looked up once per wrapper. A different wrapped class can give a different ID, so it
@@ -130,7 +130,7 @@ namespace ZalmeLio {
 		/// </summary>
 		static void n_DidSucceedWithData_Lorg_json_JSONObject_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			ZalmeLio.ITuneListener __this = global::Java.Lang.Object.GetObject<ZalmeLio.ITuneListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			Com.Tune.ITuneListener __this = global::Java.Lang.Object.GetObject<Com.Tune.ITuneListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			global::Org.Json.JSONObject p0 = global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidSucceedWithData (p0);
 		}
@@ -138,7 +138,7 @@ namespace ZalmeLio {
 
 		IntPtr id_didSucceedWithData_Lorg_json_JSONObject_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneListener']/method[@name='didSucceedWithData' and count(parameter)=1 and parameter[1][@type='org.json.JSONObject']]"
-		[Register ("didSucceedWithData", "(Lorg/json/JSONObject;)V", "GetDidSucceedWithData_Lorg_json_JSONObject_Handler:ZalmeLio.ITuneListenerInvoker, ZalmeLio")]
+		[Register ("didSucceedWithData", "(Lorg/json/JSONObject;)V", "GetDidSucceedWithData_Lorg_json_JSONObject_Handler:Com.Tune.ITuneListenerInvoker, Com.Tune")]
 		public unsafe void DidSucceedWithData (global::Org.Json.JSONObject p0)
 		{
 			if (id_didSucceedWithData_Lorg_json_JSONObject_ == IntPtr.Zero)
@@ -170,7 +170,7 @@ namespace ZalmeLio {
 		/// </summary>
 		static void n_EnqueuedActionWithRefId_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			ZalmeLio.ITuneListener __this = global::Java.Lang.Object.GetObject<ZalmeLio.ITuneListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			Com.Tune.ITuneListener __this = global::Java.Lang.Object.GetObject<Com.Tune.ITuneListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.EnqueuedActionWithRefId (p0);
 		}
@@ -178,7 +178,7 @@ namespace ZalmeLio {
 
 		IntPtr id_enqueuedActionWithRefId_Ljava_lang_String_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/interface[@name='TuneListener']/method[@name='enqueuedActionWithRefId' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-		[Register ("enqueuedActionWithRefId", "(Ljava/lang/String;)V", "GetEnqueuedActionWithRefId_Ljava_lang_String_Handler:ZalmeLio.ITuneListenerInvoker, ZalmeLio")]
+		[Register ("enqueuedActionWithRefId", "(Ljava/lang/String;)V", "GetEnqueuedActionWithRefId_Ljava_lang_String_Handler:Com.Tune.ITuneListenerInvoker, Com.Tune")]
 		public unsafe void EnqueuedActionWithRefId (string p0)
 		{
 			if (id_enqueuedActionWithRefId_Ljava_lang_String_ == IntPtr.Zero)

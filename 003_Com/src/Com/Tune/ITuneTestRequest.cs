@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using Android.Runtime;
 
 
-namespace ZalmeLio
+namespace Com.Tune
 {
 	/// <summary>
 	/// Callback for when a request has been constructed.
@@ -14,7 +14,7 @@ namespace ZalmeLio
 	/// <java-name>
 	/// com/tune/TuneTestRequest
 	/// </java-name>
-	[global::Android.Runtime.Register ("com/tune/TuneTestRequest", "", "ZalmeLio.ITuneTestRequestInvoker")]
+	[global::Android.Runtime.Register ("com/tune/TuneTestRequest", "", "Com.Tune.ITuneTestRequestInvoker")]
 	public interface ITuneTestRequest : IJavaObject, IDisposable {
 		/// <summary>
 		///   <para>Receives the data of a constructed request.</para>
@@ -22,7 +22,7 @@ namespace ZalmeLio
 		/// <java-name>
 		/// constructedRequest
 		/// </java-name>
-		[Register ("constructedRequest", "(Ljava/lang/String;Ljava/lang/String;Lorg/json/JSONObject;)V", "GetConstructedRequest_Ljava_lang_String_Ljava_lang_String_Lorg_json_JSONObject_Handler:ZalmeLio.ITuneTestRequestInvoker, Tune.Xamarin.Android")]
+		[Register ("constructedRequest", "(Ljava/lang/String;Ljava/lang/String;Lorg/json/JSONObject;)V", "GetConstructedRequest_Ljava_lang_String_Ljava_lang_String_Lorg_json_JSONObject_Handler:Com.Tune.ITuneTestRequestInvoker, Tune.Xamarin.Android")]
 		void ConstructedRequest (string p0, string p1, global::Org.Json.JSONObject p2);
 
 	}

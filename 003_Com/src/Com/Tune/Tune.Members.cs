@@ -2,7 +2,7 @@
 using System;
 using Android.Runtime;
 
-namespace ZalmeLio
+namespace Com.Tune
 {
     public partial class Tune {
         internal static IntPtr class_ref {
@@ -22,13 +22,13 @@ namespace ZalmeLio
         protected Tune (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
         // Metadata.xml XPath method reference: path="/api/package[@name='com.tune']/class[@name='Tune']/method[@name='getInstance' and count(parameter)=0]"
-        public static unsafe global::ZalmeLio.Tune Instance {
+        public static unsafe global::Com.Tune.Tune Instance {
             [Register ("getInstance", "()Lcom/tune/Tune;", "")]
             get {
                 if (id_getInstance == IntPtr.Zero)
                     id_getInstance = JNIEnv.GetStaticMethodID (class_ref, "getInstance", "()Lcom/tune/Tune;");
                 try {
-                    return global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (JNIEnv.CallStaticObjectMethod (class_ref, id_getInstance), JniHandleOwnership.TransferLocalRef);
+                    return global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (JNIEnv.CallStaticObjectMethod (class_ref, id_getInstance), JniHandleOwnership.TransferLocalRef);
                 } finally {
                 }
             }
@@ -37,9 +37,9 @@ namespace ZalmeLio
 #pragma warning disable 0169
         static void n_RegisterCustomProfileGeolocation_Ljava_lang_String_Lcom_tune_TuneLocation_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
-            global::ZalmeLio.TuneLocation p1 = global::Java.Lang.Object.GetObject<global::ZalmeLio.TuneLocation> (native_p1, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.TuneLocation p1 = global::Java.Lang.Object.GetObject<global::Com.Tune.TuneLocation> (native_p1, JniHandleOwnership.DoNotTransfer);
             __this.RegisterCustomProfileGeolocation (p0, p1);
         }
 #pragma warning restore 0169
@@ -69,7 +69,7 @@ namespace ZalmeLio
         }
 
         [Register ("checkForDeferredDeeplink", "(Lcom/tune/TuneDeeplinkListener;)V", "GetCheckForDeferredDeeplink_Lcom_tune_TuneDeeplinkListener_Handler")]
-        public virtual unsafe void CheckForDeferredDeeplink (global::ZalmeLio.ITuneDeeplinkListener p0)
+        public virtual unsafe void CheckForDeferredDeeplink (global::Com.Tune.ITuneDeeplinkListener p0)
         {
             if (id_checkForDeferredDeeplink_Lcom_tune_TuneDeeplinkListener_ == IntPtr.Zero)
                 id_checkForDeferredDeeplink_Lcom_tune_TuneDeeplinkListener_ = JNIEnv.GetMethodID (class_ref, "checkForDeferredDeeplink", "(Lcom/tune/TuneDeeplinkListener;)V");
@@ -124,7 +124,7 @@ namespace ZalmeLio
         }
 
         [Register ("getCustomProfileGeolocation", "(Ljava/lang/String;)Lcom/tune/TuneLocation;", "GetGetCustomProfileGeolocation_Ljava_lang_String_Handler")]
-        public virtual unsafe global::ZalmeLio.TuneLocation GetCustomProfileGeolocation (string p0)
+        public virtual unsafe global::Com.Tune.TuneLocation GetCustomProfileGeolocation (string p0)
         {
             if (id_getCustomProfileGeolocation_Ljava_lang_String_ == IntPtr.Zero)
                 id_getCustomProfileGeolocation_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "getCustomProfileGeolocation", "(Ljava/lang/String;)Lcom/tune/TuneLocation;");
@@ -134,9 +134,9 @@ namespace ZalmeLio
                 __args [0] = new JValue (native_p0);
 
                 if (((global::Java.Lang.Object) this).GetType () == ThresholdType)
-                    return global::Java.Lang.Object.GetObject<global::ZalmeLio.TuneLocation> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getCustomProfileGeolocation_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+                    return global::Java.Lang.Object.GetObject<global::Com.Tune.TuneLocation> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getCustomProfileGeolocation_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
                 else
-                    return global::Java.Lang.Object.GetObject<global::ZalmeLio.TuneLocation> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getCustomProfileGeolocation", "(Ljava/lang/String;)Lcom/tune/TuneLocation;"), __args), JniHandleOwnership.TransferLocalRef);
+                    return global::Java.Lang.Object.GetObject<global::Com.Tune.TuneLocation> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getCustomProfileGeolocation", "(Ljava/lang/String;)Lcom/tune/TuneLocation;"), __args), JniHandleOwnership.TransferLocalRef);
             } finally {
                 JNIEnv.DeleteLocalRef (native_p0);
             }
@@ -245,7 +245,7 @@ namespace ZalmeLio
         }
 
         [Register ("measureEvent", "(Lcom/tune/TuneEvent;)V", "GetMeasureEvent_Lcom_tune_TuneEvent_Handler")]
-        public virtual unsafe void MeasureEvent (global::ZalmeLio.TuneEvent p0)
+        public virtual unsafe void MeasureEvent (global::Com.Tune.TuneEvent p0)
         {
             if (id_measureEvent_Lcom_tune_TuneEvent_ == IntPtr.Zero)
                 id_measureEvent_Lcom_tune_TuneEvent_ = JNIEnv.GetMethodID (class_ref, "measureEvent", "(Lcom/tune/TuneEvent;)V");
@@ -408,7 +408,7 @@ namespace ZalmeLio
         }
 
         [Register ("registerCustomProfileGeolocation", "(Ljava/lang/String;Lcom/tune/TuneLocation;)V", "GetRegisterCustomProfileGeolocation_Ljava_lang_String_Lcom_tune_TuneLocation_Handler")]
-        public virtual unsafe void RegisterCustomProfileGeolocation (string p0, global::ZalmeLio.TuneLocation p1)
+        public virtual unsafe void RegisterCustomProfileGeolocation (string p0, global::Com.Tune.TuneLocation p1)
         {
             if (id_registerCustomProfileGeolocation_Ljava_lang_String_Lcom_tune_TuneLocation_ == IntPtr.Zero)
                 id_registerCustomProfileGeolocation_Ljava_lang_String_Lcom_tune_TuneLocation_ = JNIEnv.GetMethodID (class_ref, "registerCustomProfileGeolocation", "(Ljava/lang/String;Lcom/tune/TuneLocation;)V");

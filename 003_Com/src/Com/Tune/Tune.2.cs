@@ -9,7 +9,7 @@ using Org.Json;
 using Com.Tune.MA.Model;
 
 
-namespace ZalmeLio
+namespace Com.Tune
 {
     public partial class Tune : global::Java.Lang.Object {
         /// <summary>
@@ -39,7 +39,7 @@ namespace ZalmeLio
         /// </summary>
         static void n_SetUserName_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // GetString copies the Java characters into a managed string. The local reference
             // stays with the caller.
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
@@ -103,7 +103,7 @@ namespace ZalmeLio
         /// </summary>
         static void n_AddEventToQueue_Ljava_lang_String_Ljava_lang_String_Lorg_json_JSONObject_Z (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1, IntPtr native_p2, bool p3)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             string p1 = JNIEnv.GetString (native_p1, JniHandleOwnership.DoNotTransfer);
             // This GetObject overload takes no jnienv but still resolves the managed peer for the
@@ -123,10 +123,10 @@ namespace ZalmeLio
 
         static void n_CheckForDeferredDeeplink_Lcom_tune_TuneDeeplinkListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // GetObject gives the override a managed ITuneDeeplinkListener view of whatever
             // listener Java passed in.
-            global::ZalmeLio.ITuneDeeplinkListener p0 = global::Java.Lang.Object.GetObject<global::ZalmeLio.ITuneDeeplinkListener> (native_p0, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.ITuneDeeplinkListener p0 = global::Java.Lang.Object.GetObject<global::Com.Tune.ITuneDeeplinkListener> (native_p0, JniHandleOwnership.DoNotTransfer);
             __this.CheckForDeferredDeeplink (p0);
         }
 #pragma warning restore 0169
@@ -160,7 +160,7 @@ namespace ZalmeLio
         /// </summary>
         static void n_ClearAllCustomProfileVariables (IntPtr jnienv, IntPtr native__this)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.ClearAllCustomProfileVariables ();
         }
 #pragma warning restore 0169
@@ -194,7 +194,7 @@ namespace ZalmeLio
 
         static void n_ClearCustomProfileVariable_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             __this.ClearCustomProfileVariable (p0);
         }
@@ -214,7 +214,7 @@ namespace ZalmeLio
         /// </summary>
         static bool n_DidUserManuallyDisablePush (IntPtr jnienv, IntPtr native__this)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             return __this.DidUserManuallyDisablePush ();
         }
 #pragma warning restore 0169
@@ -245,7 +245,7 @@ namespace ZalmeLio
 
         static void n_DumpQueue (IntPtr jnienv, IntPtr native__this)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.DumpQueue ();
         }
 #pragma warning restore 0169
@@ -278,7 +278,7 @@ namespace ZalmeLio
 
         static IntPtr n_GetCustomProfileDate_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             // ToLocalJniHandle produces a local reference that Java receives as the method's
             // return value. The managed object keeps its own handle.
@@ -297,7 +297,7 @@ namespace ZalmeLio
 
         static IntPtr n_GetCustomProfileGeolocation_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             IntPtr __ret = JNIEnv.ToLocalJniHandle (__this.GetCustomProfileGeolocation (p0));
             return __ret;
@@ -314,7 +314,7 @@ namespace ZalmeLio
 
         static IntPtr n_GetCustomProfileNumber_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             IntPtr __ret = JNIEnv.ToLocalJniHandle (__this.GetCustomProfileNumber (p0));
             return __ret;
@@ -331,7 +331,7 @@ namespace ZalmeLio
 
         static IntPtr n_GetCustomProfileString_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             // NewString builds a fresh Java string from the managed result and returns it as a
             // local reference for the JVM to own.
@@ -350,7 +350,7 @@ namespace ZalmeLio
 
         static IntPtr n_GetValueForHookById_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             // The managed hook value goes back to Java as a new string reference, the same way as
             // in GetCustomProfileString.
@@ -369,7 +369,7 @@ namespace ZalmeLio
 
         static void n_InitAll_Ljava_lang_String_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             string p1 = JNIEnv.GetString (native_p1, JniHandleOwnership.DoNotTransfer);
             __this.InitAll (p0, p1);
@@ -390,7 +390,7 @@ namespace ZalmeLio
         /// </summary>
         static bool n_MakeRequest_Ljava_lang_String_Ljava_lang_String_Lorg_json_JSONObject_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1, IntPtr native_p2)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             string p1 = JNIEnv.GetString (native_p1, JniHandleOwnership.DoNotTransfer);
             global::Org.Json.JSONObject p2 = global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (native_p2, JniHandleOwnership.DoNotTransfer);
@@ -409,10 +409,10 @@ namespace ZalmeLio
 
         static void n_MeasureEvent_Lcom_tune_TuneEvent_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // This overload receives a TuneEvent object. The int and String overloads below need
             // separate delegates because their JNI signatures differ.
-            global::ZalmeLio.TuneEvent p0 = global::Java.Lang.Object.GetObject<global::ZalmeLio.TuneEvent> (native_p0, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.TuneEvent p0 = global::Java.Lang.Object.GetObject<global::Com.Tune.TuneEvent> (native_p0, JniHandleOwnership.DoNotTransfer);
             __this.MeasureEvent (p0);
         }
 #pragma warning restore 0169
@@ -427,7 +427,7 @@ namespace ZalmeLio
 
         static void n_MeasureEvent_I (IntPtr jnienv, IntPtr native__this, int p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // The int arrives as a plain value, so it needs no conversion and has no ownership
             // rule.
             __this.MeasureEvent (p0);
@@ -444,7 +444,7 @@ namespace ZalmeLio
 
         static void n_MeasureEvent_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             __this.MeasureEvent (p0);
         }
@@ -460,7 +460,7 @@ namespace ZalmeLio
 
         static void n_MeasureSession (IntPtr jnienv, IntPtr native__this)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.MeasureSession ();
         }
 #pragma warning restore 0169
@@ -494,7 +494,7 @@ namespace ZalmeLio
 
         static void n_OnFirstPlaylistDownloaded_Lcom_tune_ma_model_TuneCallback_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // The callback is resolved to the managed ITuneCallback interface, so the override can
             // invoke it without touching JNI handles.
             global::Com.Tune.MA.Model.ITuneCallback p0 = global::Java.Lang.Object.GetObject<global::Com.Tune.MA.Model.ITuneCallback> (native_p0, JniHandleOwnership.DoNotTransfer);
@@ -519,7 +519,7 @@ namespace ZalmeLio
         /// </summary>
         static void n_OnFirstPlaylistDownloaded_Lcom_tune_ma_model_TuneCallback_J (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, long p1)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             global::Com.Tune.MA.Model.ITuneCallback p0 = global::Java.Lang.Object.GetObject<global::Com.Tune.MA.Model.ITuneCallback> (native_p0, JniHandleOwnership.DoNotTransfer);
             __this.OnFirstPlaylistDownloaded (p0, p1);
         }
@@ -535,7 +535,7 @@ namespace ZalmeLio
 
         static void n_OnPowerHooksChanged_Lcom_tune_ma_model_TuneCallback_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // Same conversion as in OnFirstPlaylistDownloaded. The callback reference is borrowed
             // from the calling frame and not released here.
             global::Com.Tune.MA.Model.ITuneCallback p0 = global::Java.Lang.Object.GetObject<global::Com.Tune.MA.Model.ITuneCallback> (native_p0, JniHandleOwnership.DoNotTransfer);
@@ -553,7 +553,7 @@ namespace ZalmeLio
 
         static void n_RegisterCustomProfileDate_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             __this.RegisterCustomProfileDate (p0);
         }
@@ -573,7 +573,7 @@ namespace ZalmeLio
         /// </summary>
         static void n_RegisterCustomProfileDate_Ljava_lang_String_Ljava_util_Date_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             // Like the other reference arguments, the Date is borrowed with DoNotTransfer, and the
             // wrapper must not dispose of its handle.
@@ -592,7 +592,7 @@ namespace ZalmeLio
 
         static void n_RegisterCustomProfileGeolocation_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
         {
-            global::ZalmeLio.Tune __this = global::Java.Lang.Object.GetObject<global::ZalmeLio.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Tune.Tune __this = global::Java.Lang.Object.GetObject<global::Com.Tune.Tune> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
             __this.RegisterCustomProfileGeolocation (p0);
         }

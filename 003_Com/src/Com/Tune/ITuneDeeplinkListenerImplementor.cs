@@ -1,7 +1,7 @@
 using System;
 using Android.Runtime;
 
-namespace ZalmeLio {
+namespace Com.Tune {
 	public class DidFailDeeplinkEventArgs : global::System.EventArgs {
 
 		public DidFailDeeplinkEventArgs (string p0)
@@ -27,7 +27,7 @@ namespace ZalmeLio {
 	/// passed as the event sender.
 	/// </summary>
 	[global::Android.Runtime.Register ("mono/com/tune/TuneDeeplinkListenerImplementor")]
-	internal sealed class ITuneDeeplinkListenerImplementor : global::Java.Lang.Object, global::ZalmeLio.ITuneDeeplinkListener {
+	internal sealed class ITuneDeeplinkListenerImplementor : global::Java.Lang.Object, global::Com.Tune.ITuneDeeplinkListener {
 		object sender;
 
 		public global::System.EventHandler<DidFailDeeplinkEventArgs> DidFailDeeplinkHandler;

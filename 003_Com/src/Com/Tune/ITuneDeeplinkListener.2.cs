@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using Android.Runtime;
 
 
-namespace ZalmeLio
+namespace Com.Tune
 {
 	/// <summary>
 	/// Callbacks for deferred links requests.
@@ -14,7 +14,7 @@ namespace ZalmeLio
 	/// <java-name>
 	/// com/tune/TuneDeeplinkListener
 	/// </java-name>
-	[global::Android.Runtime.Register ("com/tune/TuneDeeplinkListener", "", "ZalmeLio.ITuneDeeplinkListenerInvoker")]
+	[global::Android.Runtime.Register ("com/tune/TuneDeeplinkListener", "", "Com.Tune.ITuneDeeplinkListenerInvoker")]
 	public partial interface ITuneDeeplinkListener : IJavaObject, IDisposable {
 		/// <summary>
 		///   <para>Called when the deeplink has failed to load.</para>
@@ -22,7 +22,7 @@ namespace ZalmeLio
 		/// <java-name>
 		/// didFailDeeplink
 		/// </java-name>
-		[Register ("didFailDeeplink", "(Ljava/lang/String;)V", "GetDidFailDeeplink_Ljava_lang_String_Handler:ZalmeLio.ITuneDeeplinkListenerInvoker, Tune.Xamarin.Android")]
+		[Register ("didFailDeeplink", "(Ljava/lang/String;)V", "GetDidFailDeeplink_Ljava_lang_String_Handler:Com.Tune.ITuneDeeplinkListenerInvoker, Tune.Xamarin.Android")]
 		void DidFailDeeplink (string p0);
 
 		/// <summary>
@@ -31,7 +31,7 @@ namespace ZalmeLio
 		/// <java-name>
 		/// didReceiveDeeplink
 		/// </java-name>
-		[Register ("didReceiveDeeplink", "(Ljava/lang/String;)V", "GetDidReceiveDeeplink_Ljava_lang_String_Handler:ZalmeLio.ITuneDeeplinkListenerInvoker, Tune.Xamarin.Android")]
+		[Register ("didReceiveDeeplink", "(Ljava/lang/String;)V", "GetDidReceiveDeeplink_Ljava_lang_String_Handler:Com.Tune.ITuneDeeplinkListenerInvoker, Tune.Xamarin.Android")]
 		void DidReceiveDeeplink (string p0);
 
 	}

@@ -14,7 +14,7 @@ using Java.Lang;
 using Java.Util;
 using Org.Json;
 
-namespace ZalmeLio
+namespace Com.Tune
 {
     [global::Android.Runtime.Register ("com/tune/Tune", DoNotGenerateAcw=true)]
     public partial class Tune : Java.Lang.Object {

@@ -2,7 +2,7 @@
 using System;
 using Android.Runtime;
 
-namespace ZalmeLio
+namespace Com.Tune
 {
     [global::Android.Runtime.Register ("com/tune/TuneDeferredDplinkr", DoNotGenerateAcw=true)]
     public partial class TuneDeferredDplinkr : global::Java.Lang.Object {

@@ -1,7 +1,7 @@
 using System;
 using Android.Runtime;
 
-namespace ZalmeLio {
+namespace Com.Tune {
 	public class DidFailWithErrorEventArgs : global::System.EventArgs {
 
 		public DidFailWithErrorEventArgs (global::Org.Json.JSONObject p0)
@@ -37,7 +37,7 @@ namespace ZalmeLio {
 	/// dropped without error.
 	/// </summary>
 	[global::Android.Runtime.Register ("mono/com/tune/TuneListenerImplementor")]
-	internal sealed class ITuneListenerImplementor : global::Java.Lang.Object, global::ZalmeLio.ITuneListener {
+	internal sealed class ITuneListenerImplementor : global::Java.Lang.Object, global::Com.Tune.ITuneListener {
 		object sender;
 		
 		public global::System.EventHandler<DidFailWithErrorEventArgs> DidFailWithErrorHandler;
