@@ -1,4 +1,4 @@
-// The members of the com/tune/Tune binding that Tune.cs and Tune.2.cs call and neither holds, in the same generated style.
+// The members of the com/tune/Tune binding that Tune.cs and Tune.Methods.cs call and neither holds, in the same generated style.
 using System;
 using Android.Runtime;
 
