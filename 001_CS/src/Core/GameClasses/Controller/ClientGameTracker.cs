@@ -12,8 +12,8 @@ namespace CS.Core.GameClasses.Controller
     using Kraken.Core.GameLogic;
     using Kraken.Core.Platform;
 
-    using IxdeLia.Apis.Crazyslots.v1;
-    using IxdeLia.Apis.Crazyslots.v1.Data;
+    using Google.Apis.Crazyslots.v1;
+    using Google.Apis.Crazyslots.v1.Data;
 
     /// <summary>
     /// Sends game events to the backend

@@ -1,7 +1,7 @@
 using System;
 using static Kraken.Core.UsefulThings;
 
-namespace IxdeLia.Apis.Crazyslots.v1
+namespace Google.Apis.Crazyslots.v1
 {
 	/// <summary>A base abstract class for Crazyslots requests.</summary>
 	[Preserve(AllMembers=true)]

@@ -4,7 +4,7 @@ using Google.Apis.Services;
 using static Kraken.Core.UsefulThings;
 using Newtonsoft.Json;
 
-namespace IxdeLia.Apis.Crazyslots.v1
+namespace Google.Apis.Crazyslots.v1
 {
 
 	/// <summary>The "crazyslots" namespace.</summary>
@@ -24,7 +24,7 @@ namespace IxdeLia.Apis.Crazyslots.v1
 		/// Inserts a game round (game_round).
 		/// </summary>
 		/// <param name="body">The body of the request</param>
-		public virtual PostroundRequest Postround(IxdeLia.Apis.Crazyslots.v1.Data.MessageTypesGameCsRoundMessage body)
+		public virtual PostroundRequest Postround(Google.Apis.Crazyslots.v1.Data.MessageTypesGameCsRoundMessage body)
 		{
 			return new PostroundRequest(_Service, body);
 		}
@@ -33,11 +33,11 @@ namespace IxdeLia.Apis.Crazyslots.v1
 		/// Inserts a game round (game_round).
 		/// </summary>
 		[Preserve(AllMembers=true)]
-		public class PostroundRequest : CrazyslotsBaseServiceRequest<IxdeLia.Apis.Crazyslots.v1.Data.MessageTypesStatusMsg>
+		public class PostroundRequest : CrazyslotsBaseServiceRequest<Google.Apis.Crazyslots.v1.Data.MessageTypesStatusMsg>
 		{
 
 			/// <summary>Constructs a new Postround request.</summary>
-			public PostroundRequest(Google.Apis.Services.IClientService service, IxdeLia.Apis.Crazyslots.v1.Data.MessageTypesGameCsRoundMessage body)
+			public PostroundRequest(Google.Apis.Services.IClientService service, Google.Apis.Crazyslots.v1.Data.MessageTypesGameCsRoundMessage body)
 					: base(service)
 			{
 				Body = body;
@@ -47,7 +47,7 @@ namespace IxdeLia.Apis.Crazyslots.v1
 
 
 			/// <summary>Gets/Sets the request body.</summary>
-			private IxdeLia.Apis.Crazyslots.v1.Data.MessageTypesGameCsRoundMessage Body { get; set; }
+			private Google.Apis.Crazyslots.v1.Data.MessageTypesGameCsRoundMessage Body { get; set; }
 
 			/// <summary>Returns the body of the request.</summary>
 			protected override object GetBody() { return Body; }

@@ -2,12 +2,12 @@ using System;
 using Google.Apis.Services;
 using static Kraken.Core.UsefulThings;
 using Newtonsoft.Json;
-using IxdeLia.Apis.Crazyslots.v1.Data;
+using Google.Apis.Crazyslots.v1.Data;
 using Google.Apis;
 using Google.Apis.Requests;
 using Google.Apis.Discovery;
 
-namespace IxdeLia.Apis.Crazyslots.v1.Data
+namespace Google.Apis.Crazyslots.v1.Data
 {
 	[Preserve(AllMembers=true)]
 	public class MessageTypesGameCsRoundMessage : Google.Apis.Requests.IDirectResponseSchema
