@@ -32,7 +32,7 @@ namespace Kraken.Core.Graphics.Animation.Actions
         /// <param name="endBehave">
         ///     Sets the behaviour of the end of the action: REPEAT - restart the action from the beggining
         ///     STOP - stop the action at the end, do nothing whee action
-        ///     has ended РIPONG - return to the start position
+        ///     has ended PINGPONG - return to the start position
         /// </param>
         /// <param name="del">
         ///     Delegate for to call at the when the action has ended - used only when end behaviour is STOP or
@@ -64,7 +64,7 @@ namespace Kraken.Core.Graphics.Animation.Actions
         /// <param name="endBehave">
         ///     Sets the behaviour of the end of the action: REPEAT - restart the action from the beggining
         ///     STOP - stop the action at the end, do nothing whee action
-        ///     has ended РIPONG - return to the start position
+        ///     has ended PINGPONG - return to the start position
         /// </param>
         /// <param name="del">
         ///     Delegate for to call at the when the action has ended - used only when end behaviour is STOP or
@@ -83,9 +83,10 @@ namespace Kraken.Core.Graphics.Animation.Actions
             EndBehave = endBehave;
             OnComplete = del;
             ElapsedTime = TimeSpan.Zero;
-            // Direction is the unit vector from start to end. For example, start (0,0) and end
-            // (3,4) give (0.6,0.8). Velocity is a scalar along it, so gravity pulls toward the
-            // end.
+            // Direction is the whole vector from start to end: Normalize runs on the copy that the
+            // property returns, so start (0,0) and end (3,4) give (3,4). Velocity is a scalar along
+            // it, in spans per second, so gravity pulls toward the end; FeatureCrank's gravity is
+            // set for that.
             Direction = EndPosition - CurrentPosition;
             Direction.Normalize();
             IsComplete = false;

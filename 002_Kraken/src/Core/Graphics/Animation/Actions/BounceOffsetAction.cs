@@ -31,7 +31,7 @@ namespace Kraken.Core.Graphics.Animation.Actions
         /// Sets the behaviour of the end of the action:
         /// REPEAT - restart the action from the beggining
         /// STOP - stop the action at the end, do nothing whee action has ended
-        /// РIPONG - return to the start position
+        /// PINGPONG - return to the start position
         /// </param>
         /// <param name="del">Delegate for to call at the when the action has ended - used only when end behaviour is STOP or PingPong</param>
         /// <param name="name">Name of this action</param>
