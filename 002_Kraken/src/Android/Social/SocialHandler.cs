@@ -223,7 +223,7 @@ namespace Kraken.Android.Social
 			}
 
 			// The struct is a copy, so this change does not update the cached list entry.
-			singleAchievement.CurrentStep = (Int32)percentageProgress;
+			singleAchievement.CurrentStep = step;
 
 			GamesClass.Achievements.SetSteps( KrakenActivity.GetSingleton().Client , achievement.AndroidId , singleAchievement.CurrentStep );
 		}
@@ -311,14 +311,12 @@ namespace Kraken.Android.Social
 
 		private async Task< IAchievementsLoadAchievementsResult > LoadAchievements()
 		{
-			IAchievementsLoadAchievementsResult achievementsScores = await GamesClass.Achievements.LoadAsync( KrakenActivity.GetSingleton().Client , true );
-			return achievementsScores;
+			return await GamesClass.Achievements.LoadAsync( KrakenActivity.GetSingleton().Client , true );
 		}
 
 		private async Task< ILeaderboardsLoadScoresResult > LoadTopScores(String androidId , Int32 numEntries)
 		{
-			ILeaderboardsLoadScoresResult achievementsScores = await GamesClass.Leaderboards.LoadTopScoresAsync( KrakenActivity.GetSingleton().Client , androidId , LeaderboardVariant.TimespanAllTime , LeaderboardVariant.CollectionPublic , numEntries , true );
-			return achievementsScores;
+			return await GamesClass.Leaderboards.LoadTopScoresAsync( KrakenActivity.GetSingleton().Client , androidId , LeaderboardVariant.TimespanAllTime , LeaderboardVariant.CollectionPublic , numEntries , true );
 		}
 
 		public override void LoginFacebook(String appId , List< String > permissions , Action onLogin)
