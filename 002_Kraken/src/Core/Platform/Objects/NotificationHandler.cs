@@ -1,5 +1,5 @@
 using System;
-using AbstractDispose = Kraken.Core.Object;
+using Object = Kraken.Core.Object;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -9,7 +9,7 @@ namespace Kraken.Core.Platform.Objects
     /// Base for local notifications. The newest instance becomes the static Singleton, and
     /// disposing any instance clears it.
     /// </summary>
-    public abstract class NotificationHandler : AbstractDispose
+    public abstract class NotificationHandler : Object
     {
         protected class Notification 
         {

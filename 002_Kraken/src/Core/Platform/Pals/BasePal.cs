@@ -1,7 +1,7 @@
 using Kraken.Core.Platform.IAP;
 using Sbatman.Serialize;
 using System;
-using AbstractDispose = Kraken.Core.Object;
+using Object = Kraken.Core.Object;
 using System.Collections.Generic;
 using System.Threading;
 using Kraken.Core.GameLogic;
@@ -18,7 +18,7 @@ namespace Kraken.Core.Platform.Pals
     /// this class keeps the block state, saved settings and app rating details shared by all of
     /// them.
     /// </summary>
-    public abstract class BasePal : AbstractDispose
+    public abstract class BasePal : Object
     {
         #region Enums
 

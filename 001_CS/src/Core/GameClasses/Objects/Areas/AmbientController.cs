@@ -3,7 +3,6 @@
 using System;
 using Kraken.Core;
 using Kraken.Core.GameLogic;
-using IDisposable = Kraken.Core.Object;
 
 #endregion
 

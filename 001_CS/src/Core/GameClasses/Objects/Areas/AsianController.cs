@@ -3,7 +3,6 @@
 using System;
 using Kraken.Core;
 using Kraken.Core.Events;
-using IDisposable = Kraken.Core.Object;
 using Random = System.Random;
 
 #endregion

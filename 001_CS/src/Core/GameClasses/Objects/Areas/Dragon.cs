@@ -5,7 +5,6 @@ using Kraken.Core.Graphics.Sprites;
 using Kraken.Core.GameLogic;
 using Kraken.Core.Layout;
 using OpenTK;
-using Disposable = Kraken.Core.Object;
 using Random = System.Random;
 
 namespace CS.Core.GameClasses.Objects.Areas

@@ -1,10 +1,10 @@
 using Kraken.Core.Platform.IAP;
-using IDisposable = Kraken.Core.Object;
+using Object = Kraken.Core.Object;
 
 
 namespace CS.Core.GameClasses.Objects.Logger
 {
-    public abstract class TuneLogger : IDisposable
+    public abstract class TuneLogger : Object
     {
         /// <summary>
         /// Each logger sends named events and purchases to its own backend.

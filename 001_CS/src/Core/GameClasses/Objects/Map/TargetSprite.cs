@@ -9,7 +9,6 @@ using Kraken.Core.Interfaces;
 using Kraken.Core.Layout;
 using OpenTK;
 using CS.Core.Global;
-using Disposable = Kraken.Core.Object;
 
 namespace CS.Core.GameClasses.Objects.Map
 {
