@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Kraken.Core.ErrorManagement;
 using Kraken.Core.GameLogic;
@@ -14,9 +13,6 @@ namespace Kraken.Core.Audio
     {
         // Holds an instance of the system that handles audio
         private static AudioSubSystem _AudioSubSystem;
-
-        // Maps each registered name to the file location it was loaded from
-        private static readonly Dictionary<string, string> _FileLocations = new Dictionary<string, string>();
 
         /// <summary>
         /// Called by the system
@@ -48,8 +44,6 @@ namespace Kraken.Core.Audio
         /// <param name="fileLocation">the full directory of the file</param>
         public static void RegisterAudioFile(string name, string fileLocation)
         {
-            if (name != null)
-                _FileLocations[name] = fileLocation;
             _AudioSubSystem.RegisterAudioFile(name, fileLocation);
         }
 
@@ -87,12 +81,8 @@ namespace Kraken.Core.Audio
                 return null;
             if (Settings.Audio.DebugLogVerbose)
                 Logger.LogDebug($"Playing Sound {name}");
-            // The loading list holds file locations, so the registered name is mapped to its
-            // file location before the check.
-            string location;
-            if (name == null || !_FileLocations.TryGetValue(name, out location) || location == null)
-                location = name;
-            if (AudioSubSystem.IsLoadingSound(location))
+            // The loading list holds the registered names, so this matches a sound still loading.
+            if (AudioSubSystem.IsLoadingSound(name))
                 return null;
             return _AudioSubSystem.PlayAudio(name, channel, volume, pitch, looping);
         }

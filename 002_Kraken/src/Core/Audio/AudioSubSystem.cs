@@ -360,9 +360,9 @@ namespace Kraken.Core.Audio
         /// <param name="fileLocation">the full directory of the file</param>
         public virtual void RegisterAudioFile(string name, string fileLocation)
         {
-            // The location is marked as loading before the task starts, so IsLoadingSounds is
+            // The name is marked as loading before the task starts, so IsLoadingSounds is
             // already true when this returns.
-            lock (_LoadingSounds) _LoadingSounds.Add(fileLocation);
+            lock (_LoadingSounds) _LoadingSounds.Add(name);
             Task.Run(() =>
             {
                 try
@@ -370,7 +370,7 @@ namespace Kraken.Core.Audio
                     SoundObject obj = (SoundObject) Activator.CreateInstance(GetSoundObjectType(), new object[] {fileLocation});
                     lock (_LockingObject)
                     {
-                        // Dictionary.Add throws on a duplicate name; the location is still
+                        // Dictionary.Add throws on a duplicate name; the name is still
                         // removed from the loading list below.
                         _AudioDb.Add(name, obj);
                     }
@@ -379,7 +379,7 @@ namespace Kraken.Core.Audio
                 {
                     lock (_LoadingSounds)
                     {
-                        _LoadingSounds.Remove(fileLocation);
+                        _LoadingSounds.Remove(name);
                     }
                 }
             });
