@@ -593,7 +593,6 @@ namespace Kraken.Core.Input
             _Pressed = false;
             _TimeSinceRelease = TimeSpan.Zero;
             InputManager.RegisterInputListener(this);
-            _Lit = true;
         }
 
         public override void Update(TimeSpan timeSinceLastUpdate)

@@ -214,8 +214,6 @@ namespace CS.Core.GameClasses.Objects.Map
 
 			_IsLoading = false;
 
-			_FruitType = Game.FruitType;
-
 			// Update runs every frame from this point on. SetMapPosition guards against missing
 			// strips, and SetPlayerAnimation guards against a missing fruit.
 			UpdateService.RegisterUpdateableObject(this);
