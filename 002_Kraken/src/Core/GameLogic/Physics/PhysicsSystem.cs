@@ -107,7 +107,7 @@ namespace Kraken.Core.GameLogic.Physics
             // Farseer creates the rectangle centred on the body origin, so the body is placed
             // at the centre of the rect.
             var body = BodyFactory.CreateRectangle(_World, size.Width, size.Height, 10, null);
-            body.Position = new Vector2(size.TopLeft().X + size.Width * 0.5f, size.TopLeft().Y + size.Height * 0.5f);
+            body.Position = size.Center();
             // Each factory body carries a single fixture, so index 0 is the shape just created.
             return (body.FixtureList[0]);
         }

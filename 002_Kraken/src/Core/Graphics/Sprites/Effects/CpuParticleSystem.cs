@@ -447,14 +447,11 @@ namespace Kraken.Core.Graphics.Sprites.Effects
             }
 
             // This runs after the loop because the page settings arrive as separate tuples in any
-            // order. With no TexturePage in the package, texPage is still null here.
+            // order. With no TexturePage in the package, texPage is still null here, and the
+            // white-pixel fallback below gives the texture.
             if ( texPage != null )
             {
                 SetTexturePage( texPage, spriteHeight, spriteWidth, numColumns, numRows, numSprites );
-            }
-            else
-            {
-                SetTexture( Texture ?? TextureManager.GetTexture( "System/WhitePixel", true ) );
             }
             SetVelocityRange( lowerVelocity.X, upperVelocity.X, lowerVelocity.Y, upperVelocity.Y );
             LinearDrag = linearDrag;
