@@ -208,6 +208,12 @@ namespace Tests.Jobs
                 run.Host.Hold(1744, 996, 3000); // holding it pushes the coins towards it
                 TipIn(run, box, credit);
                 Assert.Equal(credit, (int)(long)PalGateway.ActivePal.GetCreditBank(true));
+                // A coin is dropped with the speed it is given, as the box gives each a sideways one.
+                GameRun.Locked(() =>
+                {
+                    var coin = new Coin(1, new OpenTK.Vector2(20, 0), new OpenTK.Vector2(960, -400));
+                    Assert.NotEqual(0f, ((FarseerPhysics.Dynamics.Fixture)GameRun.Field(coin, "_PhysicsFixture")).Body.LinearVelocity.X);
+                });
             }
         }
 

@@ -124,10 +124,9 @@ namespace CS.Core.GameClasses.Objects
             _PhysicsFixture.CollidesWith = Farseer.Dynamics.Category.Cat1;
             _PhysicsFixture.CollisionCategories = Farseer.Dynamics.Category.Cat2;
 
-            // PhysicsActive is still false here, so GiveImpulse applies nothing and the starting
-            // velocity is dropped.
-            GiveImpulse(initalVelocity);
+            // Physics is switched on first, so GiveImpulse applies the starting velocity.
             PhysicsActive = true;
+            GiveImpulse(initalVelocity);
 
 
             lock ( _ActiveCoins )
