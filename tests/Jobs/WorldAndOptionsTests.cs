@@ -49,6 +49,8 @@ namespace Tests.Jobs
             GameRun.Launch(typeof(WorldAndOptionsTests), nameof(LaterLaunchAtLevelFive));
             GameRun.Launch(typeof(WorldAndOptionsTests), nameof(TravelFromTheXpBar));
             GameRun.Launch(typeof(WorldAndOptionsTests), nameof(ReturnThroughTheMapScroll));
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(LaterLaunchAtLevelSeventyFive));
+            GameRun.Launch(typeof(WorldAndOptionsTests), nameof(CloseTheWorldMapWithTheAsianWorld));
         }
 
         [Fact]
@@ -116,12 +118,23 @@ namespace Tests.Jobs
 
         private static void LaterLaunchAtLevelFive()
         {
+            LaterLaunchAtLevel(5);
+        }
+
+        private static void LaterLaunchAtLevelSeventyFive()
+        {
+            LaterLaunchAtLevel(75, Map.MapType.ASIAN);
+        }
+
+        private static void LaterLaunchAtLevel(int level, Map.MapType? world = null)
+        {
             using (new GameRun())
             {
                 PalGateway.ActivePal.SetSavedSetting("PlayerCharacter", (int)Map.SymbolType.CHERRY);
+                if (world != null) PalGateway.ActivePal.SetSavedSetting("PlayerMap", (int)world);
                 // The saved level progress, as XpBar saves it: previous, shown and new level first.
                 var progress = new byte[36];
-                foreach (var at in new[] { 0, 4, 8 }) BitConverter.GetBytes(5).CopyTo(progress, at);
+                foreach (var at in new[] { 0, 4, 8 }) BitConverter.GetBytes(level).CopyTo(progress, at);
                 Io.SaveToUserStorage("LevelProgress", progress, 0);
             }
         }
@@ -186,6 +199,50 @@ namespace Tests.Jobs
                 run.Tap(240, 95);
                 run.WaitFor(() => !GameStateService.IsGameStateActive(Game.GsWorldMap));
                 Assert.Equal(world, Game.MapType);
+            }
+        }
+
+        /// <summary>
+        /// The Asian world's dragons and their pending spawns go with the world map when it closes,
+        /// and with the Asian world when the player leaves it.
+        /// </summary>
+        private static void CloseTheWorldMapWithTheAsianWorld()
+        {
+            using (var run = new GameRun())
+            {
+                WaitForIdle(run);
+                var map = Game.MainSceneInstance.MapInstance;
+                var asian = map.AmbientController;
+                var flying = (Func<GameObject>)(() => (GameObject)GameRun.Field(asian, "_ActiveDragon"));
+                run.Tap(1807, 118);
+                WaitForWorldMap(run);
+                var nodes = (List<CS.Core.GameClasses.Objects.WorldMap.WorldMapNode>)GameRun.Field(GameRun.Field(Game.GsWorldMap, "_WorldMapScene"), "_WorldNodes");
+                var controller = GameRun.Field(nodes.Single(n => n.Type == Map.MapType.ASIAN), "_Controller");
+                Assert.NotNull(controller);
+                run.Tap(240, 95);
+                run.WaitFor(() => !GameStateService.IsGameStateActive(Game.GsWorldMap));
+                GameRun.Locked(() =>
+                {
+                    var timed = (List<TimedCallback>)typeof(EventsService).GetField("_TimedCallbacks", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                    Assert.DoesNotContain(timed, t => t.OnEnd?.Target == controller);
+                    var dragon = (GameObject)GameRun.Field(controller, "_Dragon");
+                    Assert.True(dragon == null || dragon.IsDisposed());
+                });
+
+                // Leaving the Asian world with a dragon in the air, as the world map's travel does.
+                GameObject left = null;
+                run.WaitFor(() =>
+                {
+                    GameRun.Locked(() =>
+                    {
+                        left = flying();
+                        if (left != null && !left.IsDisposed()) map.ChangeType(Map.MapType.ORIGINAL, true);
+                        else left = null;
+                    });
+                    return left != null;
+                });
+                run.WaitFor(() => map.AmbientController != asian);
+                Assert.True(left.IsDisposed());
             }
         }
 

@@ -43,6 +43,8 @@ namespace CS.Core.GameClasses.Objects.Areas
             _DragonSpawn?.CancelTimer();
 
             _DragonSpawn = null;
+            _ActiveDragon?.Dispose();
+            _ActiveDragon = null;
         }
 
         public override void Init()

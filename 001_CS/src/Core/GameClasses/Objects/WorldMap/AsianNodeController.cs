@@ -47,5 +47,14 @@ namespace CS.Core.GameClasses.Objects.WorldMap
 		public override void Init()
 		{
 		}
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			_DragonSpawn?.CancelTimer();
+			_DragonSpawn = null;
+			_Dragon?.Dispose();
+			_Dragon = null;
+		}
 	}
 }
