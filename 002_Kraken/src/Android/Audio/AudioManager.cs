@@ -403,14 +403,14 @@ namespace Kraken.Android.Audio
                                                         float timeInSec = 10, bool disposeOnComplete = true, float volume = 1) {
 
             return Activator.CreateInstance(Core.SystemTypes.AudioPlayer, 
-                BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { data, playOnStart, audioChannel, onComplete, timeInSec, disposeOnComplete},null) as IAudioPlayer;
+                BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { data, playOnStart, audioChannel, onComplete, timeInSec, disposeOnComplete, volume},null) as IAudioPlayer;
         }
         public IAudioPlayer CreateAudioPlayer(string filepath, bool playOnStart = false, Channels audioChannel = Channels.ChannelMax, Action onComplete = null,
             float timeInSec = 10, bool disposeOnComplete = true, float volume = 1) {
 
             return Activator.CreateInstance(Core.SystemTypes.AudioPlayer,
                 BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null,
-                    new object[] { filepath, playOnStart, audioChannel, onComplete, timeInSec, disposeOnComplete},null) as IAudioPlayer;
+                    new object[] { filepath, playOnStart, audioChannel, onComplete, timeInSec, disposeOnComplete, volume},null) as IAudioPlayer;
         }
 
         void IAudioManagerInternal.DisposeAudioData(String filePath)

@@ -5,18 +5,18 @@ namespace Kraken.Android.Audio
 {
     /// <summary>
     /// The constructors AudioManager.CreateAudioPlayer calls (data or file path, play at once, channel,
-    /// completion callback, timeout in seconds, dispose when complete).
+    /// completion callback, timeout in seconds, dispose when complete, volume).
     /// </summary>
     internal partial class AudioPlayer
     {
-        internal AudioPlayer(AudioData data, bool playOnStart, AudioService.Channels channel, Action onComplete, float timeInSec, bool disposeOnComplete)
+        internal AudioPlayer(AudioData data, bool playOnStart, AudioService.Channels channel, Action onComplete, float timeInSec, bool disposeOnComplete, float volume)
         {
             Data = data;
             Channel = channel;
             _OnComplete = onComplete;
             _TimeoutSpan = TimeSpan.FromSeconds(timeInSec);
             DisposeOnComplete = disposeOnComplete;
-            _Volume = _TargetVol = 1f;
+            _Volume = _TargetVol = volume;
             _Pitch = 1f;
 
             if (playOnStart)
@@ -25,8 +25,8 @@ namespace Kraken.Android.Audio
             }
         }
 
-        internal AudioPlayer(string filePath, bool playOnStart, AudioService.Channels channel, Action onComplete, float timeInSec, bool disposeOnComplete)
-            : this(AudioService.Instance.GetAudioData(filePath), playOnStart, channel, onComplete, timeInSec, disposeOnComplete)
+        internal AudioPlayer(string filePath, bool playOnStart, AudioService.Channels channel, Action onComplete, float timeInSec, bool disposeOnComplete, float volume)
+            : this(AudioService.Instance.GetAudioData(filePath), playOnStart, channel, onComplete, timeInSec, disposeOnComplete, volume)
         {
         }
     }

@@ -330,7 +330,8 @@ namespace Kraken.Core.Audio
                     //Fade Finishes in fadeDuration
                     if (fadeDuration.Ticks == 0)
                     {
-                        SetSoundVolume(i, _ActiveSounds[i].ActiveVolume);
+                        _ActiveSounds[i].ActiveVolume = _ActiveSounds[i].TargetVolume = target;
+                        SetSoundVolume(i, target);
                         continue;
                     }
                     float fadeRate = (float)fadeDuration.TotalSeconds;

@@ -27,10 +27,8 @@ namespace Kraken.Core.Audio
         public override void Dispose() 
         {
             _Disposed = true;
-            // Disposing an instance also disposes its shared SoundObject, which is the same object
-            // held in the audio database.
-            if (SoundObj != null)
-                SoundObj.Dispose();
+            // The SoundObject is shared with the audio database, which owns it, so the instance
+            // only lets go of it.
             SoundObj = null;
         }
 
