@@ -301,10 +301,10 @@ namespace Kraken.Core.GameLogic.Reels
                 return;
             }
 
-            // SpinningEnd runs while the reelset still reports that it is spinning; the flag is
-            // cleared only after the hook returns.
-            SpinningEnd();
+            // The flag is cleared before the hook runs, so a hook that starts the next spin is
+            // not dropped.
             _Spinning = false;
+            SpinningEnd();
         }
 
         /// <summary>

@@ -152,7 +152,7 @@ for (int i = 0; i <= NUM_POINTS; i++)
             return basePackage;
         }
 
-        public float FillPercentage => _TargetFillAmount;
+        public float FillPercentage => 1 - _TargetFillAmount;
 
         public override void Update(TimeSpan timeSinceUpdate)
         {
@@ -185,7 +185,7 @@ for (int i = 0; i <= NUM_POINTS; i++)
             fill = fill.Clamp(0, 1);
 
             // The stored target is the inverse of the requested fill, so 0.25 filled sweeps 75% of
-            // the circle. FillPercentage returns this inverted value.
+            // the circle. FillPercentage inverts it back to the requested fill.
             _TargetFillAmount = 1 - fill;
 
             _FillChanged = true;
