@@ -27,6 +27,7 @@ namespace Xamarin.Facebook
 
 	public interface ICallbackManager : Android.Runtime.IJavaObject
 	{
+		bool OnActivityResult(int requestCode, int resultCode, Intent data);
 	}
 
 	public static class CallbackManagerFactory
@@ -35,6 +36,8 @@ namespace Xamarin.Facebook
 
 		class CallbackManager : Java.Lang.Object, ICallbackManager
 		{
+			/// <summary>No Facebook screen opens on the stand-in phone, so no activity result is its to handle.</summary>
+			public bool OnActivityResult(int requestCode, int resultCode, Intent data) { return false; }
 		}
 	}
 

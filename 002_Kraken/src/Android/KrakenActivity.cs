@@ -674,6 +674,7 @@ namespace Kraken.Android
 			base.OnActivityResult(requestCode, resultCode, data);
 			// The billing plugin sees every result first, whatever the request code.
 			Plugin.InAppBilling.InAppBillingImplementation.HandleActivityResult(requestCode, resultCode, data);
+			Social.SocialHandler.FacebookCallbackManager?.OnActivityResult(requestCode, (int)resultCode, data);
 
 			switch (requestCode)
 			{

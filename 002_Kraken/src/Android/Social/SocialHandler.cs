@@ -67,6 +67,8 @@ namespace Kraken.Android.Social
 		/// </summary>
 		private Action OnSignIn;
 
+		internal static ICallbackManager FacebookCallbackManager;
+
 		/// <summary>
 		/// Hooks the sign-in event only if it is already registered, so Init must run after that
 		/// event exists.
@@ -324,11 +326,11 @@ namespace Kraken.Android.Social
 			OnSignIn = onLogin;
 
 			FacebookSdk.ApplicationId = appId;
-			// Both OnSignIn and the init callback hold onLogin, so it runs when the SDK finishes
-			// initializing.
-			FacebookSdk.SdkInitialize( KrakenActivity.GetSingleton() , new FacebookCallbackHandler( onLogin ) );
-			ICallbackManager callbackManager = CallbackManagerFactory.Create();
-			LoginManager.Instance.RegisterCallback( callbackManager , new FacebookCallback() );
+			// onLogin runs when the login succeeds, not when the SDK finishes initializing; the
+			// activity hands its results to the callback manager kept here.
+			FacebookSdk.SdkInitialize( KrakenActivity.GetSingleton() , new FacebookCallbackHandler( null ) );
+			FacebookCallbackManager = CallbackManagerFactory.Create();
+			LoginManager.Instance.RegisterCallback( FacebookCallbackManager , new FacebookCallback( onLogin ) );
 			LoginManager.Instance.LogInWithReadPermissions( KrakenActivity.GetSingleton() , permissions );
 		}
 
@@ -352,6 +354,11 @@ namespace Kraken.Android.Social
 
 		private class FacebookCallback : Object , IFacebookCallback
 		{
+			private readonly Action _OnLogin;
+			public FacebookCallback(Action onLogin)
+			{
+				_OnLogin = onLogin;
+			}
 			public void OnCancel()
 			{
 			}
@@ -362,6 +369,7 @@ namespace Kraken.Android.Social
 
 			public void OnSuccess(Object p0)
 			{
+				_OnLogin?.Invoke();
 			}
 		}
 	}
