@@ -100,7 +100,7 @@ namespace AndroidHost
 			} while (DateTime.UtcNow < end);
 		}
 
-		void Touch(MotionEventActions action, float x, float y)
+		public void Touch(MotionEventActions action, float x, float y)
 		{
 			long now = Environment.TickCount64;
 			Activity.DispatchTouchEvent(MotionEvent.Obtain(now, now, action, x, y, 0));

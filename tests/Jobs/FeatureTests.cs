@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Android.Views;
 using CS.Core.GameClasses.Controller;
 using CS.Core.GameClasses.Objects;
 using CS.Core.GameClasses.Objects.Map;
@@ -70,6 +71,16 @@ namespace Tests.Jobs
             return condition();
         }
 
+        /// <summary>
+        /// Waits until no achievement popup shows or waits to be shown: one over the sets or the
+        /// box takes the touch.
+        /// </summary>
+        private static void WaitForNoPopup(GameRun run)
+        {
+            var popups = Game.PopupController;
+            run.WaitFor(() => GameRun.Field(popups, "_CurrentPopup") == null && popups.AchievementsToAnimate.Count == 0, 60000);
+        }
+
         private static bool Active(GameState state)
         {
             return GameStateService.IsGameStateActive(state);
@@ -88,9 +99,10 @@ namespace Tests.Jobs
             {
                 run.WaitFor(() => Active(Game.GsPlacingReel));
                 Game.GameModel.ForceNextReelBand((int[])deal.band.Clone());
-                // An achievement popup over the sets takes the first tap; a player taps again.
+                // An achievement popup over the sets takes a tap; a player waits for it to go.
                 for (int i = 0; i < 5 && Active(Game.GsPlacingReel); i++)
                 {
+                    WaitForNoPopup(run);
                     run.Tap(253 + 473 * deal.set, 700);
                     Until(run, () => !Active(Game.GsPlacingReel), 2000);
                 }
@@ -202,9 +214,12 @@ namespace Tests.Jobs
                 Assert.Equal(credit - 2 * Game.GameModel.GetCurrentStake(), box.GetShownCredit());
                 TipIn(run, box, credit);
                 run.Host.Tilt(0, 0, 9.8f);
-                // Held with no coins out, the box turns the credit into coins.
-                run.Host.Hold(1744, 996, 8000);
-                Assert.True(box.GetShownCredit() < credit / 2);
+                // Held with no coins out for five seconds of game time, the box turns the credit
+                // into coins.
+                WaitForNoPopup(run);
+                run.Host.Touch(MotionEventActions.Down, 1744, 996);
+                run.WaitFor(() => box.GetShownCredit() < credit / 2, 60000);
+                run.Host.Touch(MotionEventActions.Up, 1744, 996);
                 run.Host.Hold(1744, 996, 3000); // holding it pushes the coins towards it
                 TipIn(run, box, credit);
                 Assert.Equal(credit, (int)(long)PalGateway.ActivePal.GetCreditBank(true));

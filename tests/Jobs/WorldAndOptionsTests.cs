@@ -240,7 +240,7 @@ namespace Tests.Jobs
                         else left = null;
                     });
                     return left != null;
-                });
+                }, 60000);
                 run.WaitFor(() => map.AmbientController != asian);
                 Assert.True(left.IsDisposed());
             }
