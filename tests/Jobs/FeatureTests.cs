@@ -71,16 +71,6 @@ namespace Tests.Jobs
             return condition();
         }
 
-        /// <summary>
-        /// Waits until no achievement popup shows or waits to be shown: one over the sets or the
-        /// box takes the touch.
-        /// </summary>
-        private static void WaitForNoPopup(GameRun run)
-        {
-            var popups = Game.PopupController;
-            run.WaitFor(() => GameRun.Field(popups, "_CurrentPopup") == null && popups.AchievementsToAnimate.Count == 0, 60000);
-        }
-
         private static bool Active(GameState state)
         {
             return GameStateService.IsGameStateActive(state);
@@ -102,7 +92,7 @@ namespace Tests.Jobs
                 // An achievement popup over the sets takes a tap; a player waits for it to go.
                 for (int i = 0; i < 5 && Active(Game.GsPlacingReel); i++)
                 {
-                    WaitForNoPopup(run);
+                    run.WaitFor(GameRun.NoPopup, 60000);
                     run.Tap(253 + 473 * deal.set, 700);
                     Until(run, () => !Active(Game.GsPlacingReel), 2000);
                 }
@@ -216,7 +206,7 @@ namespace Tests.Jobs
                 run.Host.Tilt(0, 0, 9.8f);
                 // Held with no coins out for five seconds of game time, the box turns the credit
                 // into coins.
-                WaitForNoPopup(run);
+                run.WaitFor(GameRun.NoPopup, 60000);
                 run.Host.Touch(MotionEventActions.Down, 1744, 996);
                 run.WaitFor(() => box.GetShownCredit() < credit / 2, 60000);
                 run.Host.Touch(MotionEventActions.Up, 1744, 996);

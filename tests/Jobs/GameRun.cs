@@ -160,14 +160,22 @@ namespace Tests.Jobs
         public void OpenOptions()
         {
             var scroll = CS.Core.Game.ScrollInstance;
-            var popups = CS.Core.Game.PopupController;
             WaitFor(() =>
             {
                 if (scroll.IsIdle() && !InputManager.GetInputLock()) Tap(120, 995);
                 return !scroll.IsIdle();
             }, 30000);
             WaitFor(() => scroll.IsHolding() && Options.TurboBtn.InputEnabled
-                && Field(popups, "_CurrentPopup") == null && popups.AchievementsToAnimate.Count == 0, 30000);
+                && NoPopup(), 30000);
+        }
+
+        /// <summary>
+        /// No achievement popup shows or waits to be shown, to take the next touch.
+        /// </summary>
+        public static bool NoPopup()
+        {
+            var popups = CS.Core.Game.PopupController;
+            return Field(popups, "_CurrentPopup") == null && popups.AchievementsToAnimate.Count == 0;
         }
 
         /// <summary>

@@ -213,7 +213,6 @@ namespace Tests.Jobs
                 WaitForIdle(run);
                 var map = Game.MainSceneInstance.MapInstance;
                 var asian = map.AmbientController;
-                var flying = (Func<GameObject>)(() => (GameObject)GameRun.Field(asian, "_ActiveDragon"));
                 run.Tap(1807, 118);
                 WaitForWorldMap(run);
                 var nodes = (List<CS.Core.GameClasses.Objects.WorldMap.WorldMapNode>)GameRun.Field(GameRun.Field(Game.GsWorldMap, "_WorldMapScene"), "_WorldNodes");
@@ -235,7 +234,7 @@ namespace Tests.Jobs
                 {
                     GameRun.Locked(() =>
                     {
-                        left = flying();
+                        left = (GameObject)GameRun.Field(asian, "_ActiveDragon");
                         if (left != null && !left.IsDisposed()) map.ChangeType(Map.MapType.ORIGINAL, true);
                         else left = null;
                     });
